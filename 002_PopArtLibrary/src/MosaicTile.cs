@@ -1,0 +1,32 @@
+#region Using
+
+using System.Drawing;
+
+using FotoviewLibrary;
+
+#endregion
+
+
+namespace PopArtLibrary
+{
+    /// <summary>
+    /// Tile with four mean colours, a bitmap index where -1 means none, a deviation and an opacity.
+    /// </summary>
+    public class MosaicTile
+    {
+        public Color[] mean = new Color[4];
+        public int bitmap = -1;
+        public double stddev = 2000;
+        public double opacity = 50;
+
+        public MosaicTile() { }
+
+        public MosaicTile(Color color0, Color color1, Color color2, Color color3)
+        {
+            mean[0] = color0;
+            mean[1] = color1;
+            mean[2] = color2;
+            mean[3] = color3;
+        }
+    }
+}
