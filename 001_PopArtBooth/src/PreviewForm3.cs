@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 
-using PriberoLibrary;
+using FotoviewLibrary;
 using AdobeColorPicker;
 
 namespace PopArtBooth
@@ -22,7 +22,7 @@ namespace PopArtBooth
         /// </summary>
         ColorPickerForm colorPickerForm = new ColorPickerForm(Color.Black, FormMain.staticVariables);
 
-        private PriberoLibrary.FilterInfo info;
+        private FotoviewLibrary.FilterInfo info;
         private Cursor cursorColorPick;
         private bool pickColor1, pickColor2;
         private bool updating;
@@ -36,13 +36,13 @@ namespace PopArtBooth
         private MyTrackbar trackBar3;
         private System.Windows.Forms.GroupBox groupBox1;
         private System.Windows.Forms.CheckBox checkBox2;
-        private PriberoLibrary.Controls.ColorPick colorPick;
+        private FotoviewLibrary.Controls.ColorPick colorPick;
         private System.Windows.Forms.Panel panel2;
         private System.Windows.Forms.ComboBox cmbList1;
         private System.Windows.Forms.Label lblList1;
         private System.Windows.Forms.ComboBox cmbList2;
         private System.Windows.Forms.Label lblList2;
-        private PriberoLibrary.Controls.BrushControl brushControl;
+        private FotoviewLibrary.Controls.BrushControl brushControl;
         private System.Windows.Forms.Label lblColor2;
         private System.Windows.Forms.Button btnPick2;
         private System.Windows.Forms.Button button2;
@@ -111,13 +111,13 @@ namespace PopArtBooth
             this.checkBox1 = new System.Windows.Forms.CheckBox();
             this.lblList1 = new System.Windows.Forms.Label();
             this.panel2 = new System.Windows.Forms.Panel();
-            this.colorPick = new PriberoLibrary.Controls.ColorPick();
-            this.preview = new PriberoLibrary.Preview();
+            this.colorPick = new FotoviewLibrary.Controls.ColorPick();
+            this.preview = new FotoviewLibrary.Preview();
             this.effectControl = new PopArtBooth.Controls.EffectControl();
-            this.brushControl = new PriberoLibrary.Controls.BrushControl();
-            this.trackBar3 = new PriberoLibrary.MyTrackbar();
-            this.trackBar2 = new PriberoLibrary.MyTrackbar();
-            this.trackBar1 = new PriberoLibrary.MyTrackbar();
+            this.brushControl = new FotoviewLibrary.Controls.BrushControl();
+            this.trackBar3 = new FotoviewLibrary.MyTrackbar();
+            this.trackBar2 = new FotoviewLibrary.MyTrackbar();
+            this.trackBar1 = new FotoviewLibrary.MyTrackbar();
             this.panel1.SuspendLayout();
             this.groupBox1.SuspendLayout();
             this.panel2.SuspendLayout();
@@ -470,7 +470,7 @@ namespace PopArtBooth
               info.InitListParameter(2, language, lblList2, cmbList2);
 
               // Filtre à effets
-              if (filter.GetEffectType() == PopArtLibrary.EffectType.FadeToEffect)
+              if (filter.GetEffectType() == EffectType.FadeToEffect)
               {
                   effectControl.Visible = true;
                   // Only fade effects show the effect selector, which is initialised with the
@@ -716,8 +716,8 @@ namespace PopArtBooth
         private void preview_Help(object sender, System.EventArgs e)
         {
             // Noise2 opens the Noise1 help topic.
-            if (filter.GetEffectType() == PopArtLibrary.EffectType.Noise2)
-                FormMain.ShowHelp(PopArtLibrary.EffectType.Noise1);
+            if (filter.GetEffectType() == EffectType.Noise2)
+                FormMain.ShowHelp(EffectType.Noise1);
             else
                 FormMain.ShowHelp(filter.GetEffectType());
         }
@@ -742,7 +742,7 @@ namespace PopArtBooth
 
             try
             {
-                if (filter.GetEffectType() == PopArtLibrary.EffectType.FadeToEffect)
+                if (filter.GetEffectType() == EffectType.FadeToEffect)
                 {
                     ((PopArtLibrary.FadeToEffect)filter).Filter = effectControl.Filter;
                 }

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Imaging;
-using PriberoLibrary;
+using FotoviewLibrary;
 using PopArtLibrary;
 
 namespace PopArtBooth
@@ -31,7 +31,7 @@ namespace PopArtBooth
 		private System.Windows.Forms.Label lblAngle;
 		private Preview preview;
 		private System.Windows.Forms.Panel panelTexture;
-		private PriberoLibrary.Controls.PreviewPicture picTexture;
+		private FotoviewLibrary.Controls.PreviewPicture picTexture;
 		private System.Windows.Forms.Label lblImage;
 		private System.Windows.Forms.Panel panel2;
 		private System.ComponentModel.Container components = null;
@@ -82,7 +82,7 @@ namespace PopArtBooth
 			this.okButton = new System.Windows.Forms.Button();
 			this.groupBox1 = new System.Windows.Forms.GroupBox();
 			this.panelTexture = new System.Windows.Forms.Panel();
-			this.picTexture = new PriberoLibrary.Controls.PreviewPicture();
+			this.picTexture = new FotoviewLibrary.Controls.PreviewPicture();
 			this.chkRelief = new System.Windows.Forms.CheckBox();
 			this.cmbPattern = new System.Windows.Forms.ComboBox();
 			this.lblPattern = new System.Windows.Forms.Label();
@@ -90,12 +90,12 @@ namespace PopArtBooth
 			this.btnOpen = new System.Windows.Forms.Button();
 			this.cmbTexture = new System.Windows.Forms.ComboBox();
 			this.lblImage = new System.Windows.Forms.Label();
-			this.trackBar2 = new PriberoLibrary.MyTrackbar();
-			this.trackBar1 = new PriberoLibrary.MyTrackbar();
+			this.trackBar2 = new FotoviewLibrary.MyTrackbar();
+			this.trackBar1 = new FotoviewLibrary.MyTrackbar();
 			this.lblIntensity = new System.Windows.Forms.Label();
 			this.lblAngle = new System.Windows.Forms.Label();
 			this.panel2 = new System.Windows.Forms.Panel();
-			this.preview = new PriberoLibrary.Preview();
+			this.preview = new FotoviewLibrary.Preview();
 			this.panel1.SuspendLayout();
 			this.groupBox1.SuspendLayout();
 			this.panelTexture.SuspendLayout();

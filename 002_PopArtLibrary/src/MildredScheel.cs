@@ -32,8 +32,8 @@ namespace PopArtLibrary
 				false,		// Sizable
 				false,		// Resizable
 				true,		// UseBrush
-				new IntParameter(Language.Threshold, Language.THLevel),	// Int1
-				new BoolParameter(Language.Matts, false, Language.Matts2),	// Bool1
+				new IntParameter(LanguageItem.Threshold, LanguageItem.THLevel),	// Int1
+				new BoolParameter(LanguageItem.Matts, false, LanguageItem.Matts2),	// Bool1
 				null,
 				null, null
 			);

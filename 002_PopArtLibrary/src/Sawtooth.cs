@@ -28,21 +28,21 @@ namespace PopArtLibrary
 				true,		// Sizable
 				false,		// Resizable
 				true,		// UseBrush
-				new IntParameter(Language.Tooth_width, 3, 1, 100, Language.Pixels_lo, "px"),	// Int1
-				new IntParameter(Language.Gap, 9, 0, 1000, Language.Pixels1_lo, "px"),	// Int2
+				new IntParameter(LanguageItem.Tooth_width, 3, 1, 100, LanguageItem.Pixels_lo, "px"),	// Int1
+				new IntParameter(LanguageItem.Gap, 9, 0, 1000, LanguageItem.Pixels1_lo, "px"),	// Int2
 				effectType == EffectType.SawtoothConcentricCircles || effectType == EffectType.SawtoothConcentricCirclesLooped ? null :
-					new IntParameter(Language.Angle, 0, 0, 180, Language.Degrees, ""),	// Int3
-				effectType == EffectType.SawtoothPuffy ? new IntParameter(Language.Expansion, 100, 1, 1000, Language.Percent, "") : null,	// Int4
-				effectType == EffectType.SawtoothPuffy ? new IntParameter(Language.Amplitude, 20, 1, 1000, Language.AmplitudeDescr, "") : null,			// Int5
+					new IntParameter(LanguageItem.Angle, 0, 0, 180, LanguageItem.Degrees, ""),	// Int3
+				effectType == EffectType.SawtoothPuffy ? new IntParameter(LanguageItem.Expansion, 100, 1, 1000, LanguageItem.Percent, "") : null,	// Int4
+				effectType == EffectType.SawtoothPuffy ? new IntParameter(LanguageItem.Amplitude, 20, 1, 1000, LanguageItem.AmplitudeDescr, "") : null,			// Int5
 				null,			// Int6
-				new BoolParameter(Language.Transparent, false, Language.MatteMatrix),	// Bool1
-				effectType == EffectType.SawtoothConcentricCircles ? new BoolParameter(Language.Reverse, false, Language.Reverse2) :
-					effectType == EffectType.SawtoothStrata ? new BoolParameter(Language.Bidirectional, false, Language.AlongXAxis) : null,	// Bool2
+				new BoolParameter(LanguageItem.Transparent, false, LanguageItem.MatteMatrix),	// Bool1
+				effectType == EffectType.SawtoothConcentricCircles ? new BoolParameter(LanguageItem.Reverse, false, LanguageItem.Reverse2) :
+					effectType == EffectType.SawtoothStrata ? new BoolParameter(LanguageItem.Bidirectional, false, LanguageItem.AlongXAxis) : null,	// Bool2
 				null,			// Bool3
 				null,			// Bool4
 				null,			// Bool5
-				new ColorParameter(Language.WhiteBlack, Color.FromArgb(8,8,8), Language.FillColor),	// Color1
-				new ColorParameter(Language.Colors, Color.White, Language.LineColor),	// Color2
+				new ColorParameter(LanguageItem.WhiteBlack, Color.FromArgb(8,8,8), LanguageItem.FillColor),	// Color1
+				new ColorParameter(LanguageItem.Colors, Color.White, LanguageItem.LineColor),	// Color2
 				null,	// Color3
 				null,	// Color4
 				null,	// Color5

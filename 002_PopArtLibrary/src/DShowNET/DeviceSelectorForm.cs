@@ -48,7 +48,7 @@ namespace DShowNET
 		/// </summary>
 		public void Init(StaticVariables staticVariables)
 		{
-			this.Text = LP.Text(staticVariables.language, Language.SelectVideoCaptureDevice);
+			this.Text = LP.Text(staticVariables.language, LanguageItem.SelectVideoCaptureDevice);
 		}
 		
 		/// <summary>

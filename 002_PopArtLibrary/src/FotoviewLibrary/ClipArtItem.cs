@@ -1,0 +1,16 @@
+using System.Drawing;
+using System.Drawing.Drawing2D;
+
+namespace FotoviewLibrary
+{
+	/// <summary>
+	/// A clip art: one character of a symbol font, its colour and its outline.
+	/// </summary>
+	public class ClipArtItem
+	{
+		public string fontFamily;
+		public char character;
+		public Color color;
+		public GraphicsPath gp;
+	}
+}

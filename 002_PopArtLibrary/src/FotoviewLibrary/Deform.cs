@@ -1,0 +1,142 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
+
+namespace FotoviewLibrary
+{
+	/// <summary>
+	/// Builds a new image by taking, for every output pixel, the source pixel at a position
+	/// given in a table of the output's size. The source is not changed.
+	/// </summary>
+	public static class Deform
+	{
+		#region Whole-pixel maps
+
+		/// <summary>
+		/// Output pixel (x, y) is source pixel (x + offsets[x, y].X, y + offsets[x, y].Y).
+		/// Positions outside the source give transparent pixels.
+		/// </summary>
+		public static Bitmap OffsetFilter(Bitmap srcImg, Point[,] offsets)
+		{
+			return Map(srcImg, offsets, true);
+		}
+
+		/// <summary>
+		/// Output pixel (x, y) is source pixel (offsets[x, y].X, offsets[x, y].Y). Positions
+		/// outside the source give transparent pixels.
+		/// </summary>
+		public static Bitmap OffsetFilterAbs(Bitmap srcImg, Point[,] offsets)
+		{
+			return Map(srcImg, offsets, false);
+		}
+
+		static unsafe Bitmap Map(Bitmap srcImg, Point[,] offsets, bool relative)
+		{
+			int width = offsets.GetLength(0);
+			int height = offsets.GetLength(1);
+			int srcWidth = srcImg.Width;
+			int srcHeight = srcImg.Height;
+
+			Bitmap dstImg = MyImage.NewImage(srcImg, width, height);
+			BitmapData srcData = srcImg.LockBits(new Rectangle(0, 0, srcWidth, srcHeight), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
+			BitmapData dstData = dstImg.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
+			try
+			{
+				byte* src = (byte*)srcData.Scan0;
+				for (int y = 0; y < height; y++)
+				{
+					uint* dst = (uint*)((byte*)dstData.Scan0 + y * dstData.Stride);
+					for (int x = 0; x < width; x++)
+					{
+						int sx = offsets[x, y].X;
+						int sy = offsets[x, y].Y;
+						if (relative)
+						{
+							sx += x;
+							sy += y;
+						}
+						if (sx >= 0 && sx < srcWidth && sy >= 0 && sy < srcHeight)
+							dst[x] = *(uint*)(src + sy * srcData.Stride + sx * 4);
+						else
+							dst[x] = 0;
+					}
+				}
+			}
+			finally
+			{
+				dstImg.UnlockBits(dstData);
+				srcImg.UnlockBits(srcData);
+			}
+			return dstImg;
+		}
+
+		#endregion
+
+		#region Sub-pixel maps
+
+		/// <summary>
+		/// Output pixel (x, y) is the source sampled bilinearly at (offsets[x, y, 0],
+		/// offsets[x, y, 1]); positions outside the source take the nearest edge pixel.
+		/// </summary>
+		public static Bitmap OffsetFilterAntiAlias(Bitmap srcImg, double[,,] offsets)
+		{
+			return OffsetFilterAntiAlias(srcImg, offsets, InterpolationMode.Bilinear, false);
+		}
+
+		/// <summary>
+		/// With transparent true, positions outside the source give transparent pixels; with
+		/// false, the same as OffsetFilterAntiAlias(srcImg, offsets).
+		/// </summary>
+		public static Bitmap OffsetFilterAntiAlias(Bitmap srcImg, double[,,] offsets, bool transparent)
+		{
+			return OffsetFilterAntiAlias(srcImg, offsets, InterpolationMode.Bilinear, transparent);
+		}
+
+		/// <summary>
+		/// Samples with the given interpolation: NearestNeighbor takes the nearest pixel, Bicubic
+		/// and HighQualityBicubic weigh 4x4 neighbours, every other mode is bilinear (2x2).
+		/// </summary>
+		public static unsafe Bitmap OffsetFilterAntiAlias(Bitmap srcImg, double[,,] offsets, InterpolationMode mode, bool transparent)
+		{
+			int width = offsets.GetLength(0);
+			int height = offsets.GetLength(1);
+			int srcWidth = srcImg.Width;
+			int srcHeight = srcImg.Height;
+
+			Bitmap dstImg = MyImage.NewImage(srcImg, width, height);
+			BitmapData srcData = srcImg.LockBits(new Rectangle(0, 0, srcWidth, srcHeight), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
+			BitmapData dstData = dstImg.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
+			try
+			{
+				byte* src = (byte*)srcData.Scan0;
+				int stride = srcData.Stride;
+				for (int y = 0; y < height; y++)
+				{
+					byte* dst = (byte*)dstData.Scan0 + y * dstData.Stride;
+					for (int x = 0; x < width; x++, dst += 4)
+					{
+						double fx = offsets[x, y, 0];
+						double fy = offsets[x, y, 1];
+						if (double.IsNaN(fx) || double.IsNaN(fy) || (transparent && (fx <= -1 || fy <= -1 || fx >= srcWidth || fy >= srcHeight)))
+							*(uint*)dst = 0;
+						else if (mode == InterpolationMode.NearestNeighbor)
+							*(uint*)dst = *(uint*)(src + Utility.Clamp((int)(fy + 0.5), 0, srcHeight - 1) * stride + Utility.Clamp((int)(fx + 0.5), 0, srcWidth - 1) * 4);
+						else if (mode == InterpolationMode.Bicubic || mode == InterpolationMode.HighQualityBicubic)
+							Filter.ClampBicubic(srcWidth, srcHeight, fx, fy, dst, src, stride);
+						else
+							Filter.ClampBilinear(srcWidth, srcHeight, fx, fy, dst, src, stride);
+					}
+				}
+			}
+			finally
+			{
+				dstImg.UnlockBits(dstData);
+				srcImg.UnlockBits(srcData);
+			}
+			return dstImg;
+		}
+
+		#endregion
+	}
+}

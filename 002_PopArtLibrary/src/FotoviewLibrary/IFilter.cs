@@ -1,0 +1,23 @@
+using System.Drawing;
+
+namespace FotoviewLibrary
+{
+	/// <summary>
+	/// An effect that turns a bitmap into a new one, with its parameters in a FilterInfo.
+	/// </summary>
+	public interface IFilter
+	{
+		void Init();
+		Bitmap Apply(Bitmap srcImg);
+		IFilter Clone();
+		void Dispose();
+		EffectType GetEffectType();
+		FilterInfo GetFilterInfo();
+		string Name(int language);
+		void IsPreview(bool preview);
+		int GetBrushIndex();
+		void SetBrushIndex(int index);
+		bool GetBrushInvert();
+		void SetBrushInvert(bool invert);
+	}
+}

@@ -1,0 +1,410 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Reflection;
+
+namespace FotoviewLibrary
+{
+	/// <summary>
+	/// Creates, loads, copies, clears and saves bitmaps. Every bitmap it returns is
+	/// Format32bppArgb and owns its pixels, so no file or stream stays open behind it.
+	/// </summary>
+	public static class MyImage
+	{
+		#region New images
+
+		/// <summary>
+		/// A transparent image of the size and resolution of srcImg.
+		/// </summary>
+		public static Bitmap NewImage(Bitmap srcImg)
+		{
+			return NewImage(srcImg, srcImg.Width, srcImg.Height);
+		}
+
+		/// <summary>
+		/// An image of the size and resolution of srcImg, filled with color.
+		/// </summary>
+		public static Bitmap NewImage(Bitmap srcImg, Color color)
+		{
+			return NewImage(srcImg, srcImg.Width, srcImg.Height, color);
+		}
+
+		/// <summary>
+		/// A transparent image of the given size with the resolution of srcImg.
+		/// </summary>
+		public static Bitmap NewImage(Bitmap srcImg, int width, int height)
+		{
+			return NewImage(width, height, srcImg.HorizontalResolution, srcImg.VerticalResolution);
+		}
+
+		/// <summary>
+		/// An image of the given size with the resolution of srcImg, filled with color.
+		/// </summary>
+		public static Bitmap NewImage(Bitmap srcImg, int width, int height, Color color)
+		{
+			return NewImage(width, height, color, srcImg.HorizontalResolution, srcImg.VerticalResolution);
+		}
+
+		/// <summary>
+		/// A transparent image of the given size with the resolution of g.
+		/// </summary>
+		public static Bitmap NewImage(Graphics g, int width, int height)
+		{
+			return NewImage(width, height, g.DpiX, g.DpiY);
+		}
+
+		/// <summary>
+		/// An image of the given size with the resolution of g, filled with color.
+		/// </summary>
+		public static Bitmap NewImage(Graphics g, int width, int height, Color color)
+		{
+			return NewImage(width, height, color, g.DpiX, g.DpiY);
+		}
+
+		/// <summary>
+		/// A transparent image of the given size and resolution in dots per inch. A resolution
+		/// of 0, which Mono reports for bitmaps made in memory, keeps the default.
+		/// </summary>
+		public static Bitmap NewImage(int width, int height, float dpiX, float dpiY)
+		{
+			Bitmap img = new Bitmap(width, height, PixelFormat.Format32bppArgb);
+			if (dpiX > 0 && dpiY > 0)
+				img.SetResolution(dpiX, dpiY);
+			return img;
+		}
+
+		/// <summary>
+		/// An image of the given size and resolution in dots per inch, filled with color.
+		/// </summary>
+		public static Bitmap NewImage(int width, int height, Color color, float dpiX, float dpiY)
+		{
+			Bitmap img = NewImage(width, height, dpiX, dpiY);
+			Clear(img, color);
+			return img;
+		}
+
+		#endregion
+
+		#region Clear and copy
+
+		/// <summary>
+		/// Sets every pixel to color, alpha included.
+		/// </summary>
+		public static void Clear(Bitmap img, Color color)
+		{
+			using (Graphics g = Graphics.FromImage(img))
+			{
+				g.Clear(color);
+			}
+		}
+
+		/// <summary>
+		/// Makes the pixels inside rect fully transparent.
+		/// </summary>
+		public static void Clear(Bitmap img, Rectangle rect)
+		{
+			using (Graphics g = Graphics.FromImage(img))
+			{
+				g.CompositingMode = CompositingMode.SourceCopy;
+				using (SolidBrush brush = new SolidBrush(Color.Transparent))
+				{
+					g.FillRectangle(brush, rect);
+				}
+			}
+		}
+
+		/// <summary>
+		/// A copy with its own pixels and the same resolution, also for a bitmap that wraps
+		/// memory it does not own.
+		/// </summary>
+		public static Bitmap Clone(Bitmap img)
+		{
+			return Copy(img);
+		}
+
+		/// <summary>
+		/// Draws img pixel for pixel onto a new Format32bppArgb bitmap of the same size and
+		/// resolution.
+		/// </summary>
+		static Bitmap Copy(Image img)
+		{
+			int width = img.Width;
+			int height = img.Height;
+			Bitmap copy = NewImage(width, height, img.HorizontalResolution, img.VerticalResolution);
+			using (Graphics g = Graphics.FromImage(copy))
+			{
+				g.CompositingMode = CompositingMode.SourceCopy;
+				g.InterpolationMode = InterpolationMode.NearestNeighbor;
+				g.DrawImage(img, new Rectangle(0, 0, width, height), 0, 0, width, height, GraphicsUnit.Pixel);
+			}
+			return copy;
+		}
+
+		#endregion
+
+		#region Load
+
+		/// <summary>
+		/// The image in the file, or null when the file is missing or is not an image. The file
+		/// is not kept open.
+		/// </summary>
+		public static Bitmap FromFile(string path)
+		{
+			try
+			{
+				using (MemoryStream stream = new MemoryStream(File.ReadAllBytes(path)))
+				{
+					return FromStream(stream);
+				}
+			}
+			catch (Exception)
+			{
+				return null;
+			}
+		}
+
+		/// <summary>
+		/// The image embedded in assembly under name, such as
+		/// "PopArtBooth.Resources.Images.webcam.png", or null when there is no such resource or
+		/// it is not an image.
+		/// </summary>
+		public static Bitmap FromResource(Assembly assembly, string name)
+		{
+			try
+			{
+				using (Stream stream = assembly.GetManifestResourceStream(name))
+				{
+					return FromStream(stream);
+				}
+			}
+			catch (Exception)
+			{
+				return null;
+			}
+		}
+
+		/// <summary>
+		/// The image read from stream, or null for a null stream. Throws when the data is not
+		/// an image. The stream is read but not closed.
+		/// </summary>
+		public static Bitmap FromStream(Stream stream)
+		{
+			if (stream == null)
+				return null;
+			using (Image img = Image.FromStream(stream))
+			{
+				return Copy(img);
+			}
+		}
+
+		#endregion
+
+		#region Save
+
+		/// <summary>
+		/// Saves img to path as format: "JPG" or "JPEG" at quality 0..100, "GIF", "PNG",
+		/// "TIF" or "TIFF"; anything else is saved as BMP. JPG and BMP hold no transparency,
+		/// so there the image is first laid on staticVariables.bgColor. A GIF has 256 colours
+		/// and one transparent index: pixels with alpha below threshold (0..255) become
+		/// transparent, the others opaque, and the colours are reduced to a fixed palette with
+		/// error diffusion of strength dithering (0 none .. 10 full).
+		/// </summary>
+		public static void Save(StaticVariables staticVariables, Bitmap img, string path, string format, int quality, int threshold, int dithering)
+		{
+			switch (format.ToUpperInvariant())
+			{
+				case "JPG":
+				case "JPEG":
+					using (Bitmap flat = Flatten(img, staticVariables.bgColor))
+					{
+						SaveJpeg(flat, path, quality);
+					}
+					break;
+				case "GIF":
+					using (Bitmap indexed = ToIndexed(img, threshold, dithering))
+					{
+						indexed.Save(path, ImageFormat.Gif);
+					}
+					break;
+				case "PNG":
+					img.Save(path, ImageFormat.Png);
+					break;
+				case "TIF":
+				case "TIFF":
+					img.Save(path, ImageFormat.Tiff);
+					break;
+				default:
+					using (Bitmap flat = Flatten(img, staticVariables.bgColor))
+					{
+						flat.Save(path, ImageFormat.Bmp);
+					}
+					break;
+			}
+		}
+
+		static void SaveJpeg(Bitmap img, string path, int quality)
+		{
+			ImageCodecInfo codec = null;
+			foreach (ImageCodecInfo info in ImageCodecInfo.GetImageEncoders())
+			{
+				if (info.FormatID == ImageFormat.Jpeg.Guid)
+					codec = info;
+			}
+			if (codec == null)
+			{
+				img.Save(path, ImageFormat.Jpeg);
+				return;
+			}
+			using (EncoderParameters parameters = new EncoderParameters(1))
+			{
+				parameters.Param[0] = new EncoderParameter(Encoder.Quality, (long)Math.Max(0, Math.Min(100, quality)));
+				img.Save(path, codec, parameters);
+			}
+		}
+
+		/// <summary>
+		/// An opaque copy of img laid on background.
+		/// </summary>
+		static Bitmap Flatten(Bitmap img, Color background)
+		{
+			Bitmap flat = NewImage(img, Color.FromArgb(255, background));
+			using (Graphics g = Graphics.FromImage(flat))
+			{
+				g.InterpolationMode = InterpolationMode.NearestNeighbor;
+				g.DrawImage(img, new Rectangle(0, 0, img.Width, img.Height), 0, 0, img.Width, img.Height, GraphicsUnit.Pixel);
+			}
+			return flat;
+		}
+
+		/// <summary>
+		/// An 8-bit copy of img. Palette: the 216 colours of the 6x6x6 cube (levels 0, 51, ...
+		/// 255) at indexes 0..215, then 39 greys from 6 to 248, and index 255
+		/// transparent. Each colour takes the nearest palette entry; with dithering above 0 the
+		/// difference, scaled by dithering / 10, is passed on Floyd-Steinberg style.
+		/// </summary>
+		static unsafe Bitmap ToIndexed(Bitmap img, int threshold, int dithering)
+		{
+			int width = img.Width;
+			int height = img.Height;
+			Bitmap indexed = new Bitmap(width, height, PixelFormat.Format8bppIndexed);
+			if (img.HorizontalResolution > 0 && img.VerticalResolution > 0)
+				indexed.SetResolution(img.HorizontalResolution, img.VerticalResolution);
+
+			Color[] palette = new Color[256];
+			for (int r = 0; r < 6; r++)
+				for (int g = 0; g < 6; g++)
+					for (int b = 0; b < 6; b++)
+						palette[36 * r + 6 * g + b] = Color.FromArgb(51 * r, 51 * g, 51 * b);
+			int[] greys = new int[39];
+			for (int i = 0; i < greys.Length; i++)
+			{
+				// 6, 12, ... 248: about every 6.4 levels.
+				greys[i] = (i + 1) * 255 / 40;
+				palette[216 + i] = Color.FromArgb(greys[i], greys[i], greys[i]);
+			}
+			palette[255] = Color.FromArgb(0, 0, 0, 0);
+			ColorPalette colorPalette = indexed.Palette;
+			for (int i = 0; i < 256; i++)
+				colorPalette.Entries[i] = palette[i];
+			indexed.Palette = colorPalette;
+
+			double strength = Math.Max(0, Math.Min(10, dithering)) / 10.0;
+			// Errors of the current and the next row, 3 channels per pixel, with one pixel of
+			// margin on each side.
+			double[] errThis = new double[(width + 2) * 3];
+			double[] errNext = new double[(width + 2) * 3];
+
+			BitmapData srcData = img.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
+			BitmapData dstData = indexed.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.WriteOnly, PixelFormat.Format8bppIndexed);
+			try
+			{
+				for (int y = 0; y < height; y++)
+				{
+					byte* src = (byte*)srcData.Scan0 + y * srcData.Stride;
+					byte* dst = (byte*)dstData.Scan0 + y * dstData.Stride;
+					Array.Clear(errNext, 0, errNext.Length);
+					for (int x = 0; x < width; x++, src += 4)
+					{
+						if (src[3] < threshold)
+						{
+							dst[x] = 255;
+							continue;
+						}
+						int e = (x + 1) * 3;
+						double r = src[2] + errThis[e];
+						double g = src[1] + errThis[e + 1];
+						double b = src[0] + errThis[e + 2];
+						int index = Nearest(r, g, b, greys);
+						dst[x] = (byte)index;
+						if (strength <= 0)
+							continue;
+						Color c = palette[index];
+						Spread(errThis, errNext, e, (r - c.R) * strength);
+						Spread(errThis, errNext, e + 1, (g - c.G) * strength);
+						Spread(errThis, errNext, e + 2, (b - c.B) * strength);
+					}
+					double[] swap = errThis;
+					errThis = errNext;
+					errNext = swap;
+				}
+			}
+			finally
+			{
+				indexed.UnlockBits(dstData);
+				img.UnlockBits(srcData);
+			}
+			return indexed;
+		}
+
+		/// <summary>
+		/// Passes the error of one channel at index e to the right neighbour (7/16) and to the
+		/// three neighbours below (3/16, 5/16, 1/16).
+		/// </summary>
+		static void Spread(double[] errThis, double[] errNext, int e, double error)
+		{
+			errThis[e + 3] += error * 7 / 16;
+			errNext[e - 3] += error * 3 / 16;
+			errNext[e] += error * 5 / 16;
+			errNext[e + 3] += error * 1 / 16;
+		}
+
+		/// <summary>
+		/// Index of the palette entry nearest to (r, g, b): the nearest cube colour, or the
+		/// nearest grey when that is closer.
+		/// </summary>
+		static int Nearest(double r, double g, double b, int[] greys)
+		{
+			int ri = Level(r), gi = Level(g), bi = Level(b);
+			int best = 36 * ri + 6 * gi + bi;
+			double bestDistance = Square(r - 51 * ri) + Square(g - 51 * gi) + Square(b - 51 * bi);
+			double mean = (r + g + b) / 3.0;
+			for (int i = 0; i < greys.Length; i++)
+			{
+				if (Math.Abs(greys[i] - mean) > 13)
+					continue;
+				double distance = Square(r - greys[i]) + Square(g - greys[i]) + Square(b - greys[i]);
+				if (distance < bestDistance)
+				{
+					bestDistance = distance;
+					best = 216 + i;
+				}
+			}
+			return best;
+		}
+
+		static int Level(double value)
+		{
+			int level = (int)Math.Round(value / 51.0);
+			return level < 0 ? 0 : (level > 5 ? 5 : level);
+		}
+
+		static double Square(double value)
+		{
+			return value * value;
+		}
+
+		#endregion
+	}
+}

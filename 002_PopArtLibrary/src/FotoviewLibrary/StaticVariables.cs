@@ -1,0 +1,27 @@
+using System.Drawing;
+
+namespace FotoviewLibrary
+{
+	/// <summary>
+	/// What the program's forms share: the settings, the language, the registration and the
+	/// largest image size.
+	/// </summary>
+	public class StaticVariables
+	{
+		public ProgramType programType;
+		public string startupPath;
+		public Settings settings;
+		public int language = (int)global::Language.English;
+		public Color bgColor = SystemColors.Control;
+		public int maxImageSize;
+		public RegistrationType regType = RegistrationType.Trial;
+		public string regName = "";
+
+		public StaticVariables(ProgramType programType, string startupPath)
+		{
+			this.programType = programType;
+			this.startupPath = startupPath;
+			settings = new Settings();
+		}
+	}
+}
