@@ -518,7 +518,7 @@ namespace PopArtBooth
                 preview.UndoRedoVisible = true;
                 preview.Init(FormMain.staticVariables);
 
-                cancelButton.Text = FotoviewLibrary.LP.Text(language, LanguageItem.Cancel);
+                cancelButton.Text = FotoviewLibrary.LP.Text(language, FotoviewLibrary.LanguageItem.Cancel);
                 this.Text = filter.Name(this.language);
 
                 info.InitIntParameter(1, this.language, trackBar1);

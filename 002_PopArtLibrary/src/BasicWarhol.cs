@@ -20,7 +20,7 @@ namespace PopArtLibrary
         static public int FILTER_MAO          = 8;
         static public int FILTER_DOLLAR_SIGN  = 9;
         static public int FILTER_COUNT        = 10;
-        static public int COLOR_COUNT         = 10;
+        public const int COLOR_COUNT          = 10;
 
         StaticVariables staticVariables;
 

@@ -283,10 +283,6 @@ namespace FotoviewLibrary
 		WaterColorEffect,
 		WaterDrops,
 		Watermark,
-		Waves1,
-		Waves2,
-		Waves3,
-		Waves4,
 		Whisky1,
 		Whisky3,
 		WHISKY5,
@@ -307,5 +303,10 @@ namespace FotoviewLibrary
 		FADE_TO_EFFECT = FadeToEffect,
 		SolidColor = FILTER_SOLIDCOLOR,
 		Curves = efCurves,
+		// The wave patterns Engraved asks RenderWaves for.
+		Waves1 = sfCircularWaves,
+		Waves2 = sfConcentric,
+		Waves3 = sfParallel,
+		Waves4 = sfSquares,
 	}
 }

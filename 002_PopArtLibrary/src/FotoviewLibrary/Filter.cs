@@ -190,29 +190,65 @@ namespace FotoviewLibrary
 
 		/// <summary>
 		/// Mixes the filtered image dstImg over the original srcImg by the filter's opacity and
-		/// info.Opacity (both in percent) and returns dstImg.
+		/// info.Opacity (both in percent), and by the brush mask when a brush is set, and returns
+		/// dstImg.
 		/// </summary>
 		protected Bitmap ApplyBrush(Bitmap srcImg, Bitmap dstImg)
 		{
 			int alpha = opacity * info.Opacity * 255 / 10000;
-			if (alpha >= 255)
+			// A brush (index 1 and up) weighs the mix by the brightness of its mask, scaled to
+			// the image and inverted when brushInvert is set; index 0 is the whole image.
+			Bitmap mask = brushIndex > 0 ? Settings.GetMaskFile(brushIndex) : null;
+			if (alpha >= 255 && mask == null)
 				return dstImg;
 			int w = Math.Min(srcImg.Width, dstImg.Width);
 			int h = Math.Min(srcImg.Height, dstImg.Height);
+			Bitmap weights = null;
+			if (mask != null)
+			{
+				weights = new Bitmap(w, h, PixelFormat.Format32bppArgb);
+				using (Graphics g = Graphics.FromImage(weights))
+				{
+					g.InterpolationMode = InterpolationMode.HighQualityBilinear;
+					g.PixelOffsetMode = PixelOffsetMode.HighQuality;
+					g.DrawImage(mask, new Rectangle(0, 0, w, h), 0, 0, mask.Width, mask.Height, GraphicsUnit.Pixel);
+				}
+				mask.Dispose();
+			}
 			BitmapData srcData = srcImg.LockBits(new Rectangle(0, 0, w, h), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
 			BitmapData dstData = dstImg.LockBits(new Rectangle(0, 0, w, h), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+			BitmapData maskData = weights != null ? weights.LockBits(new Rectangle(0, 0, w, h), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb) : null;
 			unsafe
 			{
 				for (int y = 0; y < h; y++)
 				{
 					byte* s = (byte*)srcData.Scan0 + y * srcData.Stride;
 					byte* d = (byte*)dstData.Scan0 + y * dstData.Stride;
-					for (int x = 0; x < w * 4; x++)
-						d[x] = (byte)(s[x] + (d[x] - s[x]) * alpha / 255);
+					if (maskData == null)
+					{
+						for (int x = 0; x < w * 4; x++)
+							d[x] = (byte)(s[x] + (d[x] - s[x]) * alpha / 255);
+						continue;
+					}
+					byte* m = (byte*)maskData.Scan0 + y * maskData.Stride;
+					for (int x = 0; x < w; x++, s += 4, d += 4, m += 4)
+					{
+						int weight = (m[0] + m[1] + m[2]) / 3;
+						if (brushInvert)
+							weight = 255 - weight;
+						int a = alpha * weight / 255;
+						for (int c = 0; c < 4; c++)
+							d[c] = (byte)(s[c] + (d[c] - s[c]) * a / 255);
+					}
 				}
 			}
 			srcImg.UnlockBits(srcData);
 			dstImg.UnlockBits(dstData);
+			if (weights != null)
+			{
+				weights.UnlockBits(maskData);
+				weights.Dispose();
+			}
 			return dstImg;
 		}
 
@@ -234,6 +270,23 @@ namespace FotoviewLibrary
 		protected Bitmap ApplySoft(Bitmap img)
 		{
 			return img;
+		}
+
+		/// <summary>
+		/// The two-colour image of threshold; invert swaps its colours, so the light parts get
+		/// the dark colour and the dark parts the light one.
+		/// </summary>
+		protected Bitmap GetThresholdImg(Bitmap srcImg, Threshold threshold, bool invert)
+		{
+			if (!invert)
+				return threshold.Apply(srcImg);
+			Color color1 = threshold.info.Color1;
+			threshold.info.Color1 = threshold.info.Color2;
+			threshold.info.Color2 = color1;
+			Bitmap dstImg = threshold.Apply(srcImg);
+			threshold.info.Color2 = threshold.info.Color1;
+			threshold.info.Color1 = color1;
+			return dstImg;
 		}
 
 		/// <summary>

@@ -6,7 +6,8 @@ namespace FotoviewLibrary
 {
 	/// <summary>
 	/// Writes filter settings as text: values joined by one separator character, read back with Split.
-	/// Colours are written as their ARGB number, points as "x,y" with a given number of decimals.
+	/// Colours are written as "R,G,B" ("A,R,G,B" when not opaque), points as "x,y" with a given
+	/// number of decimals.
 	/// </summary>
 	public class FilterIO
 	{
@@ -28,7 +29,10 @@ namespace FotoviewLibrary
 			for (int i = 0; i < values.Length; i++)
 			{
 				if (values[i] is Color)
-					texts[i] = ((Color)values[i]).ToArgb().ToString(CultureInfo.InvariantCulture);
+				{
+					Color c = (Color)values[i];
+					texts[i] = (c.A == 255 ? "" : c.A + ",") + c.R + "," + c.G + "," + c.B;
+				}
 				else
 					texts[i] = Convert.ToString(values[i], CultureInfo.InvariantCulture);
 			}
@@ -39,7 +43,8 @@ namespace FotoviewLibrary
 
 		public Color StringToColor(string text)
 		{
-			return Color.FromArgb(int.Parse(text, CultureInfo.InvariantCulture));
+			int[] v = Array.ConvertAll(text.Split(','), int.Parse);
+			return v.Length == 4 ? Color.FromArgb(v[0], v[1], v[2], v[3]) : Color.FromArgb(v[0], v[1], v[2]);
 		}
 
 		public PointF StringToPointF(string text)
@@ -87,10 +92,12 @@ namespace FotoviewLibrary
 		}
 
 		/// <summary>
-		/// The number of points, then each point.
+		/// The number of points (0 for none), then each point.
 		/// </summary>
 		public string SavePointFArray(PointF[] points, int decimals)
 		{
+			if (points == null)
+				return SaveInt1(0);
 			string text = SaveInt1(points.Length);
 			foreach (PointF p in points)
 				text += SEPERATOR + SavePointF(p, decimals);

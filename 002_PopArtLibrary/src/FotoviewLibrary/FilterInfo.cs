@@ -317,6 +317,158 @@ namespace FotoviewLibrary
 
 		#endregion
 
+		#region Dialog controls
+
+		/// <summary>
+		/// Shows the brush control only for a filter that can be limited by a mask.
+		/// </summary>
+		public void InitBrushControl(FotoviewLibrary.Controls.BrushControl brushControl)
+		{
+			brushControl.Visible = mask;
+		}
+
+		/// <summary>
+		/// Binds int parameter n (from 1) to trackBar: its range, its value and its name as the
+		/// slider's label. Without such a parameter the slider is hidden.
+		/// </summary>
+		public void InitIntParameter(int n, int language, MyTrackbar trackBar)
+		{
+			InitIntParameter(n, language, trackBar, true);
+		}
+
+		/// <summary>
+		/// As InitIntParameter(n, language, trackBar); showName false leaves the slider without
+		/// a label, for dialogs that label it themselves.
+		/// </summary>
+		public void InitIntParameter(int n, int language, MyTrackbar trackBar, bool showName)
+		{
+			IntParameter par = intPar[n - 1];
+			trackBar.Visible = par != null;
+			if (par == null)
+				return;
+			trackBar.Minimum = par.Minimum;
+			trackBar.Maximum = par.Maximum;
+			trackBar.Value = par.Value;
+			trackBar.Text = showName ? par.Name(language) : "";
+		}
+
+		/// <summary>
+		/// Binds bool parameter n (from 1) to checkBox, with its name as text. Without such a
+		/// parameter, or for a hidden one, the check box is hidden.
+		/// </summary>
+		public void InitBoolParameter(int n, int language, System.Windows.Forms.CheckBox checkBox)
+		{
+			BoolParameter par = boolPar[n - 1];
+			checkBox.Visible = par != null && !par.Hide;
+			if (par == null)
+				return;
+			checkBox.Text = par.Name(language);
+			checkBox.Checked = par.Value;
+		}
+
+		/// <summary>
+		/// Binds colour parameter n (from 1) to a label with its name, a button showing the colour
+		/// and a button that picks it from the screen. Without such a parameter, or for a hidden
+		/// one, the three are hidden.
+		/// </summary>
+		public void InitColorParameter(int n, int language, System.Windows.Forms.Label label, System.Windows.Forms.Button colorButton, System.Windows.Forms.Button pickButton)
+		{
+			ColorParameter par = colorPar[n - 1];
+			label.Visible = colorButton.Visible = pickButton.Visible = par != null && !par.Hide;
+			if (par == null)
+				return;
+			label.Text = par.Name(language);
+			colorButton.BackColor = par.Value;
+		}
+
+		/// <summary>
+		/// Binds list parameter n (from 1) to a label with its name and a combo box with its items.
+		/// Without such a parameter both are hidden.
+		/// </summary>
+		public void InitListParameter(int n, int language, System.Windows.Forms.Label label, System.Windows.Forms.ComboBox comboBox)
+		{
+			ListParameter par = listPar[n - 1];
+			label.Visible = comboBox.Visible = par != null;
+			if (par == null)
+				return;
+			label.Text = par.Name(language);
+			comboBox.Items.Clear();
+			for (int i = 0; i < par.Count; i++)
+				comboBox.Items.Add((par.Text(language, i) + " " + par.Unit).Trim());
+			comboBox.SelectedIndex = Math.Max(-1, Math.Min(par.Value, comboBox.Items.Count - 1));
+		}
+
+		/// <summary>
+		/// Writes the value of int parameter n (from 1) from a slider and refreshes preview.
+		/// tracking is true while the slider moves and false when it is let go; only then is the
+		/// step kept for undo. Nothing happens while the dialog loads its controls (updating).
+		/// </summary>
+		public void SetIntParameter(System.Windows.Forms.Form form, Preview preview, bool updating, int n, int value, bool tracking)
+		{
+			IntParameter par = intPar[n - 1];
+			if (updating || par == null)
+				return;
+			if (par.Value == value && tracking)
+				return;
+			par.Value = value;
+			preview.RefreshFilter(!tracking);
+		}
+
+		/// <summary>
+		/// Writes bool parameter n (from 1) from a check box and refreshes preview.
+		/// </summary>
+		public void SetBoolParameter(System.Windows.Forms.Form form, Preview preview, bool updating, int n, bool value)
+		{
+			BoolParameter par = boolPar[n - 1];
+			if (updating || par == null)
+				return;
+			par.Value = value;
+			preview.RefreshFilter();
+		}
+
+		/// <summary>
+		/// Writes colour parameter n (from 1) from a colour button and refreshes preview.
+		/// </summary>
+		public void SetColorParameter(System.Windows.Forms.Form form, Preview preview, bool updating, int n, Color value)
+		{
+			ColorParameter par = colorPar[n - 1];
+			if (updating || par == null)
+				return;
+			par.Value = value;
+			preview.RefreshFilter();
+		}
+
+		/// <summary>
+		/// Writes list parameter n (from 1) from the selected index of a combo box and refreshes
+		/// preview.
+		/// </summary>
+		public void SetListParameter(System.Windows.Forms.Form form, Preview preview, bool updating, int n, int value)
+		{
+			ListParameter par = listPar[n - 1];
+			if (updating || par == null || value < 0)
+				return;
+			par.Value = value;
+			preview.RefreshFilter();
+		}
+
+		/// <summary>
+		/// Copies the first size × size colours of a colour grid into colors and refreshes
+		/// preview.
+		/// </summary>
+		public void SetColors(System.Windows.Forms.Form form, Preview preview, bool updating, Color[,] colors, int size)
+		{
+			if (updating)
+				return;
+			if (this.colors == null || this.colors.GetLength(0) < size || this.colors.GetLength(1) < size)
+				this.colors = new Color[size, size];
+			for (int y = 0; y < size; y++)
+				for (int x = 0; x < size; x++)
+					this.colors[x, y] = colors[x, y];
+			preview.RefreshFilter();
+		}
+
+		#endregion
+
 		#region Clone, save and open
 
 		/// <summary>

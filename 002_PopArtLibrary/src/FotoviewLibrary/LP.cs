@@ -57,6 +57,192 @@ namespace FotoviewLibrary
 			return Lookup(language, effectType.ToString());
 		}
 
+		/// <summary>
+		/// The dialog of an effect: -1 its own form (PreviewHandler.Preview1), -2 a form that
+		/// renders the finished picture (Preview2), N the numbered PreviewFormN whose controls
+		/// hold the filter's parameters, 0 no dialog. The digits of N count the controls:
+		/// 1, 2 one or two sliders; 3 three sliders, two check boxes, two colours and two lists;
+		/// 4, 5, 6 as 3 with four, five or six sliders; 16, 26, 36 one, two or three sliders with
+		/// four check boxes, six colours, a list (and a text in 16); 45 four sliders, three check
+		/// boxes, five colours, a list and a text.
+		/// </summary>
+		public static int GetPreviewIndex(EffectType effectType)
+		{
+			switch (effectType)
+			{
+				// Preview1
+				case EffectType.AsciiArt:
+				case EffectType.BasicEffect:
+				case EffectType.NeonGlow2:
+				case EffectType.Curves:
+				case EffectType.AutoLevels:
+				case EffectType.FlagWhite2Black:
+				case EffectType.FlagWhite2Green:
+				case EffectType.PictureFrame:
+				case EffectType.GalleryWrap:
+				case EffectType.GridLines:
+				case EffectType.SexyPopArt:
+				case EffectType.TomSlaughter:
+				case EffectType.TomSlaughterClipArt:
+				case EffectType.TomSlaughterBlackAndWhite:
+				case EffectType.TomSlaughterRetro:
+				case EffectType.PopArt:
+				case EffectType.PopArtMulti:
+				case EffectType.Lichtenstein:
+				case EffectType.MCEscher:
+				case EffectType.LinearGradient:
+				case EffectType.MCGradient:
+				case EffectType.ColorTable:
+				case EffectType.MCShape:
+				case EffectType.FWShape:
+				case EffectType.ShapeEffect:
+				case EffectType.Party:
+				case EffectType.Birthday:
+				case EffectType.WisdomTeeth:
+				case EffectType.TessellationTriangle:
+				case EffectType.TessellationTriangleClock:
+				case EffectType.TessellationTriangleAnti:
+				case EffectType.Textures:
+				case EffectType.CustomFilter:
+					return -1;
+
+				// Preview2
+				case EffectType.GalateaArt:
+				case EffectType.GrammyArt:
+				case EffectType.TypoArt:
+				case EffectType.PuzzleEffect:
+				case EffectType.PolaroidFx:
+				case EffectType.ColorPencilEffect:
+				case EffectType.CrayonEffect:
+				case EffectType.BrushStrokeEffect:
+				case EffectType.WaterColorEffect:
+				case EffectType.DrawingEffect:
+				case EffectType.OilPaintingEffect:
+					return -2;
+
+				// One slider
+				case EffectType.Bulge:
+				case EffectType.ColorFill:
+				case EffectType.EMBOSS:
+				case EffectType.HEALING_BRUSH:
+				case EffectType.IMAGE_ON_FIRE:
+				case EffectType.Impressionism:
+				case EffectType.PopArt_PolarInversion:
+				case EffectType.Ripple:
+				case EffectType.Solarize:
+				case EffectType.Sphere:
+				case EffectType.popart_swirl:
+				case EffectType.Vignette:
+					return 1;
+
+				// Two sliders
+				case EffectType.Klee:
+				case EffectType.Offset:
+				case EffectType.Pointillism:
+				case EffectType.SeamlessTile:
+				case EffectType.Shift:
+					return 2;
+
+				// Up to three sliders, two check boxes, two colours, two lists
+				case EffectType.BENDIMAGE:
+				case EffectType.sfBevelEdges:
+				case EffectType.poparttype5:
+				case EffectType.sfBrokenGlass:
+				case EffectType.Checkerboard:
+				case EffectType.CocaCola:
+				case EffectType.DiscoLights:
+				case EffectType.FadeToEffect:
+				case EffectType.Fold:
+				case EffectType.PopArt_Holga_prez:
+				case EffectType.INSIDE_CIRCLES:
+				case EffectType.PopArt_InsideCircles2:
+				case EffectType.InsideOut:
+				case EffectType.Kaleidoscope45:
+				case EffectType.KaleidoscopePattern:
+				case EffectType.KAREN_KAIN:
+				case EffectType.Martini:
+				case EffectType.MildredScheel:
+				case EffectType.NeonArt:
+				case EffectType.OutOfBounds:
+				case EffectType.OutsideFrame:
+				case EffectType.PSYCHEDELIC:
+				case EffectType.HUE:
+				case EffectType.HSL_COLOR:
+				case EffectType.NEONART:
+				case EffectType.UNSHARPMASK_MONO:
+				case EffectType.THRESHOLD_BITMAP:
+				case EffectType.Poster:
+				case EffectType.Psychedelic:
+				case EffectType.DOT_PATTERN:
+				case EffectType.RANDOM_DOTS:
+				case EffectType.kaleidoscopetype:
+				case EffectType.ColorRemoval:
+				case EffectType.sfConcentric:
+				case EffectType.sfParallel:
+				case EffectType.sfSquares:
+				case EffectType.SILK:
+				case EffectType.Skew:
+				case EffectType.Snow:
+				case EffectType.StarLens:
+				case EffectType.STARS:
+				case EffectType.DotMatrix:
+				case EffectType.SQUARES_3D:
+				case EffectType.SQUARES_3D_BW:
+				case EffectType.popart_thresholdlines:
+				case EffectType.TileReflection:
+				case EffectType.WATER_DROP:
+				case EffectType.WaterDrops:
+				case EffectType.Whisky1:
+				case EffectType.WillyBrandt:
+					return 3;
+
+				case EffectType.COUPE:
+				case EffectType.DiscoBall:
+				case EffectType.Engraved:
+				case EffectType.RAIN:
+				case EffectType.Rainbow:
+				case EffectType.SeamlessBackground:
+					return 4;
+
+				case EffectType.sfCircularWaves:
+					return 5;
+
+				case EffectType.Engraved_Waves:
+					return 6;
+
+				case EffectType.sfBrooklyn:
+				case EffectType.BrooklynBridge3:
+				case EffectType.POPART_BUDDHA2:
+				case EffectType.Fifties:
+				case EffectType.Kaleidoscope:
+				case EffectType.POPART60:
+				case EffectType.PopArtGirls1:
+				case EffectType.PopArtGirls2:
+				case EffectType.RetroPopSquares:
+				case EffectType.RetroSquares:
+				case EffectType.Sachiko1:
+				case EffectType.Sachiko2:
+				case EffectType.YesWeCan:
+					return 16;
+
+				case EffectType.Guns:
+				case EffectType.Honeycomb:
+				case EffectType.popart_pixel_circles:
+				case EffectType.RandomSizedDots:
+					return 26;
+
+				case EffectType.RetroPopCircles:
+				case EffectType.Rays:
+				case EffectType.POPART_REILEF:
+				case EffectType.TechnoDots:
+					return 36;
+
+				case EffectType.SkyWriting:
+					return 45;
+			}
+			return 0;
+		}
+
 		private static string Lookup(int language, string name)
 		{
 			string text;

@@ -406,5 +406,97 @@ namespace FotoviewLibrary
 		}
 
 		#endregion
+
+		#region Save dialogs
+
+		/// <summary>
+		/// Asks for the quality (0..100) of a JPEG file of img, showing img as it will be saved.
+		/// form is made on the first call and kept for the next. Returns false on cancel, when
+		/// quality keeps its value.
+		/// </summary>
+		public static bool JPGQuality(System.Windows.Forms.IWin32Window owner, ref PreviewForm1 form, StaticVariables staticVariables, Bitmap img, ref int quality)
+		{
+			SavedImage filter = new SavedImage(staticVariables, "JPG");
+			filter.info = new FilterInfo(EffectType.et_Save, false, false, true,
+				new IntParameter(LanguageItem.DEFINITION, Math.Max(0, Math.Min(100, quality)), 0, 100, LanguageItem.BETTER_DETAIL, "%"));
+			if (form == null)
+				form = new PreviewForm1(staticVariables, null);
+			form.Filter = filter;
+			form.Image = img;
+			bool ok = form.ShowDialog(owner) == System.Windows.Forms.DialogResult.OK;
+			if (ok)
+				quality = filter.info.Int1;
+			return ok;
+		}
+
+		/// <summary>
+		/// Asks for the transparency threshold (0..255) and the dithering (0..10) of a GIF file of
+		/// img, showing img as it will be saved. form is made on the first call and kept for the
+		/// next. Returns false on cancel, when the values are kept.
+		/// </summary>
+		public static bool GIFQuality(System.Windows.Forms.IWin32Window owner, ref PreviewForm2 form, StaticVariables staticVariables, Bitmap img, ref int threshold, ref int dithering)
+		{
+			SavedImage filter = new SavedImage(staticVariables, "GIF");
+			filter.info = new FilterInfo(EffectType.et_Save, false, false, true,
+				new IntParameter(LanguageItem.csThreshold, Math.Max(0, Math.Min(255, threshold)), 0, 255, LanguageItem._threshold_hint),
+				new IntParameter(LanguageItem.csDithering, Math.Max(0, Math.Min(10, dithering)), 0, 10, LanguageItem.csDithering));
+			if (form == null)
+				form = new PreviewForm2(staticVariables, null);
+			form.Filter = filter;
+			form.Image = img;
+			bool ok = form.ShowDialog(owner) == System.Windows.Forms.DialogResult.OK;
+			if (ok)
+			{
+				threshold = filter.info.Int1;
+				dithering = filter.info.Int2;
+			}
+			return ok;
+		}
+
+		/// <summary>
+		/// Shows an image as Save writes it in format: for "JPG" at quality Int1, for "GIF" with
+		/// threshold Int1 and dithering Int2.
+		/// </summary>
+		class SavedImage : Filter
+		{
+			private StaticVariables staticVariables;
+			private string format;
+
+			public SavedImage(StaticVariables staticVariables, string format)
+			{
+				this.staticVariables = staticVariables;
+				this.format = format;
+				effectType = EffectType.et_Save;
+			}
+
+			public override IFilter Clone()
+			{
+				return info.Clone(new SavedImage(staticVariables, format));
+			}
+
+			public override string Name(int language)
+			{
+				return LP.Name(language, effectType) + " " + format;
+			}
+
+			public override Bitmap Apply(Bitmap srcImg)
+			{
+				string path = Path.GetTempFileName();
+				try
+				{
+					if (format == "GIF")
+						MyImage.Save(staticVariables, srcImg, path, format, 0, info.Int1, info.Int2);
+					else
+						MyImage.Save(staticVariables, srcImg, path, format, info.Int1, 0, 0);
+					return MyImage.FromFile(path) ?? MyImage.Clone(srcImg);
+				}
+				finally
+				{
+					File.Delete(path);
+				}
+			}
+		}
+
+		#endregion
 	}
 }

@@ -15,6 +15,114 @@ namespace FotoviewLibrary
 		/// <summary>Width and height of the sample images of an effect browser.</summary>
 		public const int EFFECT_BROWSER_IMG_SIZE = 120;
 
+		/// <summary>The cursor for picking a colour from the screen.</summary>
+		public static System.Windows.Forms.Cursor CURSOR_COLORPICKER
+		{
+			get { return System.Windows.Forms.Cursors.Cross; }
+		}
+
+		/// <summary>The cursor for filling an area.</summary>
+		public static System.Windows.Forms.Cursor CURSOR_PAINTBUCKET
+		{
+			get { return System.Windows.Forms.Cursors.Hand; }
+		}
+
+		/// <summary>The cursor for drawing.</summary>
+		public static System.Windows.Forms.Cursor CURSOR_PENCIL
+		{
+			get { return System.Windows.Forms.Cursors.Cross; }
+		}
+
+		/// <summary>
+		/// The icon of the print preview window: a blank 16 × 16 placeholder.
+		/// </summary>
+		public static Icon ICON_PRINT_PREVIEW
+		{
+			get
+			{
+				// An icon file with one 32-bit 16 × 16 image, all pixels transparent.
+				const int size = 16;
+				int imageBytes = 40 + size * size * 4 + size * 4;
+				using (System.IO.MemoryStream stream = new System.IO.MemoryStream())
+				using (System.IO.BinaryWriter writer = new System.IO.BinaryWriter(stream))
+				{
+					writer.Write((short)0);
+					writer.Write((short)1);
+					writer.Write((short)1);
+					writer.Write((byte)size);
+					writer.Write((byte)size);
+					writer.Write((byte)0);
+					writer.Write((byte)0);
+					writer.Write((short)1);
+					writer.Write((short)32);
+					writer.Write(imageBytes);
+					writer.Write(6 + 16);
+					writer.Write(40);
+					writer.Write(size);
+					writer.Write(size * 2);
+					writer.Write((short)1);
+					writer.Write((short)32);
+					writer.Write(0);
+					writer.Write(size * size * 4 + size * 4);
+					writer.Write(0);
+					writer.Write(0);
+					writer.Write(0);
+					writer.Write(0);
+					writer.Write(new byte[size * size * 4]);
+					writer.Write(new byte[size * 4]);
+					writer.Flush();
+					stream.Position = 0;
+					return new Icon(stream);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Brush mask index as a 256 × 256 grey image, white where an effect shows fully and
+		/// black where the original stays; null after the last mask. 0 is a soft ellipse, then
+		/// an ellipse, a soft rectangle, a diamond, gradients from left, top and the top left
+		/// corner, and a soft horizontal and vertical band.
+		/// </summary>
+		public static Bitmap GetMaskFile(int index)
+		{
+			if (index < 0 || index > 8)
+				return null;
+			const int size = 256;
+			Bitmap mask = new Bitmap(size, size, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+			System.Drawing.Imaging.BitmapData data = mask.LockBits(new Rectangle(0, 0, size, size), System.Drawing.Imaging.ImageLockMode.WriteOnly, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+			unsafe
+			{
+				for (int y = 0; y < size; y++)
+				{
+					byte* p = (byte*)data.Scan0 + y * data.Stride;
+					// u and v run from -1 to 1 across the mask.
+					double v = (y + 0.5) / size * 2 - 1;
+					for (int x = 0; x < size; x++, p += 4)
+					{
+						double u = (x + 0.5) / size * 2 - 1;
+						double w;
+						switch (index)
+						{
+							case 0: w = (1 - System.Math.Sqrt(u * u + v * v)) / 0.5; break;
+							case 1: w = (0.9 - System.Math.Sqrt(u * u + v * v)) * size / 2; break;
+							case 2: w = (0.95 - System.Math.Max(System.Math.Abs(u), System.Math.Abs(v))) / 0.3; break;
+							case 3: w = (0.95 - System.Math.Abs(u) - System.Math.Abs(v)) * size / 2; break;
+							case 4: w = (u + 1) / 2; break;
+							case 5: w = (v + 1) / 2; break;
+							case 6: w = (u + v + 2) / 4; break;
+							case 7: w = (0.5 - System.Math.Abs(v)) / 0.3; break;
+							default: w = (0.5 - System.Math.Abs(u)) / 0.3; break;
+						}
+						byte b = (byte)(255 * System.Math.Max(0, System.Math.Min(1, w)) + 0.5);
+						p[0] = p[1] = p[2] = b;
+						p[3] = 255;
+					}
+				}
+			}
+			mask.UnlockBits(data);
+			return mask;
+		}
+
 		/// <summary>
 		/// The program's name and version, for title bars.
 		/// </summary>

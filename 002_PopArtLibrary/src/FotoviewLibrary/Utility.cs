@@ -20,11 +20,12 @@ namespace FotoviewLibrary
 		#region Numbers
 
 		/// <summary>
-		/// value limited to min..max.
+		/// value limited to min..max; max wins when the range is empty (an index into an empty
+		/// list becomes -1).
 		/// </summary>
 		public static int Clamp(int value, int min, int max)
 		{
-			return value < min ? min : (value > max ? max : value);
+			return Math.Min(max, Math.Max(min, value));
 		}
 
 		/// <summary>
@@ -134,6 +135,17 @@ namespace FotoviewLibrary
 		}
 
 		/// <summary>
+		/// Shows image in picture, sized to the largest rectangle of the image's proportions that
+		/// fits in the client area of panel less margin on every side, and centred there.
+		/// </summary>
+		public static void FitPicture(Panel panel, FotoviewLibrary.Controls.PreviewPicture picture, Bitmap image, int margin)
+		{
+			RectangleF rect = FitPicture(panel.ClientRectangle, image.Width, image.Height, margin);
+			picture.Bounds = new Rectangle((int)Math.Round(rect.X), (int)Math.Round(rect.Y), Math.Max(1, (int)Math.Round(rect.Width)), Math.Max(1, (int)Math.Round(rect.Height)));
+			picture.Image = image;
+		}
+
+		/// <summary>
 		/// The size of one tile of a columns x rows grid of width x height tiles, shrunk in
 		/// proportion when the whole grid would hold more than 19,200,000 pixels.
 		/// </summary>
@@ -202,6 +214,86 @@ namespace FotoviewLibrary
 			}
 		}
 
+		/// <summary>
+		/// A new background of width x height: the colour (Color, Kleur2 and what has no picture
+		/// of its own), transparent, srcImg stretched over it (CurrentImage), the texture brush
+		/// (Image, TextureBrush; the colour without a brush), mcGradient over the colour
+		/// (Gradient, Pattern), a blue or white gradient, mcGradient with a grid of light dots
+		/// (DottedGradient), or a desert sky over sand (DaliStyle).
+		/// </summary>
+		public static Bitmap GetBackGroundImage(Bitmap srcImg, int width, int height, BackgroundType backgroundType, Color color, MCGradient mcGradient, TextureBrush textureBrush)
+		{
+			Bitmap img = MyImage.NewImage(srcImg, width, height);
+			RectangleF rect = new RectangleF(0, 0, width, height);
+			using (Graphics g = Graphics.FromImage(img))
+			{
+				switch (backgroundType)
+				{
+					case BackgroundType.Transparent:
+						break;
+					case BackgroundType.CurrentImage:
+						g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBilinear;
+						g.DrawImage(srcImg, new Rectangle(0, 0, width, height), 0, 0, srcImg.Width, srcImg.Height, GraphicsUnit.Pixel);
+						break;
+					case BackgroundType.Image:
+					case BackgroundType.TextureBrush:
+						if (textureBrush != null)
+							g.FillRectangle(textureBrush, rect);
+						else
+							g.Clear(color);
+						break;
+					case BackgroundType.Gradient:
+					case BackgroundType.Pattern:
+					case BackgroundType.DottedGradient:
+						g.Clear(color);
+						if (mcGradient != null)
+							mcGradient.Draw(g, rect);
+						if (backgroundType == BackgroundType.DottedGradient)
+						{
+							float size = Math.Max(2, Math.Min(width, height) / 60f);
+							using (SolidBrush dot = new SolidBrush(Color.FromArgb(90, 255, 255, 255)))
+							{
+								g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+								for (float y = size / 2; y < height; y += 2 * size)
+									for (float x = size / 2; x < width; x += 2 * size)
+										g.FillEllipse(dot, x, y, size, size);
+							}
+						}
+						break;
+					case BackgroundType.BlueGradient:
+					case BackgroundType.WhiteGradient:
+						MCGradient gradient = new MCGradient();
+						if (backgroundType == BackgroundType.BlueGradient)
+						{
+							gradient.BlueGradient();
+						}
+						else
+						{
+							gradient.Angle = 90;
+							gradient.SetColor(0, Color.White);
+							gradient.SetColor(1, Color.FromArgb(200, 200, 208));
+						}
+						gradient.Draw(g, rect);
+						gradient.Dispose();
+						break;
+					case BackgroundType.DaliStyle:
+						// A deep blue sky paling to the horizon at two thirds, above ochre sand.
+						float horizon = height * 2 / 3f;
+						using (System.Drawing.Drawing2D.LinearGradientBrush sky = new System.Drawing.Drawing2D.LinearGradientBrush(
+							new RectangleF(0, 0, width, horizon + 1), Color.FromArgb(20, 40, 110), Color.FromArgb(250, 225, 170), 90f))
+							g.FillRectangle(sky, 0, 0, width, horizon + 1);
+						using (System.Drawing.Drawing2D.LinearGradientBrush sand = new System.Drawing.Drawing2D.LinearGradientBrush(
+							new RectangleF(0, horizon, width, height - horizon + 1), Color.FromArgb(210, 160, 90), Color.FromArgb(110, 65, 30), 90f))
+							g.FillRectangle(sand, 0, horizon, width, height - horizon);
+						break;
+					default:
+						g.Clear(color);
+						break;
+				}
+			}
+			return img;
+		}
+
 		#endregion
 
 		#region Texts
@@ -219,6 +311,33 @@ namespace FotoviewLibrary
 		#endregion
 
 		#region Controls and windows
+
+		/// <summary>
+		/// The main window's "order" button. The program knows no order page, so it tells, in
+		/// the language stored in the settings, that the function needs the full version.
+		/// </summary>
+		public static void Order()
+		{
+			Settings settings = new Settings();
+			int language = settings.GetInt32("Language", (int)global::Language.English);
+			MessageBox.Show(LP.Text(language, LanguageItem.li_FullVersionOnly),
+				settings.NAME_VERSION + " - " + LP.Name(language, EffectType.et_Order),
+				MessageBoxButtons.OK, MessageBoxIcon.Information);
+		}
+
+		/// <summary>
+		/// Lets the user choose the colour of button in colorPickerForm, starting from its
+		/// background colour. The chosen colour becomes the button's background, so its
+		/// BackColorChanged handler passes it on. Nothing happens while updating.
+		/// </summary>
+		public static void SetColor(bool updating, AdobeColorPicker.ColorPickerForm colorPickerForm, Button button, StaticVariables staticVariables)
+		{
+			if (updating)
+				return;
+			colorPickerForm.Init(staticVariables, button.BackColor);
+			if (colorPickerForm.ShowDialog() == DialogResult.OK)
+				button.BackColor = colorPickerForm.PrimaryColor;
+		}
 
 		/// <summary>
 		/// Calls handler, if any is attached, with sender and no event data.

@@ -1,0 +1,265 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+using FotoviewLibrary;
+using PopArtLibrary;
+
+namespace PopArtBooth
+{
+	/// <summary>
+	/// Dialog of the flag effects: picks the country whose flag is drawn over the picture.
+	/// </summary>
+	public class FlagsForm : Form
+	{
+		int                      language = -1;
+		Flags                    filter;
+		bool                     updating;
+
+		private System.Windows.Forms.Panel panel1;
+		private System.Windows.Forms.Panel panel2;
+		private System.Windows.Forms.GroupBox groupBox1;
+		private System.Windows.Forms.Button cancelButton;
+		private System.Windows.Forms.Button okButton;
+		private System.Windows.Forms.ComboBox cmbCountry;
+		private FotoviewLibrary.Preview preview;
+		/// <summary>
+		/// Required designer variable.
+		/// </summary>
+		private System.ComponentModel.Container components = null;
+
+		public FlagsForm()
+		{
+			InitializeComponent();
+
+			new SortTabIndex().Sort(this);
+
+			Utility.GetIcon(FormMain.staticVariables, this, EffectType.FlagWhite2Black);
+			Utility.SetWindowSize(this, 700, 600);
+		}
+
+		/// <summary>
+		/// Clean up any resources being used.
+		/// </summary>
+		protected override void Dispose( bool disposing )
+		{
+			if( disposing )
+			{
+				if(components != null)
+				{
+					components.Dispose();
+				}
+			}
+			base.Dispose( disposing );
+		}
+
+		#region Windows Form Designer generated code
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{
+			this.panel1 = new System.Windows.Forms.Panel();
+			this.cancelButton = new System.Windows.Forms.Button();
+			this.okButton = new System.Windows.Forms.Button();
+			this.groupBox1 = new System.Windows.Forms.GroupBox();
+			this.cmbCountry = new System.Windows.Forms.ComboBox();
+			this.panel2 = new System.Windows.Forms.Panel();
+			this.preview = new FotoviewLibrary.Preview();
+			this.panel1.SuspendLayout();
+			this.groupBox1.SuspendLayout();
+			this.panel2.SuspendLayout();
+			this.SuspendLayout();
+			// 
+			// panel1
+			// 
+			this.panel1.Controls.Add(this.cancelButton);
+			this.panel1.Controls.Add(this.okButton);
+			this.panel1.Controls.Add(this.groupBox1);
+			this.panel1.Location = new System.Drawing.Point(0, 0);
+			this.panel1.Name = "panel1";
+			this.panel1.Size = new System.Drawing.Size(436, 84);
+			this.panel1.TabIndex = 1;
+			// 
+			// cancelButton
+			// 
+			this.cancelButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+			this.cancelButton.Location = new System.Drawing.Point(220, 56);
+			this.cancelButton.Name = "cancelButton";
+			this.cancelButton.Size = new System.Drawing.Size(80, 23);
+			this.cancelButton.TabIndex = 3;
+			this.cancelButton.Text = "Cancel";
+			// 
+			// okButton
+			// 
+			this.okButton.DialogResult = System.Windows.Forms.DialogResult.OK;
+			this.okButton.Location = new System.Drawing.Point(136, 56);
+			this.okButton.Name = "okButton";
+			this.okButton.Size = new System.Drawing.Size(80, 23);
+			this.okButton.TabIndex = 2;
+			this.okButton.Text = "OK";
+			// 
+			// groupBox1
+			// 
+			this.groupBox1.Controls.Add(this.cmbCountry);
+			this.groupBox1.Location = new System.Drawing.Point(8, 4);
+			this.groupBox1.Name = "groupBox1";
+			this.groupBox1.Size = new System.Drawing.Size(420, 44);
+			this.groupBox1.TabIndex = 1;
+			this.groupBox1.TabStop = false;
+			// 
+			// cmbCountry
+			// 
+			this.cmbCountry.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+			this.cmbCountry.Location = new System.Drawing.Point(12, 14);
+			this.cmbCountry.MaxDropDownItems = 20;
+			this.cmbCountry.Name = "cmbCountry";
+			this.cmbCountry.Size = new System.Drawing.Size(396, 21);
+			this.cmbCountry.TabIndex = 1;
+			this.cmbCountry.SelectedIndexChanged += new System.EventHandler(this.cmbCountry_SelectedIndexChanged);
+			// 
+			// panel2
+			// 
+			this.panel2.Controls.Add(this.panel1);
+			this.panel2.Dock = System.Windows.Forms.DockStyle.Bottom;
+			this.panel2.Location = new System.Drawing.Point(0, 480);
+			this.panel2.Name = "panel2";
+			this.panel2.Size = new System.Drawing.Size(692, 86);
+			this.panel2.TabIndex = 1;
+			// 
+			// preview
+			// 
+			this.preview.Cursor = System.Windows.Forms.Cursors.Default;
+			this.preview.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.preview.Filter = null;
+			this.preview.Image = null;
+			this.preview.Location = new System.Drawing.Point(0, 0);
+			this.preview.Name = "preview";
+			this.preview.Size = new System.Drawing.Size(692, 480);
+			this.preview.TabIndex = 0;
+			this.preview.RefreshForm += new System.EventHandler(this.preview_RefreshForm);
+			this.preview.Help += new System.EventHandler(this.preview_Help);
+			this.preview.RandomValues += new System.EventHandler(this.preview_RandomValues);
+			this.preview.RefreshControls += new System.EventHandler(this.preview_RefreshControls);
+			// 
+			// FlagsForm
+			// 
+			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
+			this.ClientSize = new System.Drawing.Size(692, 566);
+			this.Controls.Add(this.preview);
+			this.Controls.Add(this.panel2);
+			this.Name = "FlagsForm";
+			this.ShowInTaskbar = false;
+			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
+			this.Text = "Flags";
+			this.Load += new System.EventHandler(this.FlagsForm_Load);
+			this.Resize += new System.EventHandler(this.FlagsForm_Resize);
+			this.panel1.ResumeLayout(false);
+			this.groupBox1.ResumeLayout(false);
+			this.panel2.ResumeLayout(false);
+			this.ResumeLayout(false);
+		}
+		#endregion
+
+		public void Init()
+		{
+			language = FormMain.staticVariables.language;
+
+			cancelButton.Text = LP.Text(language, LanguageItem.Cancel);
+			preview.Init(FormMain.staticVariables);
+		}
+
+		public Bitmap Image
+		{
+			set { preview.Image = value; }
+		}
+
+		public IFilter Filter
+		{
+			get { return filter; }
+			set
+			{
+				updating = true;
+				try
+				{
+					// This throws InvalidCastException unless the value is a Flags filter.
+					filter = (Flags)value;
+					Text = filter.Name(language);
+
+					// The list order is the order of filter.Countries, so the item index is the
+					// filter's Index.
+					cmbCountry.Items.Clear();
+					for (int i = 0; i < filter.Count; i++)
+					{
+						cmbCountry.Items.Add(filter.Countries[i].Name);
+					}
+					cmbCountry.SelectedIndex = filter.Index;
+
+					preview.Filter = filter;
+					preview.RefreshFilter();
+				}
+				catch (Exception ex)
+				{
+					MyMsgBox.ErrorBoxDev(this, ex);
+				}
+				updating = false;
+			}
+		}
+
+		private void ResizeForm()
+		{
+			if (WindowState == FormWindowState.Minimized)
+				return;
+			// Centres the controls below the preview.
+			panel1.Left = (panel2.Width - panel1.Width) / 2;
+		}
+
+		private void FlagsForm_Load(object sender, System.EventArgs e)
+		{
+			ResizeForm();
+		}
+
+		private void FlagsForm_Resize(object sender, System.EventArgs e)
+		{
+			ResizeForm();
+		}
+
+		private void preview_RefreshForm(object sender, System.EventArgs e)
+		{
+			this.Refresh();
+		}
+
+		private void preview_Help(object sender, System.EventArgs e)
+		{
+			FormMain.ShowHelp(filter.GetEffectType());
+		}
+
+		private void cmbCountry_SelectedIndexChanged(object sender, System.EventArgs e)
+		{
+			if (updating)
+				return;
+			try
+			{
+				filter.Index = cmbCountry.SelectedIndex;
+				preview.RefreshFilter();
+			}
+			catch (Exception ex)
+			{
+				MyMsgBox.ErrorBoxDev(this, ex);
+			}
+		}
+
+		private void preview_RandomValues(object sender, System.EventArgs e)
+		{
+			// Any country of the list; the handler of the list changes the filter.
+			cmbCountry.SelectedIndex = new Random().Next(cmbCountry.Items.Count);
+		}
+
+		private void preview_RefreshControls(object sender, System.EventArgs e)
+		{
+			// Re-running the setter re-reads the list from the filter.
+			this.Filter = Filter;
+		}
+	}
+}

@@ -1,0 +1,11 @@
+namespace FotoviewLibrary
+{
+	/// <summary>
+	/// Indexes of the colours of a FrameBrush, for FrameBrush.ColorX.
+	/// </summary>
+	public static class BrushColor
+	{
+		/// <summary>The colour that fills the frame in BrushMode.COLOR.</summary>
+		public const int COLOR = 0;
+	}
+}

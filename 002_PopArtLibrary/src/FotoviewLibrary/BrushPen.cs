@@ -1,0 +1,163 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Globalization;
+
+namespace FotoviewLibrary
+{
+	/// <summary>
+	/// A pen for outlines whose dashes can leave their gaps in a second colour: with UseGapColor
+	/// every line is first drawn solid in GapColor and then with the pen on top.
+	/// </summary>
+	public class BrushPen
+	{
+		public Pen pen;
+		private Color gapColor;
+		private bool useGapColor;
+
+		public BrushPen(Color color, Color gapColor, float width, bool useGapColor)
+		{
+			pen = new Pen(color, width);
+			this.gapColor = gapColor;
+			this.useGapColor = useGapColor;
+		}
+
+		public BrushPen Clone()
+		{
+			BrushPen brushPen = new BrushPen(Color, gapColor, Width, useGapColor);
+			brushPen.pen.Dispose();
+			brushPen.pen = (Pen)pen.Clone();
+			return brushPen;
+		}
+
+		public void Dispose()
+		{
+			if (pen != null)
+			{
+				pen.Dispose();
+				pen = null;
+			}
+		}
+
+		#region Properties
+
+		public Color Color
+		{
+			get { return pen.Color; }
+			set { pen.Color = value; }
+		}
+
+		public Color GapColor
+		{
+			get { return gapColor; }
+			set { gapColor = value; }
+		}
+
+		public bool UseGapColor
+		{
+			get { return useGapColor; }
+			set { useGapColor = value; }
+		}
+
+		public float Width
+		{
+			get { return pen.Width; }
+			set { pen.Width = value; }
+		}
+
+		#endregion
+
+		#region Save and open
+
+		/// <summary>
+		/// With save true, returns the pen's settings as text (colour, gap colour, width, use of
+		/// the gap colour, dash style, line join, caps and dash cap, joined by ';'); with save
+		/// false, reads such a text and returns "".
+		/// </summary>
+		public string BrushPenIO(bool save, string text)
+		{
+			if (save)
+			{
+				return string.Join(";", new string[] {
+					pen.Color.ToArgb().ToString(CultureInfo.InvariantCulture),
+					gapColor.ToArgb().ToString(CultureInfo.InvariantCulture),
+					pen.Width.ToString(CultureInfo.InvariantCulture),
+					useGapColor.ToString(),
+					((int)pen.DashStyle).ToString(),
+					((int)pen.LineJoin).ToString(),
+					((int)pen.StartCap).ToString(),
+					((int)pen.EndCap).ToString(),
+					((int)pen.DashCap).ToString() });
+			}
+
+			string[] s = text.Split(';');
+			int i = 0;
+			pen.Color = Color.FromArgb(int.Parse(s[i++], CultureInfo.InvariantCulture));
+			gapColor = Color.FromArgb(int.Parse(s[i++], CultureInfo.InvariantCulture));
+			pen.Width = float.Parse(s[i++], CultureInfo.InvariantCulture);
+			useGapColor = bool.Parse(s[i++]);
+			pen.DashStyle = (DashStyle)int.Parse(s[i++]);
+			pen.LineJoin = (LineJoin)int.Parse(s[i++]);
+			pen.StartCap = (LineCap)int.Parse(s[i++]);
+			pen.EndCap = (LineCap)int.Parse(s[i++]);
+			pen.DashCap = (DashCap)int.Parse(s[i++]);
+			return "";
+		}
+
+		#endregion
+
+		#region Drawing
+
+		public void DrawLines(Graphics g, Point[] points)
+		{
+			Draw(g, p => g.DrawLines(p, points));
+		}
+
+		public void DrawPolygon(Graphics g, PointF[] points)
+		{
+			Draw(g, p => g.DrawPolygon(p, points));
+		}
+
+		public void DrawClosedCurve(Graphics g, PointF[] points)
+		{
+			Draw(g, p => g.DrawClosedCurve(p, points));
+		}
+
+		public void DrawPath(Graphics g, GraphicsPath path)
+		{
+			Draw(g, p => g.DrawPath(p, path));
+		}
+
+		public void DrawEllipse(Graphics g, float x, float y, float width, float height)
+		{
+			Draw(g, p => g.DrawEllipse(p, x, y, width, height));
+		}
+
+		public void DrawPie(Graphics g, float x, float y, float width, float height, float startAngle, float sweepAngle)
+		{
+			Draw(g, p => g.DrawPie(p, x, y, width, height, startAngle, sweepAngle));
+		}
+
+		/// <summary>
+		/// Draws with a solid copy of the pen in the gap colour first when the pen has gaps and
+		/// the gap colour is used, then with the pen. A pen of width 0 draws nothing.
+		/// </summary>
+		private void Draw(Graphics g, Action<Pen> draw)
+		{
+			if (pen.Width <= 0)
+				return;
+			if (useGapColor && pen.DashStyle != DashStyle.Solid)
+			{
+				using (Pen gapPen = (Pen)pen.Clone())
+				{
+					gapPen.DashStyle = DashStyle.Solid;
+					gapPen.Color = gapColor;
+					draw(gapPen);
+				}
+			}
+			draw(pen);
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,260 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using AdobeColorPicker;
+using ColorSpace;
+
+namespace FotoviewLibrary.Controls
+{
+	/// <summary>
+	/// A small button showing a gradient. A click opens its menu: the colours in use (up to five)
+	/// through the colour dialog, the angle, linear or circular, random values and help.
+	/// MCGradientChanged comes after each change made there.
+	/// </summary>
+	public class MCGradientControl : UserControl
+	{
+		private static readonly LanguageItem[] colorItems = { LanguageItem.FirstColor, LanguageItem.SecondColor, LanguageItem.ThirdColor, LanguageItem.FourthColor, LanguageItem.FifthColor };
+
+		private ContextMenuStrip menu;
+		private ToolTip toolTip;
+		private MCGradient gradient = new MCGradient();
+		private StaticVariables staticVariables;
+		private HelpDelegate helpDelegate;
+		private ColorPickerForm colorPickerForm;
+		private int language = (int)global::Language.English;
+
+		public event EventHandler MCGradientChanged;
+
+		public MCGradientControl()
+		{
+			SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw | ControlStyles.UserPaint | ControlStyles.Selectable, true);
+			menu = new ContextMenuStrip();
+			toolTip = new ToolTip();
+			Size = new Size(22, 22);
+			Cursor = Cursors.Hand;
+			TabStop = true;
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				menu.Dispose();
+				toolTip.Dispose();
+				gradient.Dispose();
+				if (colorPickerForm != null)
+					colorPickerForm.Dispose();
+			}
+			base.Dispose(disposing);
+		}
+
+		/// <summary>
+		/// Takes the program's settings and language, and the help of the gradient.
+		/// </summary>
+		public void Init(StaticVariables staticVariables, HelpDelegate helpDelegate)
+		{
+			this.staticVariables = staticVariables;
+			this.helpDelegate = helpDelegate;
+			language = staticVariables.language;
+			toolTip.SetToolTip(this, LP.Name(language, EffectType.MCGradient));
+		}
+
+		/// <summary>
+		/// A copy of the gradient.
+		/// </summary>
+		public MCGradient GetGradient()
+		{
+			return new MCGradient(gradient);
+		}
+
+		/// <summary>
+		/// Shows a copy of mcGradient; null shows the default gradient.
+		/// </summary>
+		public void SetGradient(MCGradient mcGradient)
+		{
+			gradient.Dispose();
+			gradient = mcGradient != null ? new MCGradient(mcGradient) : new MCGradient();
+			Invalidate();
+		}
+
+		/// <summary>
+		/// Random colours, number of colours (2 to 5), type and angle, drawn from rand.
+		/// </summary>
+		public void RandomValues(Random rand)
+		{
+			gradient.Count = 2 + rand.Next(4);
+			gradient.GradientType = rand.Next(3) == 0 ? (GradientType)(1 + rand.Next(2)) : GradientType.Linear;
+			gradient.Angle = 45 * rand.Next(8);
+			for (int i = 0; i < gradient.Count; i++)
+				gradient.SetColor(i, PMS.RandomColor(rand));
+			Invalidate();
+		}
+
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			Rectangle rect = new Rectangle(2, 2, Width - 4, Height - 4);
+			e.Graphics.Clear(BackColor);
+			if (rect.Width > 0 && rect.Height > 0)
+				gradient.Draw(e.Graphics, rect);
+			e.Graphics.DrawRectangle(Focused ? SystemPens.Highlight : SystemPens.ControlDark, 0, 0, Width - 1, Height - 1);
+		}
+
+		protected override void OnGotFocus(EventArgs e)
+		{
+			base.OnGotFocus(e);
+			Invalidate();
+		}
+
+		protected override void OnLostFocus(EventArgs e)
+		{
+			base.OnLostFocus(e);
+			Invalidate();
+		}
+
+		protected override void OnMouseDown(MouseEventArgs e)
+		{
+			base.OnMouseDown(e);
+			Focus();
+			try
+			{
+				ShowMenu();
+			}
+			catch (Exception ex)
+			{
+				MyMsgBox.ErrorBoxDev(FindForm(), ex);
+			}
+		}
+
+		protected override void OnKeyDown(KeyEventArgs e)
+		{
+			base.OnKeyDown(e);
+			if (e.KeyCode != Keys.Space && e.KeyCode != Keys.Enter)
+				return;
+			try
+			{
+				ShowMenu();
+			}
+			catch (Exception ex)
+			{
+				MyMsgBox.ErrorBoxDev(FindForm(), ex);
+			}
+		}
+
+		#region Menu
+
+		private void ShowMenu()
+		{
+			foreach (ToolStripItem old in menu.Items)
+			{
+				if (old.Image != null)
+					old.Image.Dispose();
+			}
+			menu.Items.Clear();
+			for (int i = 0; i < Math.Min(gradient.Count, colorItems.Length); i++)
+			{
+				int index = i;
+				ToolStripMenuItem item = new ToolStripMenuItem(LP.Text(language, colorItems[i]) + "...");
+				item.Image = Swatch(GetColor(index));
+				item.Click += delegate { EditColor(index); };
+				menu.Items.Add(item);
+			}
+			menu.Items.Add(new ToolStripSeparator());
+
+			ToolStripMenuItem angles = new ToolStripMenuItem(LP.Text(language, LanguageItem.Angle));
+			for (int angle = 0; angle < 360; angle += 45)
+			{
+				int value = angle;
+				ToolStripMenuItem item = new ToolStripMenuItem(angle + "°");
+				item.Checked = gradient.GradientType == GradientType.Linear && gradient.Angle == angle;
+				item.Click += delegate { Change(delegate { gradient.GradientType = GradientType.Linear; gradient.Angle = value; }); };
+				angles.DropDownItems.Add(item);
+			}
+			menu.Items.Add(angles);
+
+			ToolStripMenuItem circular = new ToolStripMenuItem(LP.Text(language, LanguageItem.CircularEffect));
+			circular.Checked = gradient.GradientType != GradientType.Linear;
+			circular.Click += delegate { Change(delegate { gradient.GradientType = gradient.GradientType == GradientType.CircularInside ? GradientType.CircularOutside : GradientType.CircularInside; }); };
+			menu.Items.Add(circular);
+
+			ToolStripMenuItem random = new ToolStripMenuItem(LP.Text(language, LanguageItem.Random));
+			random.Click += delegate { Change(delegate { gradient.RandomValues(); }); };
+			menu.Items.Add(random);
+
+			if (helpDelegate != null)
+			{
+				menu.Items.Add(new ToolStripSeparator());
+				ToolStripMenuItem help = new ToolStripMenuItem(LP.Text(language, LanguageItem.Help));
+				help.Click += delegate
+				{
+					try
+					{
+						helpDelegate(EffectType.MCGradient);
+					}
+					catch (Exception ex)
+					{
+						MyMsgBox.ErrorBoxDev(FindForm(), ex);
+					}
+				};
+				menu.Items.Add(help);
+			}
+			menu.Show(this, new Point(0, Height));
+		}
+
+		/// <summary>
+		/// Makes a change to the gradient, shows it and tells the dialog.
+		/// </summary>
+		private void Change(MethodInvoker change)
+		{
+			try
+			{
+				change();
+				Invalidate();
+				Utility.RaiseEvent(this, MCGradientChanged);
+			}
+			catch (Exception ex)
+			{
+				MyMsgBox.ErrorBoxDev(FindForm(), ex);
+			}
+		}
+
+		private void EditColor(int index)
+		{
+			try
+			{
+				Color color = GetColor(index);
+				if (colorPickerForm == null)
+					colorPickerForm = new ColorPickerForm(color, staticVariables);
+				colorPickerForm.Init(staticVariables, color);
+				if (colorPickerForm.ShowDialog(FindForm()) == DialogResult.OK)
+					Change(delegate { gradient.SetColor(index, colorPickerForm.PrimaryColor); });
+			}
+			catch (Exception ex)
+			{
+				MyMsgBox.ErrorBoxDev(FindForm(), ex);
+			}
+		}
+
+		/// <summary>
+		/// Colour index of the gradient, read from its saved text, which starts with the colours
+		/// as "R,G,B" separated by '$'.
+		/// </summary>
+		private Color GetColor(int index)
+		{
+			string[] rgb = gradient.Save().Split('$')[index].Split(',');
+			return Color.FromArgb(int.Parse(rgb[0]), int.Parse(rgb[1]), int.Parse(rgb[2]));
+		}
+
+		private static Bitmap Swatch(Color color)
+		{
+			Bitmap swatch = new Bitmap(16, 16);
+			using (Graphics g = Graphics.FromImage(swatch))
+			{
+				g.Clear(color);
+				g.DrawRectangle(Pens.Gray, 0, 0, 15, 15);
+			}
+			return swatch;
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,261 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace FotoviewLibrary
+{
+	/// <summary>
+	/// This dialog previews one filter and edits its one integer parameter with a slider, such as
+	/// the quality of a JPEG file (MyImage.JPGQuality).
+	/// </summary>
+	public class PreviewForm1 : System.Windows.Forms.Form
+	{
+		private StaticVariables staticVariables;
+		private HelpDelegate helpDelegate;
+		private IFilter filter;
+		private FilterInfo info;
+		private bool updating;
+		private System.Windows.Forms.Panel panel1;
+		private System.Windows.Forms.Panel panel2;
+		private System.Windows.Forms.GroupBox groupBox1;
+		private System.Windows.Forms.Button cancelButton;
+		private System.Windows.Forms.Button okButton;
+		private Preview preview;
+		private MyTrackbar trackBar1;
+		private System.ComponentModel.Container components = null;
+
+		#region Create, init and close
+		/// <summary>
+		/// helpDelegate shows the help of the filter's effect; without one the help does nothing.
+		/// </summary>
+		public PreviewForm1(StaticVariables staticVariables, HelpDelegate helpDelegate)
+		{
+			this.staticVariables = staticVariables;
+			this.helpDelegate = helpDelegate;
+
+			InitializeComponent();
+
+			new SortTabIndex().Sort(this);
+			Utility.SetWindowSize(this, 700, 600);
+		}
+
+		// Clean up any resources being used.
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				if (components != null)
+				{
+					components.Dispose();
+				}
+			}
+			base.Dispose(disposing);
+		}
+
+		#region Windows Form Designer generated code
+
+		private void InitializeComponent()
+		{
+			this.panel1 = new System.Windows.Forms.Panel();
+			this.cancelButton = new System.Windows.Forms.Button();
+			this.okButton = new System.Windows.Forms.Button();
+			this.groupBox1 = new System.Windows.Forms.GroupBox();
+			this.trackBar1 = new FotoviewLibrary.MyTrackbar();
+			this.panel2 = new System.Windows.Forms.Panel();
+			this.preview = new FotoviewLibrary.Preview();
+			this.panel1.SuspendLayout();
+			this.groupBox1.SuspendLayout();
+			this.panel2.SuspendLayout();
+			this.SuspendLayout();
+			// 
+			// panel1
+			// 
+			this.panel1.Controls.Add(this.cancelButton);
+			this.panel1.Controls.Add(this.okButton);
+			this.panel1.Controls.Add(this.groupBox1);
+			this.panel1.Location = new System.Drawing.Point(0, 0);
+			this.panel1.Name = "panel1";
+			this.panel1.Size = new System.Drawing.Size(584, 92);
+			this.panel1.TabIndex = 1;
+			// 
+			// cancelButton
+			// 
+			this.cancelButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+			this.cancelButton.Location = new System.Drawing.Point(296, 60);
+			this.cancelButton.Name = "cancelButton";
+			this.cancelButton.Size = new System.Drawing.Size(80, 23);
+			this.cancelButton.TabIndex = 8;
+			this.cancelButton.Text = "Cancel";
+			// 
+			// okButton
+			// 
+			this.okButton.DialogResult = System.Windows.Forms.DialogResult.OK;
+			this.okButton.Location = new System.Drawing.Point(212, 60);
+			this.okButton.Name = "okButton";
+			this.okButton.Size = new System.Drawing.Size(80, 23);
+			this.okButton.TabIndex = 7;
+			this.okButton.Text = "OK";
+			// 
+			// groupBox1
+			// 
+			this.groupBox1.Controls.Add(this.trackBar1);
+			this.groupBox1.Location = new System.Drawing.Point(8, 4);
+			this.groupBox1.Name = "groupBox1";
+			this.groupBox1.Size = new System.Drawing.Size(568, 48);
+			this.groupBox1.TabIndex = 17;
+			this.groupBox1.TabStop = false;
+			// 
+			// trackBar1
+			// 
+			this.trackBar1.GradientColor1 = System.Drawing.Color.Black;
+			this.trackBar1.GradientColor2 = System.Drawing.Color.White;
+			this.trackBar1.Location = new System.Drawing.Point(8, 16);
+			this.trackBar1.Name = "trackBar1";
+			this.trackBar1.Size = new System.Drawing.Size(552, 24);
+			this.trackBar1.TabIndex = 1;
+			this.trackBar1.ValueChanged += new System.EventHandler(this.trackBar1_ValueChanged);
+			this.trackBar1.SliderMouseUp += new System.EventHandler(this.trackBar1_SliderMouseUp);
+			// 
+			// panel2
+			// 
+			this.panel2.Controls.Add(this.panel1);
+			this.panel2.Dock = System.Windows.Forms.DockStyle.Bottom;
+			this.panel2.Location = new System.Drawing.Point(0, 474);
+			this.panel2.Name = "panel2";
+			this.panel2.Size = new System.Drawing.Size(692, 92);
+			this.panel2.TabIndex = 8;
+			// 
+			// preview
+			// 
+			this.preview.Cursor = System.Windows.Forms.Cursors.Default;
+			this.preview.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.preview.Filter = null;
+			this.preview.Image = null;
+			this.preview.Location = new System.Drawing.Point(0, 0);
+			this.preview.Name = "preview";
+			this.preview.Size = new System.Drawing.Size(692, 474);
+			this.preview.TabIndex = 2;
+			this.preview.RefreshForm += new System.EventHandler(this.preview_RefreshForm);
+			this.preview.Help += new System.EventHandler(this.preview_Help);
+			this.preview.RefreshControls += new System.EventHandler(this.preview_RefreshControls);
+			// 
+			// PreviewForm1
+			// 
+			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
+			this.ClientSize = new System.Drawing.Size(692, 566);
+			this.Controls.Add(this.preview);
+			this.Controls.Add(this.panel2);
+			this.Name = "PreviewForm1";
+			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
+			this.Text = "PreviewForm1";
+			this.Load += new System.EventHandler(this.PreviewForm1_Load);
+			this.Resize += new System.EventHandler(this.PreviewForm1_Resize);
+			this.panel1.ResumeLayout(false);
+			this.groupBox1.ResumeLayout(false);
+			this.panel2.ResumeLayout(false);
+			this.ResumeLayout(false);
+
+		}
+		#endregion
+		#endregion
+
+		#region Properties
+		public Bitmap Image
+		{
+			set
+			{
+				preview.Image = value;
+			}
+		}
+
+		public IFilter Filter
+		{
+			// This returns the preview's filter, which the setter makes the same object as the
+			// field.
+			get { return preview.Filter; }
+			set
+			{
+				filter = value;
+				info = filter.GetFilterInfo();
+
+				// While true, the Init call below still raises the slider's change event; the
+				// handler passes the flag on so that loading the value is not an edit.
+				updating = true;
+
+				int language = staticVariables.language;
+
+				Utility.GetIcon(staticVariables, this, filter);
+
+				preview.Filter = filter;
+				preview.UndoRedoVisible = true;
+				preview.Init(staticVariables);
+
+				cancelButton.Text = LP.Text(language, LanguageItem.cancel);
+
+				this.Text = filter.Name(language);
+
+				info.InitIntParameter(1, language, trackBar1);
+
+				updating = false;
+			}
+		}
+		#endregion
+
+		#region Private methods
+		private void PreviewForm1_Resize(object sender, System.EventArgs e)
+		{
+			ResizeForm();
+		}
+
+		private void ResizeForm()
+		{
+			// This skips layout while minimized.
+			if (this.WindowState == FormWindowState.Minimized)
+				return;
+
+			panel2.Height = panel1.Height;
+			panel1.Location = new Point((panel2.Width - panel1.Width) / 2, 0);
+		}
+
+		private void PreviewForm1_Load(object sender, System.EventArgs e)
+		{
+			ResizeForm();
+		}
+
+		private void preview_RefreshForm(object sender, System.EventArgs e)
+		{
+			this.Refresh();
+		}
+
+		private void trackBar1_ValueChanged(object sender, System.EventArgs e)
+		{
+			info.SetIntParameter(this, preview, updating, 1, trackBar1.Value, true);
+		}
+
+		private void trackBar1_SliderMouseUp(object sender, System.EventArgs e)
+		{
+			info.SetIntParameter(this, preview, updating, 1, trackBar1.Value, false);
+		}
+
+		private void preview_Help(object sender, System.EventArgs e)
+		{
+			try
+			{
+				if (helpDelegate != null)
+					helpDelegate(filter.GetEffectType());
+			}
+			catch (Exception ex)
+			{
+				MyMsgBox.ErrorBoxDev(this, ex);
+			}
+		}
+
+		private void preview_RefreshControls(object sender, EventArgs e)
+		{
+			// Reassigning the same filter reruns the setter, which reloads the slider from the
+			// filter's current value.
+			this.Filter = this.Filter;
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,83 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+
+namespace FotoviewLibrary
+{
+	/// <summary>
+	/// Stamps the photos of a trial copy: the program name and "trial" in large half-transparent
+	/// letters, slanted across the middle of the picture.
+	/// </summary>
+	public static class Watermarker
+	{
+		/// <summary>The stamped text.</summary>
+		public const string TEXT = "PopArtBooth trial";
+
+		/// <summary>
+		/// Stamps img in place.
+		/// </summary>
+		public static void Draw(Bitmap img)
+		{
+			using (Graphics graphics = Graphics.FromImage(img))
+			{
+				Draw(graphics, img.Width, img.Height);
+			}
+		}
+
+		/// <summary>
+		/// Stamps the area of width x height units from the origin of graphics, such as a photo
+		/// on a print page.
+		/// </summary>
+		public static void Draw(Graphics graphics, int width, int height)
+		{
+			if (width < 1 || height < 1)
+			{
+				return;
+			}
+			GraphicsState state = graphics.Save();
+			try
+			{
+				graphics.SmoothingMode = SmoothingMode.AntiAlias;
+
+				// The text is slanted along the diagonal and sized to fill 80% of it.
+				double diagonal = Math.Sqrt((double)width * width + (double)height * height);
+				float angle = (float)(-Math.Atan2(height, width) * 180 / Math.PI);
+
+				using (GraphicsPath path = new GraphicsPath())
+				using (FontFamily family = new FontFamily(Fonts.ArialFontFamilyName))
+				using (StringFormat format = Fonts.GetStringFormat(StringAlignment.Center, StringAlignment.Center))
+				{
+					path.AddString(TEXT, family, (int)FontStyle.Bold, 100f, new PointF(0, 0), format);
+					RectangleF bounds = path.GetBounds();
+					if (bounds.Width <= 0 || bounds.Height <= 0)
+					{
+						return;
+					}
+					float scale = (float)(diagonal * 0.8 / bounds.Width);
+					// Keeps the text within the short side when the picture is very narrow.
+					scale = Math.Min(scale, Math.Min(width, height) * 0.5f / bounds.Height);
+
+					using (Matrix matrix = new Matrix())
+					{
+						matrix.Translate(width / 2f, height / 2f);
+						matrix.Rotate(angle);
+						matrix.Scale(scale, scale);
+						matrix.Translate(-(bounds.X + bounds.Width / 2f), -(bounds.Y + bounds.Height / 2f));
+						path.Transform(matrix);
+					}
+
+					using (SolidBrush brush = new SolidBrush(Color.FromArgb(110, Color.White)))
+					using (Pen pen = new Pen(Color.FromArgb(110, Color.Black), Math.Max(1f, Math.Min(width, height) / 300f)))
+					{
+						graphics.FillPath(brush, path);
+						graphics.DrawPath(pen, path);
+					}
+				}
+			}
+			finally
+			{
+				graphics.Restore(state);
+			}
+		}
+	}
+}
