@@ -53,6 +53,10 @@ namespace PopArtBooth
         MCShapeForm mcShapeForm = null;
         ShapeForm shapeForm = null;
         MCEscherForm mcEscherForm = null;
+        RotateForm rotateForm = null;
+        SolidColorForm solidColorForm = null;
+        BrushForm brushForm = null;
+        AdvancedMultiplyForm advancedMultiplyForm = null;
 
         /// <summary>
         /// Optional warm-up: each Preview method still creates its form when the field is null, so
@@ -494,6 +498,47 @@ namespace PopArtBooth
                     customFilterForm.Filter = filter;
                     customFilterForm.Image = bm;
                     result = customFilterForm.ShowDialog();
+                }
+                else if (effectType == EffectType.ROTATEBYANGLE)
+                {
+                    if (rotateForm == null)
+                        rotateForm = new RotateForm();
+                    rotateForm.Init();
+                    rotateForm.Filter = filter;
+                    rotateForm.Image = bm;
+                    result = rotateForm.ShowDialog();
+                }
+                else if (effectType == EffectType.SolidColor)
+                {
+                    if (solidColorForm == null)
+                        solidColorForm = new SolidColorForm();
+                    solidColorForm.Init();
+                    solidColorForm.Filter = filter;
+                    solidColorForm.Image = bm;
+                    result = solidColorForm.ShowDialog();
+                }
+                else if (effectType == EffectType.BRUSH)
+                {
+                    if (brushForm == null)
+                        brushForm = new BrushForm();
+                    brushForm.Init();
+                    brushForm.Filter = (FrameBrush)filter;
+                    brushForm.Image = bm;
+                    result = brushForm.ShowDialog();
+                }
+                else if (effectType == EffectType.AdvancedMultiply)
+                {
+                    // The form keeps its own filter, so on OK a copy of it is the result.
+                    if (advancedMultiplyForm == null)
+                        advancedMultiplyForm = new AdvancedMultiplyForm();
+                    advancedMultiplyForm.Init();
+                    advancedMultiplyForm.Image = bm;
+                    result = advancedMultiplyForm.ShowDialog();
+                    if (result == DialogResult.OK)
+                    {
+                        filter.Dispose();
+                        filter = advancedMultiplyForm.Filter.Clone();
+                    }
                 }
 
                 // An effect type that matches no branch leaves result as Cancel, so the filter is

@@ -175,6 +175,10 @@ namespace PopArtLibrary
 				case EffectType.Ruminations3: return new Ruminations(effectType);
 				case EffectType.Sachiko1:
 				case EffectType.Sachiko2: return new Sachiko(effectType);
+				case EffectType.SawtoothPuffy:
+				case EffectType.SawtoothConcentricCircles:
+				case EffectType.SawtoothConcentricCirclesLooped:
+				case EffectType.SawtoothStrata: return new Sawtooth(effectType);
 				case EffectType.SILK: return new Sand(effectType);
 				case EffectType.SeamlessBackground: return new SeamlessBackground();
 				case EffectType.FWShape:

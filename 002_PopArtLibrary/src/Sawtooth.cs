@@ -87,7 +87,7 @@ namespace PopArtLibrary
 
 		public override IFilter Clone()
 		{
-			return info.Clone(new Sawtooth());
+			return info.Clone(new Sawtooth(effectType));
 		}
 		
 		public override int GetParamCount()
@@ -153,6 +153,12 @@ namespace PopArtLibrary
 		
 		public Sawtooth()
 		{
+			Init();
+		}
+
+		public Sawtooth(EffectType effectType)
+		{
+			this.effectType = effectType;
 			Init();
 		}
 		

@@ -104,6 +104,10 @@ namespace FotoviewLibrary
 				case EffectType.TessellationTriangleAnti:
 				case EffectType.Textures:
 				case EffectType.CustomFilter:
+				case EffectType.ROTATEBYANGLE:
+				case EffectType.SolidColor:
+				case EffectType.BRUSH:
+				case EffectType.AdvancedMultiply:
 					return -1;
 
 				// Preview2
@@ -194,6 +198,9 @@ namespace FotoviewLibrary
 				case EffectType.WaterDrops:
 				case EffectType.Whisky1:
 				case EffectType.WillyBrandt:
+				case EffectType.SawtoothConcentricCircles:
+				case EffectType.SawtoothConcentricCirclesLooped:
+				case EffectType.SawtoothStrata:
 					return 3;
 
 				case EffectType.COUPE:
@@ -205,6 +212,7 @@ namespace FotoviewLibrary
 					return 4;
 
 				case EffectType.sfCircularWaves:
+				case EffectType.SawtoothPuffy:
 					return 5;
 
 				case EffectType.Engraved_Waves:
