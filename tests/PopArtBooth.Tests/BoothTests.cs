@@ -69,6 +69,23 @@ namespace PopArtBooth.Tests
 		}
 
 		[Fact]
+		public void SwitchingTheLanguageRelabelsTheBoothAndIsKept()
+		{
+			try
+			{
+				Call("Language", (int)Language.German, false);
+
+				Assert.Equal(LP.Text((int)Language.German, LanguageItem.li_Effects), ((RadioButton)Field("radioEffect")).Text);
+				Assert.NotEqual(LP.Text((int)Language.English, LanguageItem.li_Effects), ((RadioButton)Field("radioEffect")).Text);
+				Assert.Equal((int)Language.German, FormMain.settings.GetInt32("Language", -1));
+			}
+			finally
+			{
+				Call("Language", (int)Language.English, false);
+			}
+		}
+
+		[Fact]
 		public void TakingAPictureWithoutWebcamStoresThePlaceholderAndRendersIt()
 		{
 			Call("TakePicture");

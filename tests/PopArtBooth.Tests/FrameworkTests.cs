@@ -53,6 +53,19 @@ namespace PopArtBooth.Tests
 		}
 
 		[Fact]
+		public void PresetsOfTheFirstCommitOpenWithTheirColoursAndSaveTheSameWay()
+		{
+			MCShape shape = new MCShape();
+			shape.Open(0);
+			string saved = shape.Save();
+			Assert.StartsWith("248,102,19#244,98,173#", saved);
+
+			MCShape again = new MCShape();
+			again.Open(saved);
+			Assert.Equal(saved, again.Save());
+		}
+
+		[Fact]
 		public void ClonedFilterKeepsItsOwnParameters()
 		{
 			Solarize solarize = new Solarize();
@@ -68,7 +81,8 @@ namespace PopArtBooth.Tests
 		{
 			string english = LP.Text((int)Language.English, LanguageItem.li_NoWebCam);
 			Assert.False(string.IsNullOrEmpty(english));
-			Assert.Equal(english, LP.Text((int)Language.Dutch, LanguageItem.li_NoWebCam));
+			Assert.NotEqual(english, LP.Text((int)Language.Dutch, LanguageItem.li_NoWebCam));
+			Assert.Equal(english, LP.Text(7, LanguageItem.li_NoWebCam));
 			Assert.Equal(LP.Name((int)Language.English, EffectType.Galatea), LP.Name((int)Language.English, EffectType.GalateaArt));
 
 			Assert.Equal("", new BoolParameter(964, false, 609).Name((int)Language.English));
