@@ -11,7 +11,8 @@ namespace PopArtBooth
 {
     /// <summary>
     /// This dialog previews one filter and edits up to four integer, two boolean, two colour and
-    /// two list parameters plus a brush. It can also sample colours from the screen.
+    /// two list parameters plus a brush. It can also sample colours from the screen. The other
+    /// numbered dialogs derive from it and only pass other counts of controls, and a text box.
     /// </summary>
     public class PreviewForm4 : System.Windows.Forms.Form
     {
@@ -29,7 +30,6 @@ namespace PopArtBooth
         /// The colour (from 1) being picked from the screen, 0 while none is.
         /// </summary>
         private int pickColor;
-        private Button[] colorButtons;
         private bool updating;
         private System.Windows.Forms.Panel panel1;
         private System.Windows.Forms.Panel panel2;
@@ -37,22 +37,21 @@ namespace PopArtBooth
         private System.Windows.Forms.Button cancelButton;
         private System.Windows.Forms.Button okButton;
         private Preview preview;
-        private MyTrackbar trackBar1;
-        private MyTrackbar trackBar2;
-        private MyTrackbar trackBar3;
-        private MyTrackbar trackBar4;
-        private System.Windows.Forms.CheckBox checkBox1;
-        private System.Windows.Forms.CheckBox checkBox2;
-        private System.Windows.Forms.Label lblColor1;
-        private System.Windows.Forms.Button btnPick1;
-        private System.Windows.Forms.Button button1;
-        private System.Windows.Forms.Label lblColor2;
-        private System.Windows.Forms.Button btnPick2;
-        private System.Windows.Forms.Button button2;
-        private System.Windows.Forms.ComboBox cmbList1;
-        private System.Windows.Forms.Label lblList1;
-        private System.Windows.Forms.ComboBox cmbList2;
-        private System.Windows.Forms.Label lblList2;
+        /// <summary>
+        /// The controls of parameter n (from 1) of each kind are at index n - 1.
+        /// </summary>
+        private MyTrackbar[] trackBars;
+        private System.Windows.Forms.CheckBox[] checkBoxes;
+        private System.Windows.Forms.Label[] lblColors;
+        private System.Windows.Forms.Button[] btnPicks;
+        private System.Windows.Forms.Button[] colorButtons;
+        private System.Windows.Forms.ComboBox[] cmbLists;
+        private System.Windows.Forms.Label[] lblLists;
+        /// <summary>
+        /// The text box and its label, null in a dialog without them.
+        /// </summary>
+        private System.Windows.Forms.Label lblString;
+        private System.Windows.Forms.TextBox txtString;
         private FotoviewLibrary.Controls.ColorPick colorPick;
         private FotoviewLibrary.Controls.BrushControl brushControl;
         private System.ComponentModel.Container components = null;
@@ -68,19 +67,27 @@ namespace PopArtBooth
 
         #region Create, init and close
         public PreviewForm4(StaticVariables staticVariables, HelpDelegate helpDelegate)
+            : this(staticVariables, helpDelegate, 4, 2, 2, 2, false)
+        {
+        }
+
+        /// <summary>
+        /// Builds the dialog with the given numbers of sliders, check boxes, colours and lists,
+        /// and a text box when text is true.
+        /// </summary>
+        protected PreviewForm4(StaticVariables staticVariables, HelpDelegate helpDelegate, int ints, int bools, int colors, int lists, bool text)
         {
             this.staticVariables = staticVariables;
             this.helpDelegate = helpDelegate;
             colorPickerForm = new ColorPickerForm(Color.Black, staticVariables);
 
-            InitializeComponent();
-            colorButtons = new Button[] { button1, button2 };
+            InitializeComponent(ints, bools, colors, lists, text);
 
             new SortTabIndex().Sort(this);
 
             // This keeps the floating colour readout above the preview and the bottom panels.
             colorPick.BringToFront();
-            Utility.SetWindowSize(this, 700, 652);
+            Utility.SetWindowSize(this, 700, 600 - 208 + panel1.Height);
 
             cursorColorPick = Settings.CURSOR_COLORPICKER;
             // The readout stays hidden until a pick starts and the mouse moves.
@@ -101,36 +108,60 @@ namespace PopArtBooth
         }
         #region Windows Form Designer generated code
 
-        private void InitializeComponent()
+        private void InitializeComponent(int ints, int bools, int colors, int lists, bool text)
         {
             this.panel1 = new System.Windows.Forms.Panel();
             this.cancelButton = new System.Windows.Forms.Button();
             this.okButton = new System.Windows.Forms.Button();
             this.groupBox1 = new System.Windows.Forms.GroupBox();
-            this.checkBox1 = new System.Windows.Forms.CheckBox();
-            this.checkBox2 = new System.Windows.Forms.CheckBox();
-            this.lblColor1 = new System.Windows.Forms.Label();
-            this.btnPick1 = new System.Windows.Forms.Button();
-            this.button1 = new System.Windows.Forms.Button();
-            this.lblColor2 = new System.Windows.Forms.Label();
-            this.btnPick2 = new System.Windows.Forms.Button();
-            this.button2 = new System.Windows.Forms.Button();
-            this.cmbList1 = new System.Windows.Forms.ComboBox();
-            this.lblList1 = new System.Windows.Forms.Label();
-            this.cmbList2 = new System.Windows.Forms.ComboBox();
-            this.lblList2 = new System.Windows.Forms.Label();
+            this.checkBoxes = new System.Windows.Forms.CheckBox[bools];
+            for (int i = 0; i < bools; i++)
+                this.checkBoxes[i] = new System.Windows.Forms.CheckBox();
+            this.lblColors = new System.Windows.Forms.Label[colors];
+            this.btnPicks = new System.Windows.Forms.Button[colors];
+            this.colorButtons = new System.Windows.Forms.Button[colors];
+            for (int i = 0; i < colors; i++)
+            {
+                this.lblColors[i] = new System.Windows.Forms.Label();
+                this.btnPicks[i] = new System.Windows.Forms.Button();
+                this.colorButtons[i] = new System.Windows.Forms.Button();
+            }
+            this.cmbLists = new System.Windows.Forms.ComboBox[lists];
+            this.lblLists = new System.Windows.Forms.Label[lists];
+            for (int i = 0; i < lists; i++)
+            {
+                this.cmbLists[i] = new System.Windows.Forms.ComboBox();
+                this.lblLists[i] = new System.Windows.Forms.Label();
+            }
+            if (text)
+            {
+                this.lblString = new System.Windows.Forms.Label();
+                this.txtString = new System.Windows.Forms.TextBox();
+            }
             this.panel2 = new System.Windows.Forms.Panel();
             this.colorPick = new FotoviewLibrary.Controls.ColorPick();
             this.preview = new FotoviewLibrary.Preview();
             this.brushControl = new FotoviewLibrary.Controls.BrushControl();
-            this.trackBar4 = new FotoviewLibrary.MyTrackbar();
-            this.trackBar3 = new FotoviewLibrary.MyTrackbar();
-            this.trackBar2 = new FotoviewLibrary.MyTrackbar();
-            this.trackBar1 = new FotoviewLibrary.MyTrackbar();
+            this.trackBars = new FotoviewLibrary.MyTrackbar[ints];
+            for (int i = ints - 1; i >= 0; i--)
+                this.trackBars[i] = new FotoviewLibrary.MyTrackbar();
             this.panel1.SuspendLayout();
             this.groupBox1.SuspendLayout();
             this.panel2.SuspendLayout();
             this.SuspendLayout();
+            // 
+            // Layout
+            // 
+            // Everything stays left of the brush control (x 480..564), in rows: one slider a row,
+            // then check boxes, colours and lists two a row, then the text.
+            int boolsY = 16 + 28 * ints;
+            int colorsY = boolsY + 24 * ((bools + 1) / 2) + 4;
+            int listsY = colorsY + 28 * ((colors + 1) / 2);
+            int textY = listsY + 28;
+            int groupHeight = Math.Max(textY + (text ? 28 : 0) + 4, 104);
+            int buttonsY = 4 + groupHeight + 8;
+            int panelHeight = buttonsY + 32;
+            int tabIndex = 20;
             // 
             // panel1
             // 
@@ -139,13 +170,13 @@ namespace PopArtBooth
             this.panel1.Controls.Add(this.groupBox1);
             this.panel1.Location = new System.Drawing.Point(0, 0);
             this.panel1.Name = "panel1";
-            this.panel1.Size = new System.Drawing.Size(584, 260);
+            this.panel1.Size = new System.Drawing.Size(584, panelHeight);
             this.panel1.TabIndex = 1;
             // 
             // cancelButton
             // 
             this.cancelButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            this.cancelButton.Location = new System.Drawing.Point(296, 228);
+            this.cancelButton.Location = new System.Drawing.Point(296, buttonsY);
             this.cancelButton.Name = "cancelButton";
             this.cancelButton.Size = new System.Drawing.Size(80, 23);
             this.cancelButton.TabIndex = 8;
@@ -154,7 +185,7 @@ namespace PopArtBooth
             // okButton
             // 
             this.okButton.DialogResult = System.Windows.Forms.DialogResult.OK;
-            this.okButton.Location = new System.Drawing.Point(212, 228);
+            this.okButton.Location = new System.Drawing.Point(212, buttonsY);
             this.okButton.Name = "okButton";
             this.okButton.Size = new System.Drawing.Size(80, 23);
             this.okButton.TabIndex = 7;
@@ -162,146 +193,123 @@ namespace PopArtBooth
             // 
             // groupBox1
             // 
-            this.groupBox1.Controls.Add(this.checkBox1);
-            this.groupBox1.Controls.Add(this.checkBox2);
-            this.groupBox1.Controls.Add(this.lblColor1);
-            this.groupBox1.Controls.Add(this.btnPick1);
-            this.groupBox1.Controls.Add(this.button1);
-            this.groupBox1.Controls.Add(this.lblColor2);
-            this.groupBox1.Controls.Add(this.btnPick2);
-            this.groupBox1.Controls.Add(this.button2);
+            for (int i = 0; i < bools; i++)
+                this.groupBox1.Controls.Add(this.checkBoxes[i]);
+            for (int i = 0; i < colors; i++)
+            {
+                this.groupBox1.Controls.Add(this.lblColors[i]);
+                this.groupBox1.Controls.Add(this.btnPicks[i]);
+                this.groupBox1.Controls.Add(this.colorButtons[i]);
+            }
             this.groupBox1.Controls.Add(this.brushControl);
-            this.groupBox1.Controls.Add(this.cmbList1);
-            this.groupBox1.Controls.Add(this.lblList1);
-            this.groupBox1.Controls.Add(this.cmbList2);
-            this.groupBox1.Controls.Add(this.lblList2);
-            this.groupBox1.Controls.Add(this.trackBar4);
-            this.groupBox1.Controls.Add(this.trackBar3);
-            this.groupBox1.Controls.Add(this.trackBar2);
-            this.groupBox1.Controls.Add(this.trackBar1);
+            for (int i = 0; i < lists; i++)
+            {
+                this.groupBox1.Controls.Add(this.cmbLists[i]);
+                this.groupBox1.Controls.Add(this.lblLists[i]);
+            }
+            if (text)
+            {
+                this.groupBox1.Controls.Add(this.lblString);
+                this.groupBox1.Controls.Add(this.txtString);
+            }
+            for (int i = ints - 1; i >= 0; i--)
+                this.groupBox1.Controls.Add(this.trackBars[i]);
             this.groupBox1.Location = new System.Drawing.Point(8, 4);
             this.groupBox1.Name = "groupBox1";
-            this.groupBox1.Size = new System.Drawing.Size(568, 216);
+            this.groupBox1.Size = new System.Drawing.Size(568, groupHeight);
             this.groupBox1.TabIndex = 17;
             this.groupBox1.TabStop = false;
             // 
-            // checkBox1
+            // checkBoxes
             // 
-            this.checkBox1.Location = new System.Drawing.Point(8, 132);
-            this.checkBox1.Name = "checkBox1";
-            this.checkBox1.Size = new System.Drawing.Size(224, 20);
-            this.checkBox1.TabIndex = 20;
-            this.checkBox1.Text = "checkBox1";
-            this.checkBox1.CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
-            // 
-            // checkBox2
-            // 
-            this.checkBox2.Location = new System.Drawing.Point(240, 132);
-            this.checkBox2.Name = "checkBox2";
-            this.checkBox2.Size = new System.Drawing.Size(224, 20);
-            this.checkBox2.TabIndex = 21;
-            this.checkBox2.Text = "checkBox2";
-            this.checkBox2.CheckedChanged += new System.EventHandler(this.checkBox2_CheckedChanged);
-            // 
-            // button1
-            // 
-            this.button1.BackColor = System.Drawing.Color.White;
-            this.button1.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.button1.Location = new System.Drawing.Point(8, 156);
-            this.button1.Name = "button1";
-            this.button1.Size = new System.Drawing.Size(22, 22);
-            this.button1.TabIndex = 22;
-            this.button1.UseVisualStyleBackColor = false;
-            this.button1.BackColorChanged += new System.EventHandler(this.button1_BackColorChanged);
-            this.button1.Click += new System.EventHandler(this.button1_Click);
-            // 
-            // btnPick1
-            // 
-            this.btnPick1.BackColor = System.Drawing.SystemColors.Control;
-            this.btnPick1.FlatStyle = System.Windows.Forms.FlatStyle.Popup;
-            this.btnPick1.Location = new System.Drawing.Point(36, 156);
-            this.btnPick1.Name = "btnPick1";
-            this.btnPick1.Size = new System.Drawing.Size(22, 22);
-            this.btnPick1.TabIndex = 23;
-            this.btnPick1.UseVisualStyleBackColor = false;
-            this.btnPick1.Click += new System.EventHandler(this.btnPick1_Click);
-            // 
-            // lblColor1
-            // 
-            this.lblColor1.AutoSize = true;
-            this.lblColor1.Location = new System.Drawing.Point(64, 160);
-            this.lblColor1.Name = "lblColor1";
-            this.lblColor1.Size = new System.Drawing.Size(37, 13);
-            this.lblColor1.TabIndex = 24;
-            this.lblColor1.Text = "Color1";
-            // 
-            // button2
-            // 
-            this.button2.BackColor = System.Drawing.Color.White;
-            this.button2.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.button2.Location = new System.Drawing.Point(240, 156);
-            this.button2.Name = "button2";
-            this.button2.Size = new System.Drawing.Size(22, 22);
-            this.button2.TabIndex = 25;
-            this.button2.UseVisualStyleBackColor = false;
-            this.button2.BackColorChanged += new System.EventHandler(this.button2_BackColorChanged);
-            this.button2.Click += new System.EventHandler(this.button2_Click);
-            // 
-            // btnPick2
-            // 
-            this.btnPick2.BackColor = System.Drawing.SystemColors.Control;
-            this.btnPick2.FlatStyle = System.Windows.Forms.FlatStyle.Popup;
-            this.btnPick2.Location = new System.Drawing.Point(268, 156);
-            this.btnPick2.Name = "btnPick2";
-            this.btnPick2.Size = new System.Drawing.Size(22, 22);
-            this.btnPick2.TabIndex = 26;
-            this.btnPick2.UseVisualStyleBackColor = false;
-            this.btnPick2.Click += new System.EventHandler(this.btnPick2_Click);
-            // 
-            // lblColor2
-            // 
-            this.lblColor2.AutoSize = true;
-            this.lblColor2.Location = new System.Drawing.Point(296, 160);
-            this.lblColor2.Name = "lblColor2";
-            this.lblColor2.Size = new System.Drawing.Size(37, 13);
-            this.lblColor2.TabIndex = 27;
-            this.lblColor2.Text = "Color2";
-            // 
-            // lblList1
-            // 
-            this.lblList1.AutoSize = true;
-            this.lblList1.Location = new System.Drawing.Point(8, 188);
-            this.lblList1.Name = "lblList1";
-            this.lblList1.Size = new System.Drawing.Size(39, 13);
-            this.lblList1.TabIndex = 28;
-            this.lblList1.Text = "lblList1";
-            // 
-            // cmbList1
-            // 
-            this.cmbList1.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-            this.cmbList1.Location = new System.Drawing.Point(100, 184);
-            this.cmbList1.Name = "cmbList1";
-            this.cmbList1.Size = new System.Drawing.Size(128, 21);
-            this.cmbList1.TabIndex = 29;
-            this.cmbList1.SelectedIndexChanged += new System.EventHandler(this.cmbList1_SelectedIndexChanged);
-            // 
-            // lblList2
-            // 
-            this.lblList2.AutoSize = true;
-            this.lblList2.Location = new System.Drawing.Point(240, 188);
-            this.lblList2.Name = "lblList2";
-            this.lblList2.Size = new System.Drawing.Size(39, 13);
-            this.lblList2.TabIndex = 30;
-            this.lblList2.Text = "lblList2";
-            // 
-            // cmbList2
-            // 
-            this.cmbList2.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-            this.cmbList2.Location = new System.Drawing.Point(332, 184);
-            this.cmbList2.Name = "cmbList2";
-            this.cmbList2.Size = new System.Drawing.Size(128, 21);
-            this.cmbList2.TabIndex = 31;
-            this.cmbList2.SelectedIndexChanged += new System.EventHandler(this.cmbList2_SelectedIndexChanged);
+            for (int i = 0; i < bools; i++)
+            {
+                this.checkBoxes[i].Location = new System.Drawing.Point(8 + 232 * (i % 2), boolsY + 24 * (i / 2) + 4);
+                this.checkBoxes[i].Name = "checkBox" + (i + 1);
+                this.checkBoxes[i].Size = new System.Drawing.Size(224, 20);
+                this.checkBoxes[i].TabIndex = tabIndex++;
+                this.checkBoxes[i].Text = "checkBox" + (i + 1);
+                this.checkBoxes[i].CheckedChanged += new System.EventHandler(this.checkBox_CheckedChanged);
+            }
+            for (int i = 0; i < colors; i++)
+            {
+                int x = 8 + 232 * (i % 2);
+                int y = colorsY + 28 * (i / 2);
+                // 
+                // colorButtons
+                // 
+                this.colorButtons[i].BackColor = System.Drawing.Color.White;
+                this.colorButtons[i].FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+                this.colorButtons[i].Location = new System.Drawing.Point(x, y);
+                this.colorButtons[i].Name = "button" + (i + 1);
+                this.colorButtons[i].Size = new System.Drawing.Size(22, 22);
+                this.colorButtons[i].TabIndex = tabIndex++;
+                this.colorButtons[i].UseVisualStyleBackColor = false;
+                this.colorButtons[i].BackColorChanged += new System.EventHandler(this.button_BackColorChanged);
+                this.colorButtons[i].Click += new System.EventHandler(this.button_Click);
+                // 
+                // btnPicks
+                // 
+                this.btnPicks[i].BackColor = System.Drawing.SystemColors.Control;
+                this.btnPicks[i].FlatStyle = System.Windows.Forms.FlatStyle.Popup;
+                this.btnPicks[i].Location = new System.Drawing.Point(x + 28, y);
+                this.btnPicks[i].Name = "btnPick" + (i + 1);
+                this.btnPicks[i].Size = new System.Drawing.Size(22, 22);
+                this.btnPicks[i].TabIndex = tabIndex++;
+                this.btnPicks[i].UseVisualStyleBackColor = false;
+                this.btnPicks[i].Click += new System.EventHandler(this.btnPick_Click);
+                // 
+                // lblColors
+                // 
+                this.lblColors[i].AutoSize = true;
+                this.lblColors[i].Location = new System.Drawing.Point(x + 56, y + 4);
+                this.lblColors[i].Name = "lblColor" + (i + 1);
+                this.lblColors[i].Size = new System.Drawing.Size(37, 13);
+                this.lblColors[i].TabIndex = tabIndex++;
+                this.lblColors[i].Text = "Color" + (i + 1);
+            }
+            for (int i = 0; i < lists; i++)
+            {
+                int x = 8 + 232 * (i % 2);
+                // 
+                // lblLists
+                // 
+                this.lblLists[i].AutoSize = true;
+                this.lblLists[i].Location = new System.Drawing.Point(x, listsY + 4);
+                this.lblLists[i].Name = "lblList" + (i + 1);
+                this.lblLists[i].Size = new System.Drawing.Size(39, 13);
+                this.lblLists[i].TabIndex = tabIndex++;
+                this.lblLists[i].Text = "lblList" + (i + 1);
+                // 
+                // cmbLists
+                // 
+                this.cmbLists[i].DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+                this.cmbLists[i].Location = new System.Drawing.Point(x + 92, listsY);
+                this.cmbLists[i].Name = "cmbList" + (i + 1);
+                this.cmbLists[i].Size = new System.Drawing.Size(128, 21);
+                this.cmbLists[i].TabIndex = tabIndex++;
+                this.cmbLists[i].SelectedIndexChanged += new System.EventHandler(this.cmbList_SelectedIndexChanged);
+            }
+            if (text)
+            {
+                // 
+                // lblString
+                // 
+                this.lblString.AutoSize = true;
+                this.lblString.Location = new System.Drawing.Point(8, textY + 4);
+                this.lblString.Name = "lblString";
+                this.lblString.Size = new System.Drawing.Size(39, 13);
+                this.lblString.TabIndex = tabIndex++;
+                this.lblString.Text = "lblString";
+                // 
+                // txtString
+                // 
+                this.txtString.Location = new System.Drawing.Point(100, textY);
+                this.txtString.Name = "txtString";
+                this.txtString.Size = new System.Drawing.Size(364, 20);
+                this.txtString.TabIndex = tabIndex++;
+                this.txtString.TextChanged += new System.EventHandler(this.txtString_TextChanged);
+            }
             // 
             // panel2
             // 
@@ -309,7 +317,7 @@ namespace PopArtBooth
             this.panel2.Dock = System.Windows.Forms.DockStyle.Bottom;
             this.panel2.Location = new System.Drawing.Point(0, 360);
             this.panel2.Name = "panel2";
-            this.panel2.Size = new System.Drawing.Size(692, 260);
+            this.panel2.Size = new System.Drawing.Size(692, panelHeight);
             this.panel2.TabIndex = 8;
             // 
             // colorPick
@@ -343,63 +351,33 @@ namespace PopArtBooth
             this.brushControl.Name = "brushControl";
             this.brushControl.SelectedIndex = 0;
             this.brushControl.Size = new System.Drawing.Size(84, 84);
-            this.brushControl.TabIndex = 32;
+            this.brushControl.TabIndex = tabIndex++;
             this.brushControl.ValuesChanged += new System.EventHandler(this.brushControl_ValuesChanged);
             // 
-            // trackBar4
+            // trackBars
             // 
-            this.trackBar4.GradientColor1 = System.Drawing.Color.Black;
-            this.trackBar4.GradientColor2 = System.Drawing.Color.White;
-            this.trackBar4.Location = new System.Drawing.Point(8, 100);
-            this.trackBar4.Name = "trackBar4";
-            this.trackBar4.Size = new System.Drawing.Size(464, 24);
-            this.trackBar4.TabIndex = 4;
-            this.trackBar4.ValueChanged += new System.EventHandler(this.trackBar4_ValueChanged);
-            this.trackBar4.SliderMouseUp += new System.EventHandler(this.trackBar4_SliderMouseUp);
-            // 
-            // trackBar3
-            // 
-            this.trackBar3.GradientColor1 = System.Drawing.Color.Black;
-            this.trackBar3.GradientColor2 = System.Drawing.Color.White;
-            this.trackBar3.Location = new System.Drawing.Point(8, 72);
-            this.trackBar3.Name = "trackBar3";
-            this.trackBar3.Size = new System.Drawing.Size(464, 24);
-            this.trackBar3.TabIndex = 3;
-            this.trackBar3.ValueChanged += new System.EventHandler(this.trackBar3_ValueChanged);
-            this.trackBar3.SliderMouseUp += new System.EventHandler(this.trackBar3_SliderMouseUp);
-            // 
-            // trackBar2
-            // 
-            this.trackBar2.GradientColor1 = System.Drawing.Color.Black;
-            this.trackBar2.GradientColor2 = System.Drawing.Color.White;
-            this.trackBar2.Location = new System.Drawing.Point(8, 44);
-            this.trackBar2.Name = "trackBar2";
-            this.trackBar2.Size = new System.Drawing.Size(464, 24);
-            this.trackBar2.TabIndex = 2;
-            this.trackBar2.ValueChanged += new System.EventHandler(this.trackBar2_ValueChanged);
-            this.trackBar2.SliderMouseUp += new System.EventHandler(this.trackBar2_SliderMouseUp);
-            // 
-            // trackBar1
-            // 
-            this.trackBar1.GradientColor1 = System.Drawing.Color.Black;
-            this.trackBar1.GradientColor2 = System.Drawing.Color.White;
-            this.trackBar1.Location = new System.Drawing.Point(8, 16);
-            this.trackBar1.Name = "trackBar1";
-            this.trackBar1.Size = new System.Drawing.Size(464, 24);
-            this.trackBar1.TabIndex = 1;
-            this.trackBar1.ValueChanged += new System.EventHandler(this.trackBar1_ValueChanged);
-            this.trackBar1.SliderMouseUp += new System.EventHandler(this.trackBar1_SliderMouseUp);
+            for (int i = ints - 1; i >= 0; i--)
+            {
+                this.trackBars[i].GradientColor1 = System.Drawing.Color.Black;
+                this.trackBars[i].GradientColor2 = System.Drawing.Color.White;
+                this.trackBars[i].Location = new System.Drawing.Point(8, 16 + 28 * i);
+                this.trackBars[i].Name = "trackBar" + (i + 1);
+                this.trackBars[i].Size = new System.Drawing.Size(464, 24);
+                this.trackBars[i].TabIndex = i + 1;
+                this.trackBars[i].ValueChanged += new System.EventHandler(this.trackBar_ValueChanged);
+                this.trackBars[i].SliderMouseUp += new System.EventHandler(this.trackBar_SliderMouseUp);
+            }
             // 
             // PreviewForm4
             // 
             this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
-            this.ClientSize = new System.Drawing.Size(692, 620);
+            this.ClientSize = new System.Drawing.Size(692, 360 + panelHeight);
             this.Controls.Add(this.colorPick);
             this.Controls.Add(this.preview);
             this.Controls.Add(this.panel2);
-            this.Name = "PreviewForm4";
+            this.Name = this.GetType().Name;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
-            this.Text = "PreviewForm4";
+            this.Text = this.GetType().Name;
             this.Load += new System.EventHandler(this.PreviewForm4_Load);
             this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.PreviewForm4_MouseDown);
             this.Resize += new System.EventHandler(this.PreviewForm4_Resize);
@@ -454,16 +432,25 @@ namespace PopArtBooth
                 this.Text = filter.Name(language);
 
                 info.InitBrushControl(brushControl);
-                info.InitIntParameter(1, language, trackBar1);
-                info.InitIntParameter(2, language, trackBar2);
-                info.InitIntParameter(3, language, trackBar3);
-                info.InitIntParameter(4, language, trackBar4);
-                info.InitBoolParameter(1, language, checkBox1);
-                info.InitBoolParameter(2, language, checkBox2);
-                info.InitColorParameter(1, language, lblColor1, button1, btnPick1);
-                info.InitColorParameter(2, language, lblColor2, button2, btnPick2);
-                info.InitListParameter(1, language, lblList1, cmbList1);
-                info.InitListParameter(2, language, lblList2, cmbList2);
+                for (int i = 0; i < trackBars.Length; i++)
+                    info.InitIntParameter(i + 1, language, trackBars[i]);
+                for (int i = 0; i < checkBoxes.Length; i++)
+                    info.InitBoolParameter(i + 1, language, checkBoxes[i]);
+                for (int i = 0; i < colorButtons.Length; i++)
+                    info.InitColorParameter(i + 1, language, lblColors[i], colorButtons[i], btnPicks[i]);
+                for (int i = 0; i < cmbLists.Length; i++)
+                    info.InitListParameter(i + 1, language, lblLists[i], cmbLists[i]);
+
+                if (txtString != null)
+                {
+                    // The text, when the filter has one; its font keeps the filter's setting.
+                    lblString.Visible = txtString.Visible = info.stringPar != null;
+                    if (info.stringPar != null)
+                    {
+                        lblString.Text = info.stringPar.Name(language);
+                        txtString.Text = info.stringPar.Value;
+                    }
+                }
 
                 updating = false;
             }
@@ -500,94 +487,43 @@ namespace PopArtBooth
 
         // Boolean parameters
 
-        private void checkBox1_CheckedChanged(object sender, System.EventArgs e)
+        private void checkBox_CheckedChanged(object sender, System.EventArgs e)
         {
-            info.SetBoolParameter(this, preview, updating, 1, checkBox1.Checked);
-        }
-
-        private void checkBox2_CheckedChanged(object sender, System.EventArgs e)
-        {
-            info.SetBoolParameter(this, preview, updating, 2, checkBox2.Checked);
+            CheckBox checkBox = (CheckBox)sender;
+            info.SetBoolParameter(this, preview, updating, Array.IndexOf(checkBoxes, checkBox) + 1, checkBox.Checked);
         }
 
         // Integer parameters
 
-        private void trackBar1_ValueChanged(object sender, System.EventArgs e)
+        private void trackBar_ValueChanged(object sender, System.EventArgs e)
         {
-            info.SetIntParameter(this, preview, updating, 1, trackBar1.Value, true);
+            MyTrackbar trackBar = (MyTrackbar)sender;
+            info.SetIntParameter(this, preview, updating, Array.IndexOf(trackBars, trackBar) + 1, trackBar.Value, true);
         }
 
-        private void trackBar1_SliderMouseUp(object sender, System.EventArgs e)
+        private void trackBar_SliderMouseUp(object sender, System.EventArgs e)
         {
-            info.SetIntParameter(this, preview, updating, 1, trackBar1.Value, false);
-        }
-
-        private void trackBar2_ValueChanged(object sender, System.EventArgs e)
-        {
-            info.SetIntParameter(this, preview, updating, 2, trackBar2.Value, true);
-        }
-
-        private void trackBar2_SliderMouseUp(object sender, System.EventArgs e)
-        {
-            info.SetIntParameter(this, preview, updating, 2, trackBar2.Value, false);
-        }
-
-        private void trackBar3_ValueChanged(object sender, System.EventArgs e)
-        {
-            info.SetIntParameter(this, preview, updating, 3, trackBar3.Value, true);
-        }
-
-        private void trackBar3_SliderMouseUp(object sender, System.EventArgs e)
-        {
-            info.SetIntParameter(this, preview, updating, 3, trackBar3.Value, false);
-        }
-
-        private void trackBar4_ValueChanged(object sender, System.EventArgs e)
-        {
-            info.SetIntParameter(this, preview, updating, 4, trackBar4.Value, true);
-        }
-
-        private void trackBar4_SliderMouseUp(object sender, System.EventArgs e)
-        {
-            info.SetIntParameter(this, preview, updating, 4, trackBar4.Value, false);
+            MyTrackbar trackBar = (MyTrackbar)sender;
+            info.SetIntParameter(this, preview, updating, Array.IndexOf(trackBars, trackBar) + 1, trackBar.Value, false);
         }
 
         // Color parameters
 
-        private void button1_Click(object sender, System.EventArgs e)
-        {
-            button_Click(button1);
-        }
-
-        private void button2_Click(object sender, System.EventArgs e)
-        {
-            button_Click(button2);
-        }
-
-        private void button_Click(Button button)
+        private void button_Click(object sender, System.EventArgs e)
         {
             // The updating flag is passed along with the button whose colour is being edited.
-            Util.SetColor(updating, colorPickerForm, button);
-        }
-
-        private void btnPick1_Click(object sender, System.EventArgs e)
-        {
-            btnPick_Click(1);
-        }
-
-        private void btnPick2_Click(object sender, System.EventArgs e)
-        {
-            btnPick_Click(2);
+            Util.SetColor(updating, colorPickerForm, (Button)sender);
         }
 
         /// <summary>
-        /// Starts picking colour index from the screen. While a pick is active, nothing changes.
+        /// Starts picking the colour of the button's index from the screen. While a pick is
+        /// active, nothing changes.
         /// </summary>
-        private void btnPick_Click(int index)
+        private void btnPick_Click(object sender, System.EventArgs e)
         {
             if (pickColor == 0)
             {
-                pickColor = index;
+                pickColor = Array.IndexOf(btnPicks, sender) + 1;
 
                 // Capturing the mouse routes clicks and moves anywhere on screen to this form.
                 // This lets a colour be picked outside the dialog, and e.X or e.Y can then be
@@ -597,14 +533,10 @@ namespace PopArtBooth
             }
         }
 
-        private void button1_BackColorChanged(object sender, System.EventArgs e)
+        private void button_BackColorChanged(object sender, System.EventArgs e)
         {
-            info.SetColorParameter(this, preview, updating, 1, button1.BackColor);
-        }
-
-        private void button2_BackColorChanged(object sender, System.EventArgs e)
-        {
-            info.SetColorParameter(this, preview, updating, 2, button2.BackColor);
+            Button button = (Button)sender;
+            info.SetColorParameter(this, preview, updating, Array.IndexOf(colorButtons, button) + 1, button.BackColor);
         }
 
         private void PreviewForm4_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
@@ -667,14 +599,25 @@ namespace PopArtBooth
             }
         }
 
-        private void cmbList1_SelectedIndexChanged(object sender, System.EventArgs e)
+        private void cmbList_SelectedIndexChanged(object sender, System.EventArgs e)
         {
-            info.SetListParameter(this, preview, updating, 1, cmbList1.SelectedIndex);
+            ComboBox cmbList = (ComboBox)sender;
+            info.SetListParameter(this, preview, updating, Array.IndexOf(cmbLists, cmbList) + 1, cmbList.SelectedIndex);
         }
 
-        private void cmbList2_SelectedIndexChanged(object sender, System.EventArgs e)
+        private void txtString_TextChanged(object sender, System.EventArgs e)
         {
-            info.SetListParameter(this, preview, updating, 2, cmbList2.SelectedIndex);
+            if (updating || info.stringPar == null)
+                return;
+            try
+            {
+                info.stringPar.Value = txtString.Text;
+                preview.RefreshFilter();
+            }
+            catch (Exception ex)
+            {
+                MyMsgBox.ErrorBoxDev(this, ex);
+            }
         }
 
         private void brushControl_ValuesChanged(object sender, System.EventArgs e)
