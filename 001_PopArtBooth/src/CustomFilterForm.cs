@@ -9,10 +9,29 @@ namespace PopArtBooth
 	/// <summary>
 	/// Dialog of the custom filter effect: a live preview of the filter it is handed, with OK and
 	/// Cancel. No filter class sets EffectType.CustomFilter, so the effect list does not open it.
+	/// The other preview-only effect dialogs (LinearGradientForm, MCGradientForm, ShapeForm,
+	/// GrammyArtForm, TypoEffectForm) derive from it and only pass their effect and options.
 	/// </summary>
 	public class CustomFilterForm : Form
 	{
 		int language = -1;
+		StaticVariables staticVariables;
+		HelpDelegate helpDelegate;
+		/// <summary>
+		/// The effect whose name and help the dialog shows.
+		/// </summary>
+		EffectType effectType;
+		/// <summary>
+		/// True in a dialog shared by several effects: it takes name and help from the filter.
+		/// </summary>
+		bool effectOfFilter;
+		/// <summary>
+		/// True in a dialog that makes the filtered picture when OK is pressed.
+		/// </summary>
+		bool applyOnOK;
+		IFilter filter;
+		Bitmap orgImg;
+		Bitmap dstImg;
 
 		private System.Windows.Forms.Panel panel1;
 		private System.Windows.Forms.Panel panel2;
@@ -25,12 +44,27 @@ namespace PopArtBooth
 		private System.ComponentModel.Container components = null;
 
 		public CustomFilterForm()
+			: this(FormMain.staticVariables, new HelpDelegate(FormMain.ShowHelp), EffectType.CustomFilter, false, false)
 		{
+		}
+
+		/// <summary>
+		/// Builds the dialog of effectType. With effectOfFilter the name and help follow the filter
+		/// it is handed; with applyOnOK, OK makes the filtered picture at full quality (Result).
+		/// </summary>
+		protected CustomFilterForm(StaticVariables staticVariables, HelpDelegate helpDelegate, EffectType effectType, bool effectOfFilter, bool applyOnOK)
+		{
+			this.staticVariables = staticVariables;
+			this.helpDelegate = helpDelegate;
+			this.effectType = effectType;
+			this.effectOfFilter = effectOfFilter;
+			this.applyOnOK = applyOnOK;
+
 			InitializeComponent();
 
 			new SortTabIndex().Sort(this);
 
-			Utility.GetIcon(FormMain.staticVariables, this, EffectType.CustomFilter);
+			Utility.GetIcon(staticVariables, this, effectType);
 			Utility.SetWindowSize(this, 700, 600);
 		}
 
@@ -91,6 +125,7 @@ namespace PopArtBooth
 			this.okButton.Size = new System.Drawing.Size(80, 23);
 			this.okButton.TabIndex = 1;
 			this.okButton.Text = "OK";
+			this.okButton.Click += new System.EventHandler(this.okButton_Click);
 			// 
 			// panel2
 			// 
@@ -120,10 +155,10 @@ namespace PopArtBooth
 			this.ClientSize = new System.Drawing.Size(692, 566);
 			this.Controls.Add(this.preview);
 			this.Controls.Add(this.panel2);
-			this.Name = "CustomFilterForm";
+			this.Name = this.GetType().Name;
 			this.ShowInTaskbar = false;
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
-			this.Text = "Custom Filter";
+			this.Text = this.GetType().Name;
 			this.Load += new System.EventHandler(this.CustomFilterForm_Load);
 			this.Resize += new System.EventHandler(this.CustomFilterForm_Resize);
 			this.panel1.ResumeLayout(false);
@@ -132,27 +167,57 @@ namespace PopArtBooth
 		}
 		#endregion
 
+		/// <summary>
+		/// Init with the StaticVariables and help the dialog was made with.
+		/// </summary>
 		public void Init()
 		{
-			language = FormMain.staticVariables.language;
+			Init(staticVariables, helpDelegate);
+		}
+
+		public void Init(StaticVariables staticVariables, HelpDelegate helpDelegate)
+		{
+			this.helpDelegate = helpDelegate;
+			language = staticVariables.language;
 
 			cancelButton.Text = LP.Text(language, LanguageItem.Cancel);
-			preview.Init(FormMain.staticVariables);
-			Text = LP.Name(language, EffectType.CustomFilter);
+			preview.Init(staticVariables);
+			if (!effectOfFilter)
+				Text = LP.Name(language, effectType);
 		}
 
 		public IFilter Filter
 		{
 			set
 			{
-				preview.Filter = value;
+				if (effectOfFilter)
+				{
+					// Several effects share this dialog.
+					Text = value.Name(language);
+					effectType = value.GetEffectType();
+				}
+				filter = value;
+				preview.Filter = filter;
 				preview.RefreshFilter();
 			}
 		}
 
 		public Bitmap Image
 		{
-			set { preview.Image = value; }
+			set
+			{
+				orgImg = dstImg = value;
+				preview.Image = value;
+			}
+		}
+
+		/// <summary>
+		/// The filtered picture, made when OK is pressed in a dialog with applyOnOK; until then
+		/// the unchanged picture.
+		/// </summary>
+		protected Bitmap Result
+		{
+			get { return dstImg; }
 		}
 
 		private void ResizeForm()
@@ -173,6 +238,24 @@ namespace PopArtBooth
 			ResizeForm();
 		}
 
+		private void okButton_Click(object sender, System.EventArgs e)
+		{
+			if (!applyOnOK)
+				return;
+			this.Cursor = Cursors.WaitCursor;
+			try
+			{
+				// The result is made at full quality from the picture the dialog was given.
+				filter.IsPreview(false);
+				dstImg = filter.Apply(orgImg);
+			}
+			catch (Exception ex)
+			{
+				MyMsgBox.ErrorBoxDev(this, ex);
+			}
+			this.Cursor = Cursors.Default;
+		}
+
 		private void preview_RefreshForm(object sender, System.EventArgs e)
 		{
 			this.Refresh();
@@ -180,7 +263,7 @@ namespace PopArtBooth
 
 		private void preview_Help(object sender, System.EventArgs e)
 		{
-			FormMain.ShowHelp(EffectType.CustomFilter);
+			helpDelegate(effectType);
 		}
 	}
 }

@@ -6,7 +6,8 @@ namespace FotoviewLibrary
 {
 	/// <summary>
 	/// This dialog previews one filter and edits its one integer parameter with a slider, such as
-	/// the quality of a JPEG file (MyImage.JPGQuality).
+	/// the quality of a JPEG file (MyImage.JPGQuality). PreviewForm2 derives from it and only
+	/// passes another number of sliders.
 	/// </summary>
 	public class PreviewForm1 : System.Windows.Forms.Form
 	{
@@ -21,7 +22,10 @@ namespace FotoviewLibrary
 		private System.Windows.Forms.Button cancelButton;
 		private System.Windows.Forms.Button okButton;
 		private Preview preview;
-		private MyTrackbar trackBar1;
+		/// <summary>
+		/// The slider of integer parameter n (from 1) is at index n - 1.
+		/// </summary>
+		private MyTrackbar[] trackBars;
 		private System.ComponentModel.Container components = null;
 
 		#region Create, init and close
@@ -29,11 +33,19 @@ namespace FotoviewLibrary
 		/// helpDelegate shows the help of the filter's effect; without one the help does nothing.
 		/// </summary>
 		public PreviewForm1(StaticVariables staticVariables, HelpDelegate helpDelegate)
+			: this(staticVariables, helpDelegate, 1)
+		{
+		}
+
+		/// <summary>
+		/// Builds the dialog with the given number of sliders, for integer parameters 1 to ints.
+		/// </summary>
+		protected PreviewForm1(StaticVariables staticVariables, HelpDelegate helpDelegate, int ints)
 		{
 			this.staticVariables = staticVariables;
 			this.helpDelegate = helpDelegate;
 
-			InitializeComponent();
+			InitializeComponent(ints);
 
 			new SortTabIndex().Sort(this);
 			Utility.SetWindowSize(this, 700, 600);
@@ -54,13 +66,17 @@ namespace FotoviewLibrary
 
 		#region Windows Form Designer generated code
 
-		private void InitializeComponent()
+		private void InitializeComponent(int ints)
 		{
+			// Each slider past the first makes the bottom panel 28 pixels higher.
+			int extra = 28 * (ints - 1);
 			this.panel1 = new System.Windows.Forms.Panel();
 			this.cancelButton = new System.Windows.Forms.Button();
 			this.okButton = new System.Windows.Forms.Button();
 			this.groupBox1 = new System.Windows.Forms.GroupBox();
-			this.trackBar1 = new FotoviewLibrary.MyTrackbar();
+			this.trackBars = new MyTrackbar[ints];
+			for (int i = 0; i < ints; i++)
+				this.trackBars[i] = new FotoviewLibrary.MyTrackbar();
 			this.panel2 = new System.Windows.Forms.Panel();
 			this.preview = new FotoviewLibrary.Preview();
 			this.panel1.SuspendLayout();
@@ -75,13 +91,13 @@ namespace FotoviewLibrary
 			this.panel1.Controls.Add(this.groupBox1);
 			this.panel1.Location = new System.Drawing.Point(0, 0);
 			this.panel1.Name = "panel1";
-			this.panel1.Size = new System.Drawing.Size(584, 92);
+			this.panel1.Size = new System.Drawing.Size(584, 92 + extra);
 			this.panel1.TabIndex = 1;
 			// 
 			// cancelButton
 			// 
 			this.cancelButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-			this.cancelButton.Location = new System.Drawing.Point(296, 60);
+			this.cancelButton.Location = new System.Drawing.Point(296, 60 + extra);
 			this.cancelButton.Name = "cancelButton";
 			this.cancelButton.Size = new System.Drawing.Size(80, 23);
 			this.cancelButton.TabIndex = 8;
@@ -90,7 +106,7 @@ namespace FotoviewLibrary
 			// okButton
 			// 
 			this.okButton.DialogResult = System.Windows.Forms.DialogResult.OK;
-			this.okButton.Location = new System.Drawing.Point(212, 60);
+			this.okButton.Location = new System.Drawing.Point(212, 60 + extra);
 			this.okButton.Name = "okButton";
 			this.okButton.Size = new System.Drawing.Size(80, 23);
 			this.okButton.TabIndex = 7;
@@ -98,31 +114,35 @@ namespace FotoviewLibrary
 			// 
 			// groupBox1
 			// 
-			this.groupBox1.Controls.Add(this.trackBar1);
+			for (int i = ints - 1; i >= 0; i--)
+				this.groupBox1.Controls.Add(this.trackBars[i]);
 			this.groupBox1.Location = new System.Drawing.Point(8, 4);
 			this.groupBox1.Name = "groupBox1";
-			this.groupBox1.Size = new System.Drawing.Size(568, 48);
+			this.groupBox1.Size = new System.Drawing.Size(568, 48 + extra);
 			this.groupBox1.TabIndex = 17;
 			this.groupBox1.TabStop = false;
 			// 
-			// trackBar1
+			// trackBars
 			// 
-			this.trackBar1.GradientColor1 = System.Drawing.Color.Black;
-			this.trackBar1.GradientColor2 = System.Drawing.Color.White;
-			this.trackBar1.Location = new System.Drawing.Point(8, 16);
-			this.trackBar1.Name = "trackBar1";
-			this.trackBar1.Size = new System.Drawing.Size(552, 24);
-			this.trackBar1.TabIndex = 1;
-			this.trackBar1.ValueChanged += new System.EventHandler(this.trackBar1_ValueChanged);
-			this.trackBar1.SliderMouseUp += new System.EventHandler(this.trackBar1_SliderMouseUp);
+			for (int i = 0; i < ints; i++)
+			{
+				this.trackBars[i].GradientColor1 = System.Drawing.Color.Black;
+				this.trackBars[i].GradientColor2 = System.Drawing.Color.White;
+				this.trackBars[i].Location = new System.Drawing.Point(8, 16 + 28 * i);
+				this.trackBars[i].Name = "trackBar" + (i + 1);
+				this.trackBars[i].Size = new System.Drawing.Size(552, 24);
+				this.trackBars[i].TabIndex = 1 + i;
+				this.trackBars[i].ValueChanged += new System.EventHandler(this.trackBar_ValueChanged);
+				this.trackBars[i].SliderMouseUp += new System.EventHandler(this.trackBar_SliderMouseUp);
+			}
 			// 
 			// panel2
 			// 
 			this.panel2.Controls.Add(this.panel1);
 			this.panel2.Dock = System.Windows.Forms.DockStyle.Bottom;
-			this.panel2.Location = new System.Drawing.Point(0, 474);
+			this.panel2.Location = new System.Drawing.Point(0, 474 - extra);
 			this.panel2.Name = "panel2";
-			this.panel2.Size = new System.Drawing.Size(692, 92);
+			this.panel2.Size = new System.Drawing.Size(692, 92 + extra);
 			this.panel2.TabIndex = 8;
 			// 
 			// preview
@@ -133,7 +153,7 @@ namespace FotoviewLibrary
 			this.preview.Image = null;
 			this.preview.Location = new System.Drawing.Point(0, 0);
 			this.preview.Name = "preview";
-			this.preview.Size = new System.Drawing.Size(692, 474);
+			this.preview.Size = new System.Drawing.Size(692, 474 - extra);
 			this.preview.TabIndex = 2;
 			this.preview.RefreshForm += new System.EventHandler(this.preview_RefreshForm);
 			this.preview.Help += new System.EventHandler(this.preview_Help);
@@ -145,9 +165,9 @@ namespace FotoviewLibrary
 			this.ClientSize = new System.Drawing.Size(692, 566);
 			this.Controls.Add(this.preview);
 			this.Controls.Add(this.panel2);
-			this.Name = "PreviewForm1";
+			this.Name = this.GetType().Name;
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
-			this.Text = "PreviewForm1";
+			this.Text = this.GetType().Name;
 			this.Load += new System.EventHandler(this.PreviewForm1_Load);
 			this.Resize += new System.EventHandler(this.PreviewForm1_Resize);
 			this.panel1.ResumeLayout(false);
@@ -178,8 +198,8 @@ namespace FotoviewLibrary
 				filter = value;
 				info = filter.GetFilterInfo();
 
-				// While true, the Init call below still raises the slider's change event; the
-				// handler passes the flag on so that loading the value is not an edit.
+				// While true, the Init calls below still raise the sliders' change events; the
+				// handler passes the flag on so that loading the values is not an edit.
 				updating = true;
 
 				int language = staticVariables.language;
@@ -194,7 +214,8 @@ namespace FotoviewLibrary
 
 				this.Text = filter.Name(language);
 
-				info.InitIntParameter(1, language, trackBar1);
+				for (int i = 0; i < trackBars.Length; i++)
+					info.InitIntParameter(i + 1, language, trackBars[i]);
 
 				updating = false;
 			}
@@ -227,14 +248,16 @@ namespace FotoviewLibrary
 			this.Refresh();
 		}
 
-		private void trackBar1_ValueChanged(object sender, System.EventArgs e)
+		private void trackBar_ValueChanged(object sender, System.EventArgs e)
 		{
-			info.SetIntParameter(this, preview, updating, 1, trackBar1.Value, true);
+			MyTrackbar trackBar = (MyTrackbar)sender;
+			info.SetIntParameter(this, preview, updating, Array.IndexOf(trackBars, trackBar) + 1, trackBar.Value, true);
 		}
 
-		private void trackBar1_SliderMouseUp(object sender, System.EventArgs e)
+		private void trackBar_SliderMouseUp(object sender, System.EventArgs e)
 		{
-			info.SetIntParameter(this, preview, updating, 1, trackBar1.Value, false);
+			MyTrackbar trackBar = (MyTrackbar)sender;
+			info.SetIntParameter(this, preview, updating, Array.IndexOf(trackBars, trackBar) + 1, trackBar.Value, false);
 		}
 
 		private void preview_Help(object sender, System.EventArgs e)
@@ -252,8 +275,8 @@ namespace FotoviewLibrary
 
 		private void preview_RefreshControls(object sender, EventArgs e)
 		{
-			// Reassigning the same filter reruns the setter, which reloads the slider from the
-			// filter's current value.
+			// Reassigning the same filter reruns the setter, which reloads the sliders from the
+			// filter's current values.
 			this.Filter = this.Filter;
 		}
 		#endregion
