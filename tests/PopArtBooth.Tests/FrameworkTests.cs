@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using FotoviewLibrary;
 using PopArtLibrary;
@@ -63,6 +64,26 @@ namespace PopArtBooth.Tests
 			MCShape again = new MCShape();
 			again.Open(saved);
 			Assert.Equal(saved, again.Save());
+		}
+
+		[Fact]
+		public void RegistryGivesOneFilterPerEffectAndEveryListedEffectWithParametersADialog()
+		{
+			FilterCollection collection = new FilterCollection();
+			Assert.Same(collection.GetFilter(EffectType.GalateaArt), collection.GetFilter(EffectType.Galatea));
+			Assert.IsType<Sawtooth>(collection.GetFilter(EffectType.SawtoothStrata));
+			IFilter mine = new Solarize();
+			collection.SetFilter(EffectType.Solarize, mine);
+			Assert.Same(mine, collection.GetFilter(EffectType.Solarize));
+
+			foreach (EffectType effectType in new Effectbrush(EffectType.Standard).effectTypes)
+			{
+				FilterInfo info = collection.GetFilter(effectType).GetFilterInfo();
+				bool parameters = Array.Exists(info.intPar, p => p != null) || Array.Exists(info.boolPar, p => p != null)
+					|| Array.Exists(info.colorPar, p => p != null) || Array.Exists(info.listPar, p => p != null);
+				if (parameters)
+					Assert.True(LP.GetPreviewIndex(effectType) != 0, effectType + " has parameters but no dialog");
+			}
 		}
 
 		[Fact]
