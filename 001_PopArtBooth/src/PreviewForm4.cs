@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using System.Runtime.InteropServices;
 
 using FotoviewLibrary;
 using AdobeColorPicker;
@@ -56,14 +55,19 @@ namespace PopArtBooth
         private FotoviewLibrary.Controls.BrushControl brushControl;
         private System.ComponentModel.Container components = null;
 
-        [DllImport("gdi32.dll")]
-        public static extern IntPtr CreateDC(string strDriver, string strDevice, string strOutput, IntPtr pData);
-
-        [DllImport("gdi32.dll")]
-        public static extern bool DeleteDC(IntPtr hdc);
-
-        [DllImport("gdi32.dll")]
-        public static extern int GetPixel(IntPtr hdc, Int32 x, Int32 y);
+        /// <summary>
+        /// The screen pixel at p as a COLORREF, red in the low byte.
+        /// </summary>
+        private static int GetPixel(Point p)
+        {
+            using (Bitmap pixel = new Bitmap(1, 1))
+            {
+                using (Graphics g = Graphics.FromImage(pixel))
+                    g.CopyFromScreen(p, Point.Empty, new Size(1, 1));
+                Color c = pixel.GetPixel(0, 0);
+                return c.R | c.G << 8 | c.B << 16;
+            }
+        }
 
         #region Create, init and close
         public PreviewForm4(StaticVariables staticVariables, HelpDelegate helpDelegate)
@@ -548,11 +552,7 @@ namespace PopArtBooth
             {
                 try
                 {
-                    // A display DC reads the whole screen rather than just this window.
-                    IntPtr dc1 = CreateDC("Display", null, null, IntPtr.Zero);
-                    Point p = this.PointToScreen(new Point(e.X, e.Y));
-                    int rgb = GetPixel(dc1, p.X, p.Y);
-                    DeleteDC(dc1);
+                    int rgb = GetPixel(this.PointToScreen(new Point(e.X, e.Y)));
 
                     // GetPixel returns a COLORREF with red in the low byte and blue in the third.
                     Color color = Color.FromArgb(rgb & 0X000000FF, (rgb & 0X0000FF00) >> 8, (rgb & 0X00FF0000) >> 16);
@@ -581,10 +581,7 @@ namespace PopArtBooth
 
             try
             {
-                IntPtr dc1 = CreateDC("Display", null, null, IntPtr.Zero);
-                Point p = this.PointToScreen(new Point(e.X, e.Y));
-                int rgb = GetPixel(dc1, p.X, p.Y);
-                DeleteDC(dc1);
+                int rgb = GetPixel(this.PointToScreen(new Point(e.X, e.Y)));
 
                 // The readout follows the cursor and moves to its other side near the edges.
                 colorPick.Location = new Point(

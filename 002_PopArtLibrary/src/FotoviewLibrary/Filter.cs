@@ -17,7 +17,7 @@ namespace FotoviewLibrary
 		public EffectType effectType = EffectType.None;
 		public FilterInfo info = new FilterInfo();
 		protected Random rand = random;
-		protected FilterIO filterIO = new FilterIO('#');
+		protected FilterIO filterIO = new FilterIO('|');
 		protected int opacity = 100;
 		protected bool isPreview = true;
 		protected int brushIndex;

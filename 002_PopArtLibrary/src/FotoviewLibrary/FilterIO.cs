@@ -5,7 +5,8 @@ using System.Globalization;
 namespace FotoviewLibrary
 {
 	/// <summary>
-	/// Writes filter settings as text: values joined by one separator character, read back with Split.
+	/// Writes filter settings as text: values joined by one separator character, read back with Split,
+	/// which takes '#' and '|' alike, so a FilterIO reads what another wrote.
 	/// Colours are written as "R,G,B" ("A,R,G,B" when not opaque), points as "x,y" with a given
 	/// number of decimals.
 	/// </summary>
@@ -20,7 +21,7 @@ namespace FotoviewLibrary
 
 		public string[] Split(string text)
 		{
-			return text.Split(SEPERATOR[0]);
+			return text.Split('#', '|');
 		}
 
 		private string Join(params object[] values)

@@ -511,7 +511,7 @@ namespace FotoviewLibrary
 				+ io.SaveBool5(Bool1, Bool2, Bool3, Bool4, Bool5) + io.SEPERATOR + io.SaveBool1(GetBool(5)) + io.SEPERATOR
 				+ io.SaveColor3(Color1, Color2, Color3) + io.SEPERATOR + io.SaveColor3(Color4, Color5, Color6) + io.SEPERATOR
 				+ io.SaveInt3(List1, List2, List3) + io.SEPERATOR
-				+ String1.Replace(io.SEPERATOR, "");
+				+ String1.Replace("#", "").Replace("|", "");
 			if (points != null)
 			{
 				text += io.SEPERATOR + io.SaveInt1(points.GetLength(0)) + io.SEPERATOR + io.SaveInt1(points.GetLength(1));

@@ -65,13 +65,15 @@ namespace FotoviewLibrary
 
 		/// <summary>
 		/// A transparent image of the given size and resolution in dots per inch. A resolution
-		/// of 0, which Mono reports for bitmaps made in memory, keeps the default.
+		/// of 0, which Mono reports for pictures without one, gives the screen's 96 dpi.
 		/// </summary>
 		public static Bitmap NewImage(int width, int height, float dpiX, float dpiY)
 		{
 			Bitmap img = new Bitmap(width, height, PixelFormat.Format32bppArgb);
 			if (dpiX > 0 && dpiY > 0)
 				img.SetResolution(dpiX, dpiY);
+			else
+				img.SetResolution(96, 96);
 			return img;
 		}
 
@@ -90,14 +92,20 @@ namespace FotoviewLibrary
 		#region Clear and copy
 
 		/// <summary>
-		/// Sets every pixel to color, alpha included.
+		/// Sets every pixel to color, alpha included, without a Graphics, so pixels written
+		/// afterwards through LockBits show when it is drawn.
 		/// </summary>
-		public static void Clear(Bitmap img, Color color)
+		public static unsafe void Clear(Bitmap img, Color color)
 		{
-			using (Graphics g = Graphics.FromImage(img))
+			BitmapData data = img.LockBits(new Rectangle(0, 0, img.Width, img.Height), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
+			int argb = color.ToArgb();
+			for (int y = 0; y < data.Height; y++)
 			{
-				g.Clear(color);
+				int* p = (int*)((byte*)data.Scan0 + y * data.Stride);
+				for (int x = 0; x < data.Width; x++)
+					p[x] = argb;
 			}
+			img.UnlockBits(data);
 		}
 
 		/// <summary>
@@ -213,38 +221,40 @@ namespace FotoviewLibrary
 		/// </summary>
 		public static void Save(StaticVariables staticVariables, Bitmap img, string path, string format, int quality, int threshold, int dithering)
 		{
+			// Written through a FileStream, so the path resolves as it does for reading.
+			using (FileStream stream = new FileStream(path, FileMode.Create))
 			switch (format.ToUpperInvariant())
 			{
 				case "JPG":
 				case "JPEG":
 					using (Bitmap flat = Flatten(img, staticVariables.bgColor))
 					{
-						SaveJpeg(flat, path, quality);
+						SaveJpeg(flat, stream, quality);
 					}
 					break;
 				case "GIF":
 					using (Bitmap indexed = ToIndexed(img, threshold, dithering))
 					{
-						indexed.Save(path, ImageFormat.Gif);
+						indexed.Save(stream, ImageFormat.Gif);
 					}
 					break;
 				case "PNG":
-					img.Save(path, ImageFormat.Png);
+					img.Save(stream, ImageFormat.Png);
 					break;
 				case "TIF":
 				case "TIFF":
-					img.Save(path, ImageFormat.Tiff);
+					img.Save(stream, ImageFormat.Tiff);
 					break;
 				default:
 					using (Bitmap flat = Flatten(img, staticVariables.bgColor))
 					{
-						flat.Save(path, ImageFormat.Bmp);
+						flat.Save(stream, ImageFormat.Bmp);
 					}
 					break;
 			}
 		}
 
-		static void SaveJpeg(Bitmap img, string path, int quality)
+		static void SaveJpeg(Bitmap img, Stream stream, int quality)
 		{
 			ImageCodecInfo codec = null;
 			foreach (ImageCodecInfo info in ImageCodecInfo.GetImageEncoders())
@@ -254,13 +264,13 @@ namespace FotoviewLibrary
 			}
 			if (codec == null)
 			{
-				img.Save(path, ImageFormat.Jpeg);
+				img.Save(stream, ImageFormat.Jpeg);
 				return;
 			}
 			using (EncoderParameters parameters = new EncoderParameters(1))
 			{
 				parameters.Param[0] = new EncoderParameter(Encoder.Quality, (long)Math.Max(0, Math.Min(100, quality)));
-				img.Save(path, codec, parameters);
+				img.Save(stream, codec, parameters);
 			}
 		}
 

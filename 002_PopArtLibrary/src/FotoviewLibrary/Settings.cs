@@ -155,7 +155,7 @@ namespace FotoviewLibrary
 
 		public string GetString(string name)
 		{
-			return GetString(name, "");
+			return GetString(name, null);
 		}
 
 		public void SetString(string name, string value)

@@ -20,16 +20,30 @@ namespace FotoviewLibrary
 		{
 			using (Graphics graphics = Graphics.FromImage(img))
 			{
-				Draw(graphics, img.Width, img.Height);
+				Draw(graphics, new RectangleF(0, 0, img.Width, img.Height));
 			}
 		}
 
 		/// <summary>
-		/// Stamps the area of width x height units from the origin of graphics, such as a photo
-		/// on a print page.
+		/// Stamps a photo of width x height pixels on a print page (hundredths of an inch), where
+		/// FormMain prints it: at 96 dpi in the page's margins of an inch, scaled down to fit.
 		/// </summary>
 		public static void Draw(Graphics graphics, int width, int height)
 		{
+			RectangleF page = graphics.VisibleClipBounds;
+			float w = width / 0.96f;
+			float h = height / 0.96f;
+			float scale = Math.Min(1f, Math.Min((page.Width - 200) / w, (page.Height - 200) / h));
+			Draw(graphics, new RectangleF(100, 100, w * scale, h * scale));
+		}
+
+		/// <summary>
+		/// Stamps rect of graphics.
+		/// </summary>
+		static void Draw(Graphics graphics, RectangleF rect)
+		{
+			float width = rect.Width;
+			float height = rect.Height;
 			if (width < 1 || height < 1)
 			{
 				return;
@@ -59,7 +73,7 @@ namespace FotoviewLibrary
 
 					using (Matrix matrix = new Matrix())
 					{
-						matrix.Translate(width / 2f, height / 2f);
+						matrix.Translate(rect.X + width / 2f, rect.Y + height / 2f);
 						matrix.Rotate(angle);
 						matrix.Scale(scale, scale);
 						matrix.Translate(-(bounds.X + bounds.Width / 2f), -(bounds.Y + bounds.Height / 2f));
