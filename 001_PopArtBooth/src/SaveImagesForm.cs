@@ -279,6 +279,7 @@ namespace PopArtBooth
 				language = FormMain.staticVariables.language;
 				Text = LP.Name(language, EffectType.et_Save);
 				lblFolder.Text = LP.Text(language, LanguageItem.folder);
+				lblQuality.Text = LP.Text(language, LanguageItem.DEFINITION);
 				lblThreshold.Text = LP.Text(language, LanguageItem.Threshold);
 				lblDithering.Text = LP.Text(language, LanguageItem.csDithering);
 				cancelButton.Text = LP.Text(language, LanguageItem.Cancel);

@@ -185,5 +185,30 @@ namespace PopArtBooth.Tests
 				Assert.True(stamped);
 			}
 		}
+
+		[Fact]
+		public void EveryLanguageNamesEachStyleAndEffectOnce()
+		{
+			int stored = FormMain.settings.GetInt32("Language", (int)Language.English);
+			string repeated = "";
+			try
+			{
+				foreach (Language language in Enum.GetValues(typeof(Language)))
+				{
+					Call("Language", (int)language, false);
+					ComboBox[] lists = { (ComboBox)Field("cmbAndyWarhol"), ((EffectControl)Field("effectControl1")).cmbEffect };
+					foreach (ComboBox list in lists)
+						for (int i = 0; i < list.Items.Count; i++)
+							if (list.Items.IndexOf(list.Items[i]) < i)
+								repeated += language + ": " + list.Items[i] + "; ";
+				}
+			}
+			finally
+			{
+				Call("Language", (int)Language.English, false);
+				FormMain.settings.SetInt32("Language", stored);
+			}
+			Assert.Equal("", repeated);
+		}
 	}
 }

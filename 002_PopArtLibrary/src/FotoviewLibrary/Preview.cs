@@ -251,6 +251,11 @@ namespace FotoviewLibrary
 			set { lblOpacity.Visible = cmbOpacity.Visible = value; }
 		}
 
+		public bool HelpVisible
+		{
+			set { btnHelp.Visible = value; }
+		}
+
 		#endregion
 
 		#region Public methods

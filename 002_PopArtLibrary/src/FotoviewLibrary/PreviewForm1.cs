@@ -30,7 +30,7 @@ namespace FotoviewLibrary
 
 		#region Create, init and close
 		/// <summary>
-		/// helpDelegate shows the help of the filter's effect; without one the help does nothing.
+		/// helpDelegate shows the help of the filter's effect; without one the help button is hidden.
 		/// </summary>
 		public PreviewForm1(StaticVariables staticVariables, HelpDelegate helpDelegate)
 			: this(staticVariables, helpDelegate, 1)
@@ -46,6 +46,7 @@ namespace FotoviewLibrary
 			this.helpDelegate = helpDelegate;
 
 			InitializeComponent(ints);
+			preview.HelpVisible = (helpDelegate != null);
 
 			new SortTabIndex().Sort(this);
 			Utility.SetWindowSize(this, 700, 600);
