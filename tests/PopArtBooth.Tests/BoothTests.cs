@@ -460,5 +460,28 @@ namespace PopArtBooth.Tests
 			WithDialogs(() => Call("btnAbout_Click", form, EventArgs.Empty), dialog => about |= dialog is FormAbout);
 			Assert.True(about);
 		}
+
+		[Fact]
+		public void EveryLanguageNamesEachStyleAndEffectOnce()
+		{
+			string repeated = "";
+			try
+			{
+				foreach (Language language in Enum.GetValues(typeof(Language)))
+				{
+					Call("Language", (int)language, false);
+					ComboBox[] lists = { (ComboBox)Field("cmbAndyWarhol"), ((EffectControl)Field("effectControl1")).cmbEffect };
+					foreach (ComboBox list in lists)
+						for (int i = 0; i < list.Items.Count; i++)
+							if (list.Items.IndexOf(list.Items[i]) < i)
+								repeated += language + ": " + list.Items[i] + "; ";
+				}
+			}
+			finally
+			{
+				Call("Language", (int)Language.English, false);
+			}
+			Assert.Equal("", repeated);
+		}
 	}
 }
