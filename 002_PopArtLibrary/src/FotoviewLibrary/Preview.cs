@@ -416,7 +416,7 @@ namespace FotoviewLibrary
 				if (viewImg == null || viewImg.Size != size)
 				{
 					Utility.DisposeImage(ref viewImg);
-					viewImg = new Bitmap(size.Width, size.Height, PixelFormat.Format32bppArgb);
+					viewImg = MyImage.NewImage(size.Width, size.Height, srcImg.HorizontalResolution, srcImg.VerticalResolution);
 					using (Graphics g = Graphics.FromImage(viewImg))
 					{
 						g.InterpolationMode = InterpolationMode.HighQualityBicubic;

@@ -31,6 +31,12 @@ namespace FotoviewLibrary
 		public static void Draw(Graphics graphics, int width, int height)
 		{
 			RectangleF page = graphics.VisibleClipBounds;
+			if (page.Width < 1)
+			{
+				// Mono gives a printer's page no visible bounds: the default paper stands in.
+				System.Drawing.Printing.PaperSize paper = new System.Drawing.Printing.PrinterSettings().DefaultPageSettings.PaperSize;
+				page = new RectangleF(0, 0, paper.Width, paper.Height);
+			}
 			float w = width / 0.96f;
 			float h = height / 0.96f;
 			float scale = Math.Min(1f, Math.Min((page.Width - 200) / w, (page.Height - 200) / h));
