@@ -6,7 +6,8 @@ namespace PopArtBooth
 {
 	/// <summary>
 	/// Dialog of the shape effects (FWShape, ShapeEffect): a live preview of the filter it is
-	/// handed, with OK and Cancel. The effect list offers neither effect, so it does not open it.
+	/// handed, with OK and Cancel. Nothing opens it: both effects cover the photo and have nothing
+	/// to set, so the effect list offers neither and FilterCollection makes neither.
 	/// It is CustomFilterForm taking its name and help from the filter.
 	/// </summary>
 	public class ShapeForm : CustomFilterForm

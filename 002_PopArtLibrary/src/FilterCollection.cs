@@ -8,7 +8,10 @@ namespace PopArtLibrary
 	/// created with its default settings the first time its effect is asked for, from the class
 	/// that makes that effect; SetFilter replaces it, for example by the copy a dialog confirmed.
 	/// Only whole-image effects are made here: paint tools and pens that need mouse positions,
-	/// and clip-art effects that need a clip-art list, give null.
+	/// and clip-art effects that need a clip-art list, give null. So do Shape and MCGradient,
+	/// which show nothing of the photo and have nothing to set, ColorFill (see the README), and
+	/// NEONART and PSYCHEDELIC, which the effect control, ignoring case, takes for NeonArt and
+	/// Psychedelic.
 	/// </summary>
 	public class FilterCollection
 	{
@@ -48,6 +51,7 @@ namespace PopArtLibrary
 			{
 				case EffectType.AdvancedMultiply: return new AdvancedMultiply();
 				case EffectType.AsciiArt: return new AsciiArt();
+				case EffectType.AutoLevels: return new Levels();
 				case EffectType.BasicEffect: return new BasicEffect();
 				case EffectType.BENDIMAGE: return new BendImage();
 				case EffectType.BRUSH: return new FrameBrush();
@@ -61,7 +65,6 @@ namespace PopArtLibrary
 				case EffectType.Bulge: return new Bulge();
 				case EffectType.Checkerboard: return new Checkerboard();
 				case EffectType.CocaCola: return new CocaCola2();
-				case EffectType.ColorFill: return new ColorFill();
 				case EffectType.COUPE: return new Coupe();
 				case EffectType.Curves: return new Curves();
 				case EffectType.Cube: return new Cube();
@@ -119,7 +122,6 @@ namespace PopArtLibrary
 				case EffectType.MapPrismH:
 				case EffectType.MapPyramid: return new MapImage(effectType);
 				case EffectType.Martini: return new Martini();
-				case EffectType.MCGradient:
 				case EffectType.ColorTable: return new MCGradient(effectType);
 				case EffectType.MCEscher: return new MCEscher();
 				case EffectType.MCShape: return new MCShape();
@@ -129,10 +131,8 @@ namespace PopArtLibrary
 				case EffectType.Offset: return new Offset();
 				case EffectType.OutOfBounds: return new OutOfBounds();
 				case EffectType.OutsideFrame: return new OutsideFrame();
-				case EffectType.PSYCHEDELIC:
 				case EffectType.HUE:
 				case EffectType.HSL_COLOR:
-				case EffectType.NEONART:
 				case EffectType.UNSHARPMASK_MONO:
 				case EffectType.THRESHOLD_BITMAP: return new Panels(effectType);
 				case EffectType.PictureFrame: return new PictureFrame();
@@ -181,8 +181,6 @@ namespace PopArtLibrary
 				case EffectType.SawtoothStrata: return new Sawtooth(effectType);
 				case EffectType.SILK: return new Sand(effectType);
 				case EffectType.SeamlessBackground: return new SeamlessBackground();
-				case EffectType.FWShape:
-				case EffectType.ShapeEffect: return new Shape(effectType, null);
 				case EffectType.SeamlessTile: return new SeamlessTile();
 				case EffectType.Shift: return new Shift();
 				case EffectType.Skew: return new Skew();

@@ -185,5 +185,92 @@ namespace PopArtBooth.Tests
 				Assert.True(stamped);
 			}
 		}
+
+		[Fact]
+		public void EachEffectEntryRunsItsOwnFilterAndNeonArtAndPsychedelicShowOnce()
+		{
+			EffectControl effect = (EffectControl)Field("effectControl1");
+			System.Collections.Generic.List<IFilter> filters = new System.Collections.Generic.List<IFilter>();
+			for (int i = 0; i < effect.cmbEffect.Items.Count; i++)
+			{
+				effect.cmbEffect.SelectedIndex = i;
+				EffectType named = (EffectType)Enum.Parse(typeof(EffectType), effect.effectBrush.sortedTypes[i].Split('|')[1]);
+				IFilter filter = effect.Filter;
+				Assert.Equal(named, ((Filter)filter).effectType);
+				Assert.DoesNotContain(filter, filters);
+				filters.Add(filter);
+			}
+
+			int language = FormMain.staticVariables.language;
+			try
+			{
+				for (int lang = 0; lang < 7; lang++)
+				{
+					Call("Language", lang, false);
+					Assert.IsType<PopArtLibrary.NeonArt>(EntryFilter(effect, LP.Name(lang, EffectType.NeonArt)));
+					Assert.IsType<PopArtLibrary.Psychedelic>(EntryFilter(effect, LP.Name(lang, EffectType.Psychedelic)));
+				}
+			}
+			finally
+			{
+				Call("Language", language, false);
+			}
+		}
+
+		/// <summary>
+		/// Picks the one entry of the effect list that shows name and gives its filter.
+		/// </summary>
+		static IFilter EntryFilter(EffectControl effect, string name)
+		{
+			int found = -1;
+			for (int i = 0; i < effect.cmbEffect.Items.Count; i++)
+			{
+				if ((string)effect.cmbEffect.Items[i] == name)
+				{
+					Assert.Equal(-1, found);
+					found = i;
+				}
+			}
+			effect.cmbEffect.SelectedIndex = found;
+			return effect.Filter;
+		}
+
+		[Fact]
+		public void LevelsDialogRaisesTheBlackPointAndLeavesAnUntickedChannelAlone()
+		{
+			((RadioButton)Field("radioEffect")).Checked = true;
+			Call("AddImage", Photo(), "photo.png");
+			EffectControl effect = ChooseEffect(EffectType.AutoLevels, false);
+			Timer ok = new Timer();
+			ok.Interval = 300;
+			ok.Tick += new EventHandler(SetLevelsAndPressOk);
+			ok.Start();
+
+			effect.Preview();
+			ok.Dispose();
+
+			Bitmap result = (Bitmap)Field("dstImg");
+			Assert.True(effect.Checked);
+			Assert.Equal(Color.FromArgb(48, 10, 171).ToArgb(), result.GetPixel(50, 10).ToArgb());
+			Assert.Equal(Color.White.ToArgb(), result.GetPixel(5, 10).ToArgb());
+		}
+
+		/// <summary>
+		/// In the open LevelsForm: input black to 64, green unticked, OK.
+		/// </summary>
+		static void SetLevelsAndPressOk(object sender, EventArgs e)
+		{
+			foreach (Form dialog in new System.Collections.ArrayList(Application.OpenForms))
+			{
+				if (dialog is LevelsForm)
+				{
+					((Timer)sender).Stop();
+					((MyTrackbar)Field(dialog, "trackBar1")).Value = 64;
+					dialog.GetType().GetMethod("trackBar1_SliderMouseUp", BindingFlags.Instance | BindingFlags.NonPublic, null, new Type[] { typeof(object), typeof(EventArgs) }, null).Invoke(dialog, new object[] { null, EventArgs.Empty });
+					((CheckBox)Field(dialog, "checkBox2")).Checked = false;
+					dialog.DialogResult = DialogResult.OK;
+				}
+			}
+		}
 	}
 }

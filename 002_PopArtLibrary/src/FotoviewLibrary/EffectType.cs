@@ -148,8 +148,10 @@ namespace FotoviewLibrary
 		MildredScheel,
 		Mosaic,
 		MoveHandleTool,
-		NEONART,
+		// NeonArt and Psychedelic come before their names in capitals (Panels), as Enum.Parse
+		// ignoring case gives the first of them.
 		NeonArt,
+		NEONART,
 		NeonGlow,
 		NeonGlow2,
 		Noise1,
@@ -185,8 +187,8 @@ namespace FotoviewLibrary
 		PopArtMulti,
 		poparttype5,
 		Poster,
-		PSYCHEDELIC,
 		Psychedelic,
+		PSYCHEDELIC,
 		PuzzleEffect,
 		PuzzleForm,
 		RAIN,

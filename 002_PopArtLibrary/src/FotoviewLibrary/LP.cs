@@ -81,21 +81,9 @@ namespace FotoviewLibrary
 				case EffectType.PictureFrame:
 				case EffectType.GalleryWrap:
 				case EffectType.GridLines:
-				case EffectType.SexyPopArt:
-				case EffectType.TomSlaughter:
-				case EffectType.TomSlaughterClipArt:
-				case EffectType.TomSlaughterBlackAndWhite:
-				case EffectType.TomSlaughterRetro:
-				case EffectType.PopArt:
-				case EffectType.PopArtMulti:
 				case EffectType.Lichtenstein:
 				case EffectType.MCEscher:
-				case EffectType.LinearGradient:
-				case EffectType.MCGradient:
-				case EffectType.ColorTable:
 				case EffectType.MCShape:
-				case EffectType.FWShape:
-				case EffectType.ShapeEffect:
 				case EffectType.Party:
 				case EffectType.Birthday:
 				case EffectType.WisdomTeeth:
@@ -103,7 +91,6 @@ namespace FotoviewLibrary
 				case EffectType.TessellationTriangleClock:
 				case EffectType.TessellationTriangleAnti:
 				case EffectType.Textures:
-				case EffectType.CustomFilter:
 				case EffectType.ROTATEBYANGLE:
 				case EffectType.SolidColor:
 				case EffectType.BRUSH:
@@ -112,8 +99,6 @@ namespace FotoviewLibrary
 
 				// Preview2
 				case EffectType.GalateaArt:
-				case EffectType.GrammyArt:
-				case EffectType.TypoArt:
 				case EffectType.PuzzleEffect:
 				case EffectType.PolaroidFx:
 				case EffectType.ColorPencilEffect:
@@ -126,7 +111,6 @@ namespace FotoviewLibrary
 
 				// One slider
 				case EffectType.Bulge:
-				case EffectType.ColorFill:
 				case EffectType.EMBOSS:
 				case EffectType.HEALING_BRUSH:
 				case EffectType.IMAGE_ON_FIRE:
@@ -169,10 +153,8 @@ namespace FotoviewLibrary
 				case EffectType.NeonArt:
 				case EffectType.OutOfBounds:
 				case EffectType.OutsideFrame:
-				case EffectType.PSYCHEDELIC:
 				case EffectType.HUE:
 				case EffectType.HSL_COLOR:
-				case EffectType.NEONART:
 				case EffectType.UNSHARPMASK_MONO:
 				case EffectType.THRESHOLD_BITMAP:
 				case EffectType.Poster:
