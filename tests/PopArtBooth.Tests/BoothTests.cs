@@ -483,5 +483,41 @@ namespace PopArtBooth.Tests
 			}
 			Assert.Equal("", repeated);
 		}
+
+		[Fact]
+		public void EachEffectEntryRunsItsOwnFilter()
+		{
+			EffectControl effect = (EffectControl)Field("effectControl1");
+			List<IFilter> filters = new List<IFilter>();
+			for (int i = 0; i < effect.cmbEffect.Items.Count; i++)
+			{
+				effect.cmbEffect.SelectedIndex = i;
+				EffectType named = (EffectType)Enum.Parse(typeof(EffectType), effect.effectBrush.sortedTypes[i].Split('|')[1]);
+				IFilter filter = effect.Filter;
+				Assert.Equal(named, ((Filter)filter).effectType);
+				Assert.DoesNotContain(filter, filters);
+				filters.Add(filter);
+			}
+		}
+
+		[Fact]
+		public void LevelsDialogRaisesTheBlackPointAndLeavesAnUntickedChannelAlone()
+		{
+			((RadioButton)Field("radioEffect")).Checked = true;
+			Call("AddImage", Photo(), "photo.png");
+			EffectControl effect = ChooseEffect(EffectType.AutoLevels, false);
+
+			WithDialogs(() => effect.Preview(), dialog =>
+			{
+				((MyTrackbar)Field(dialog, "trackBar1")).Value = 64;
+				dialog.GetType().GetMethod("trackBar1_SliderMouseUp", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dialog, new object[] { null, EventArgs.Empty });
+				((CheckBox)Field(dialog, "checkBox2")).Checked = false;
+			});
+
+			Bitmap result = (Bitmap)Field("dstImg");
+			Assert.True(effect.Checked);
+			Assert.Equal(Color.FromArgb(48, 10, 171).ToArgb(), result.GetPixel(50, 10).ToArgb());
+			Assert.Equal(Color.White.ToArgb(), result.GetPixel(5, 10).ToArgb());
+		}
 	}
 }
