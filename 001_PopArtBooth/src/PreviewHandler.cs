@@ -520,7 +520,20 @@ namespace PopArtBooth
                 else if (effectType == EffectType.BRUSH)
                 {
                     if (brushForm == null)
+                    {
                         brushForm = new BrushForm();
+                        // Init fills the form's effect list and raises FilterChanged, whose handler
+                        // needs the brush, while the Filter setter reads that list. So the first
+                        // time the brush is handed over before Init: the setter keeps it, stops at
+                        // the empty list and leaves the form updating, so Init's event is ignored.
+                        try
+                        {
+                            brushForm.Filter = (FrameBrush)filter;
+                        }
+                        catch (ArgumentOutOfRangeException)
+                        {
+                        }
+                    }
                     brushForm.Init();
                     brushForm.Filter = (FrameBrush)filter;
                     brushForm.Image = bm;

@@ -185,5 +185,99 @@ namespace PopArtBooth.Tests
 				Assert.True(stamped);
 			}
 		}
+
+		bool errorShown;
+
+		/// <summary>
+		/// Accepts the open dialog with OK, noting and closing any message box over it.
+		/// </summary>
+		void AcceptDialogs(object sender, EventArgs e)
+		{
+			foreach (Form dialog in new System.Collections.ArrayList(Application.OpenForms))
+				if (dialog.Modal)
+				{
+					errorShown |= dialog.GetType().DeclaringType == typeof(MessageBox);
+					dialog.DialogResult = DialogResult.OK;
+				}
+		}
+
+		[Fact]
+		public void BrushDialogOpensTheFirstTimeWithoutAnErrorBox()
+		{
+			((RadioButton)Field("radioEffect")).Checked = true;
+			Call("AddImage", Photo(), "photo.png");
+			EffectControl effect = ChooseEffect(EffectType.BRUSH, false);
+			Timer ok = new Timer { Interval = 300 };
+			ok.Tick += AcceptDialogs;
+			ok.Start();
+
+			effect.Preview();
+			ok.Dispose();
+
+			Assert.False(errorShown);
+			Assert.True(effect.Checked);
+		}
+
+		[Fact]
+		public void FadeToEffectAtItsDefaultsFadesPartOfThePhoto()
+		{
+			((RadioButton)Field("radioEffect")).Checked = true;
+			ChooseEffect(EffectType.FADE_TO_EFFECT);
+
+			Call("AddImage", new Bitmap(Photo(), 640, 480), "photo.png");
+			Call("Convert", false);
+
+			Bitmap result = (Bitmap)Field("dstImg");
+			Bitmap photo = new Bitmap(Photo(), 640, 480);
+			int changed = 0;
+			for (int x = 0; x < 640; x += 8)
+				for (int y = 0; y < 480; y += 8)
+					if (result.GetPixel(x, y).ToArgb() != photo.GetPixel(x, y).ToArgb())
+						changed++;
+			Assert.InRange(changed, 80 * 60 / 5, 80 * 60 * 4 / 5);
+		}
+
+		[Fact]
+		public void RaysAreDrawnFromTheCentreNotAsAGridOfDots()
+		{
+			((RadioButton)Field("radioEffect")).Checked = true;
+			ChooseEffect(EffectType.Rays);
+
+			Call("AddImage", new Bitmap(Photo(), 640, 480), "photo.png");
+			Call("Convert", false);
+
+			// Along circles round the centre the 15 rays (Color4) and the gaps take turns, at the
+			// same angles near the centre and far from it.
+			Bitmap result = (Bitmap)Field("dstImg");
+			bool[] near = RayAngles(result, 60), far = RayAngles(result, 200);
+			int same = 0;
+			for (int i = 0; i < near.Length; i++)
+				if (near[i] == far[i])
+					same++;
+			Assert.Equal(15, Runs(near));
+			Assert.Equal(15, Runs(far));
+			Assert.True(same > near.Length * 9 / 10);
+		}
+
+		static bool[] RayAngles(Bitmap result, int radius)
+		{
+			bool[] ray = new bool[720];
+			for (int i = 0; i < ray.Length; i++)
+			{
+				double a = i * Math.PI / 360;
+				Color c = result.GetPixel(320 + (int)(radius * Math.Cos(a)), 240 + (int)(radius * Math.Sin(a)));
+				ray[i] = Math.Abs(c.R - 0) + Math.Abs(c.G - 64) + Math.Abs(c.B - 128) < 30;
+			}
+			return ray;
+		}
+
+		static int Runs(bool[] ray)
+		{
+			int runs = 0;
+			for (int i = 0; i < ray.Length; i++)
+				if (ray[i] && !ray[(i + ray.Length - 1) % ray.Length])
+					runs++;
+			return runs;
+		}
 	}
 }

@@ -18,12 +18,13 @@ namespace FotoviewLibrary
 	}
 
 	/// <summary>
-	/// How a flood fill compares colours: with the clicked colour, or with each neighbour.
+	/// Which pixels of the clicked colour a flood fill takes: those joined to the clicked point
+	/// (Local, 0), or all of the picture (Explicit).
 	/// </summary>
 	public enum FloodModeType
 	{
-		Explicit,
-		Local
+		Local,
+		Explicit
 	}
 
 	/// <summary>
