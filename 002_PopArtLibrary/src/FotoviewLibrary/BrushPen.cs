@@ -110,39 +110,54 @@ namespace FotoviewLibrary
 
 		public void DrawLines(Graphics g, Point[] points)
 		{
-			Draw(g, p => g.DrawLines(p, points));
+			using (GraphicsPath path = new GraphicsPath())
+			{
+				path.AddLines(points);
+				DrawPath(g, path);
+			}
 		}
 
 		public void DrawPolygon(Graphics g, PointF[] points)
 		{
-			Draw(g, p => g.DrawPolygon(p, points));
+			using (GraphicsPath path = new GraphicsPath())
+			{
+				path.AddPolygon(points);
+				DrawPath(g, path);
+			}
 		}
 
 		public void DrawClosedCurve(Graphics g, PointF[] points)
 		{
-			Draw(g, p => g.DrawClosedCurve(p, points));
-		}
-
-		public void DrawPath(Graphics g, GraphicsPath path)
-		{
-			Draw(g, p => g.DrawPath(p, path));
+			using (GraphicsPath path = new GraphicsPath())
+			{
+				path.AddClosedCurve(points);
+				DrawPath(g, path);
+			}
 		}
 
 		public void DrawEllipse(Graphics g, float x, float y, float width, float height)
 		{
-			Draw(g, p => g.DrawEllipse(p, x, y, width, height));
+			using (GraphicsPath path = new GraphicsPath())
+			{
+				path.AddEllipse(x, y, width, height);
+				DrawPath(g, path);
+			}
 		}
 
 		public void DrawPie(Graphics g, float x, float y, float width, float height, float startAngle, float sweepAngle)
 		{
-			Draw(g, p => g.DrawPie(p, x, y, width, height, startAngle, sweepAngle));
+			using (GraphicsPath path = new GraphicsPath())
+			{
+				path.AddPie(x, y, width, height, startAngle, sweepAngle);
+				DrawPath(g, path);
+			}
 		}
 
 		/// <summary>
-		/// Draws with a solid copy of the pen in the gap colour first when the pen has gaps and
-		/// the gap colour is used, then with the pen. A pen of width 0 draws nothing.
+		/// Draws path with a solid copy of the pen in the gap colour first when the pen has gaps
+		/// and the gap colour is used, then with the pen. A pen of width 0 draws nothing.
 		/// </summary>
-		private void Draw(Graphics g, Action<Pen> draw)
+		public void DrawPath(Graphics g, GraphicsPath path)
 		{
 			if (pen.Width <= 0)
 				return;
@@ -152,10 +167,10 @@ namespace FotoviewLibrary
 				{
 					gapPen.DashStyle = DashStyle.Solid;
 					gapPen.Color = gapColor;
-					draw(gapPen);
+					g.DrawPath(gapPen, path);
 				}
 			}
-			draw(pen);
+			g.DrawPath(pen, path);
 		}
 
 		#endregion

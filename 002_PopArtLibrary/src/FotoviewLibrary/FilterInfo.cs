@@ -477,11 +477,21 @@ namespace FotoviewLibrary
 		public FilterInfo Clone()
 		{
 			FilterInfo info = (FilterInfo)MemberwiseClone();
-			info.intPar = Array.ConvertAll(intPar, p => p == null ? null : (IntParameter)p.Copy());
-			info.boolPar = Array.ConvertAll(boolPar, p => p == null ? null : (BoolParameter)p.Copy());
-			info.colorPar = Array.ConvertAll(colorPar, p => p == null ? null : (ColorParameter)p.Copy());
-			info.listPar = Array.ConvertAll(listPar, p => p == null ? null : (ListParameter)p.Copy());
-			info.softPar = Array.ConvertAll(softPar, p => p == null ? null : (SoftParameter)p.Copy());
+			info.intPar = new IntParameter[intPar.Length];
+			for (int i = 0; i < intPar.Length; i++)
+				if (intPar[i] != null) info.intPar[i] = (IntParameter)intPar[i].Copy();
+			info.boolPar = new BoolParameter[boolPar.Length];
+			for (int i = 0; i < boolPar.Length; i++)
+				if (boolPar[i] != null) info.boolPar[i] = (BoolParameter)boolPar[i].Copy();
+			info.colorPar = new ColorParameter[colorPar.Length];
+			for (int i = 0; i < colorPar.Length; i++)
+				if (colorPar[i] != null) info.colorPar[i] = (ColorParameter)colorPar[i].Copy();
+			info.listPar = new ListParameter[listPar.Length];
+			for (int i = 0; i < listPar.Length; i++)
+				if (listPar[i] != null) info.listPar[i] = (ListParameter)listPar[i].Copy();
+			info.softPar = new SoftParameter[softPar.Length];
+			for (int i = 0; i < softPar.Length; i++)
+				if (softPar[i] != null) info.softPar[i] = (SoftParameter)softPar[i].Copy();
 			if (stringPar != null) info.stringPar = (StringParameter)stringPar.Copy();
 			info.ints = (int[])ints.Clone();
 			info.bools = (bool[])bools.Clone();

@@ -39,8 +39,16 @@ namespace FotoviewLibrary
 		}
 
 		public ListParameter(LanguageItem name, int value, LanguageItem info, string unit, params LanguageItem[] itemIds)
-			: this((int)name, value, (int)info, unit, System.Array.ConvertAll(itemIds, x => (int)x))
+			: this((int)name, value, (int)info, unit, ToInts(itemIds))
 		{
+		}
+
+		private static int[] ToInts(LanguageItem[] itemIds)
+		{
+			int[] ids = new int[itemIds.Length];
+			for (int i = 0; i < itemIds.Length; i++)
+				ids[i] = (int)itemIds[i];
+			return ids;
 		}
 
 		public ListParameter(LanguageItem name, int value, LanguageItem info, string unit, params string[] items)

@@ -13,43 +13,17 @@ namespace FotoviewLibrary
 
 		/// <summary>
 		/// Filter of an open dialog: first all image files MyImage opens (BMP, JPG, GIF, PNG,
-		/// TIF), then each of these alone. icons, metafiles, exif and allFiles add ICO, EMF/WMF,
-		/// the JPEG variants .jpe and .jfif, and all files (*.*).
+		/// TIF), then each of these alone. The program passes false for every flag.
 		/// </summary>
 		public static string OpenDialogFilter(bool icons, bool metafiles, bool exif, bool allFiles)
 		{
 			string all = "*.bmp;*.jpg;*.jpeg;*.gif;*.png;*.tif;*.tiff";
-			if (icons)
-			{
-				all += ";*.ico";
-			}
-			if (metafiles)
-			{
-				all += ";*.emf;*.wmf";
-			}
-			if (exif)
-			{
-				all += ";*.jpe;*.jfif";
-			}
-			string filter = all + "|" + all
+			return all + "|" + all
 				+ "|BMP (*.bmp)|*.bmp"
-				+ "|JPG (*.jpg;*.jpeg" + (exif ? ";*.jpe;*.jfif" : "") + ")|*.jpg;*.jpeg" + (exif ? ";*.jpe;*.jfif" : "")
+				+ "|JPG (*.jpg;*.jpeg)|*.jpg;*.jpeg"
 				+ "|GIF (*.gif)|*.gif"
 				+ "|PNG (*.png)|*.png"
 				+ "|TIF (*.tif;*.tiff)|*.tif;*.tiff";
-			if (icons)
-			{
-				filter += "|ICO (*.ico)|*.ico";
-			}
-			if (metafiles)
-			{
-				filter += "|EMF/WMF (*.emf;*.wmf)|*.emf;*.wmf";
-			}
-			if (allFiles)
-			{
-				filter += "|*.*|*.*";
-			}
-			return filter;
 		}
 
 		/// <summary>

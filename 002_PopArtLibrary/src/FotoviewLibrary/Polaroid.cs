@@ -515,7 +515,7 @@ namespace FotoviewLibrary
 		private static unsafe Bitmap ColorPencil(Bitmap photo)
 		{
 			Bitmap dstImg = new Sketch().Apply(photo);
-			Combine(photo, dstImg, (c, s) => s * (c + 255) / 510);
+			Combine(photo, dstImg, ColorPencilMix);
 			return dstImg;
 		}
 
@@ -527,7 +527,7 @@ namespace FotoviewLibrary
 			Bitmap dstImg = new Sketch().Apply(photo);
 			Random random = new Random(1);
 			int w = photo.Width;
-			Combine(photo, dstImg, (c, s) => Math.Min(255, (c / 51 * 51 + 25) * s / 255));
+			Combine(photo, dstImg, CrayonMix);
 			// Diagonal grain: every pixel is lightened by the grain of its stroke line.
 			int[] grain = new int[64];
 			for (int i = 0; i < grain.Length; i++)
@@ -571,7 +571,7 @@ namespace FotoviewLibrary
 			using (Bitmap edges = new Sketch().Apply(photo))
 			{
 				// Colours lightened towards the paper, darkened where the drawing has lines.
-				Combine(edges, dstImg, (e, c) => (c / 32 * 32 + 16 + 255) / 2 * (e + 255) / 510);
+				Combine(edges, dstImg, WaterColorMix);
 			}
 			return dstImg;
 		}
@@ -627,10 +627,39 @@ namespace FotoviewLibrary
 		}
 
 		/// <summary>
+		/// A mix of a colour channel a of one image with the channel b of another.
+		/// </summary>
+		private delegate int Mix(int a, int b);
+
+		/// <summary>
+		/// The sketch s times the colour c mixed half with white.
+		/// </summary>
+		private static int ColorPencilMix(int c, int s)
+		{
+			return s * (c + 255) / 510;
+		}
+
+		/// <summary>
+		/// The colour c in five levels times the sketch s.
+		/// </summary>
+		private static int CrayonMix(int c, int s)
+		{
+			return Math.Min(255, (c / 51 * 51 + 25) * s / 255);
+		}
+
+		/// <summary>
+		/// The colour c in eight levels, lightened towards the paper and darkened by the lines e.
+		/// </summary>
+		private static int WaterColorMix(int e, int c)
+		{
+			return (c / 32 * 32 + 16 + 255) / 2 * (e + 255) / 510;
+		}
+
+		/// <summary>
 		/// Sets every colour channel of dstImg to mix(channel of img, channel of dstImg); both
 		/// are the same size.
 		/// </summary>
-		private static unsafe void Combine(Bitmap img, Bitmap dstImg, Func<int, int, int> mix)
+		private static unsafe void Combine(Bitmap img, Bitmap dstImg, Mix mix)
 		{
 			Rectangle r = new Rectangle(0, 0, img.Width, img.Height);
 			BitmapData a = img.LockBits(r, ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);

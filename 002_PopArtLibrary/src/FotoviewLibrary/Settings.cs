@@ -34,47 +34,11 @@ namespace FotoviewLibrary
 		}
 
 		/// <summary>
-		/// The icon of the print preview window: a blank 16 × 16 placeholder.
+		/// The icon of the print preview window: the blank placeholder icon.
 		/// </summary>
 		public static Icon ICON_PRINT_PREVIEW
 		{
-			get
-			{
-				// An icon file with one 32-bit 16 × 16 image, all pixels transparent.
-				const int size = 16;
-				int imageBytes = 40 + size * size * 4 + size * 4;
-				using (System.IO.MemoryStream stream = new System.IO.MemoryStream())
-				using (System.IO.BinaryWriter writer = new System.IO.BinaryWriter(stream))
-				{
-					writer.Write((short)0);
-					writer.Write((short)1);
-					writer.Write((short)1);
-					writer.Write((byte)size);
-					writer.Write((byte)size);
-					writer.Write((byte)0);
-					writer.Write((byte)0);
-					writer.Write((short)1);
-					writer.Write((short)32);
-					writer.Write(imageBytes);
-					writer.Write(6 + 16);
-					writer.Write(40);
-					writer.Write(size);
-					writer.Write(size * 2);
-					writer.Write((short)1);
-					writer.Write((short)32);
-					writer.Write(0);
-					writer.Write(size * size * 4 + size * 4);
-					writer.Write(0);
-					writer.Write(0);
-					writer.Write(0);
-					writer.Write(0);
-					writer.Write(new byte[size * size * 4]);
-					writer.Write(new byte[size * 4]);
-					writer.Flush();
-					stream.Position = 0;
-					return new Icon(stream);
-				}
-			}
+			get { return new Icon(typeof(Settings).Assembly.GetManifestResourceStream("PopArtLibrary.Resources.Placeholders.blank.ico")); }
 		}
 
 		/// <summary>

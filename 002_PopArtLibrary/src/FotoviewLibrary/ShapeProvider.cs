@@ -7,7 +7,7 @@ namespace FotoviewLibrary
 {
 	/// <summary>
 	/// The outlines of the shapes: every ShapeType, named or used by number only, gives a plain
-	/// figure (polygons, stars, rings, arrows, hearts …) fitted into a rectangle and turned by an
+	/// figure (polygons, stars, rings …) fitted into a rectangle and turned by an
 	/// angle, and clip art paths are fitted the same way. Also the numbers shape types are saved
 	/// with.
 	/// </summary>
@@ -19,45 +19,11 @@ namespace FotoviewLibrary
 		private const int LINE_NUMBER = 15;
 
 		/// <summary>
-		/// The place of the ring in BASIC.
+		/// The named figures that stand in for the shapes used by number only (motifs): number n
+		/// draws the figure of NUMBERED[n % NUMBERED.Length].
 		/// </summary>
-		private const int BASIC_RING = 15;
-
-		/// <summary>
-		/// The figures of the shapes that have no name, chosen by their number: number n draws
-		/// BASIC[n % BASIC.Length].
-		/// </summary>
-		private static readonly Func<PointF[]>[] BASIC = new Func<PointF[]>[]
-		{
-			() => Polygon(3, -90),          // triangle
-			() => Polygon(4, -45),          // square
-			() => Polygon(4, -90),          // diamond
-			() => Polygon(5, -90),          // pentagon
-			() => Polygon(6, 0),            // hexagon
-			() => Polygon(8, -67.5),        // octagon
-			() => Ellipse(),                // circle
-			() => Star(5, 0.38f, -90),      // star
-			() => Star(6, 0.55f, -90),      // six-point star
-			() => Star(8, 0.5f, -90),       // eight-point star
-			() => Star(4, 0.35f, -90),      // four-point star
-			() => Heart(),
-			() => Arrow(),
-			() => Plus(0.33f),              // cross
-			() => Rotate(Plus(0.3f), 45),   // x
-			() => Ring(0.55f),
-			() => Crescent(),
-			() => Drop(),
-			() => Bolt(),
-			() => House(),
-			() => Trapezoid(),
-			() => Parallelogram(),
-			() => Chevron(),
-			() => HalfCircle(),
-			() => Star(12, 0.7f, -90),      // sunburst
-			() => Flower(5),
-			() => Gear(),
-			() => Spiral(),
-		};
+		private static readonly ShapeType[] NUMBERED = { ShapeType.Circle, ShapeType.Rectangle, ShapeType.Star, ShapeType.Diamonds,
+			ShapeType.Cross, ShapeType.Star6p, ShapeType.EightPoint, ShapeType.FourPoint, ShapeType.House, ShapeType.LMHex, ShapeType.XThick };
 
 		#region Numbers
 
@@ -282,7 +248,7 @@ namespace FotoviewLibrary
 					return Rotate(Plus(0.35f), 45);
 				default:
 					// Motifs and the shapes used by number only.
-					return BASIC[Math.Abs((int)shapeType) % BASIC.Length]();
+					return UnitShape(NUMBERED[Math.Abs((int)shapeType) % NUMBERED.Length]);
 			}
 		}
 
@@ -298,9 +264,7 @@ namespace FotoviewLibrary
 				case ShapeType.ConcentricLMs:
 					return true;
 				default:
-					// Motifs and the shapes used by number only take their figure from BASIC.
-					return shapeType != ShapeType.NoShape && (int)shapeType < 200
-						&& Math.Abs((int)shapeType) % BASIC.Length == BASIC_RING;
+					return false;
 			}
 		}
 
@@ -371,15 +335,6 @@ namespace FotoviewLibrary
 			return points;
 		}
 
-		private static PointF[] HalfCircle()
-		{
-			PointF[] pie = Pie(180, 180);
-			// The flat side goes through the middle; moved down to centre the figure.
-			for (int i = 0; i < pie.Length; i++)
-				pie[i].Y = pie[i].Y + 0.5f;
-			return pie;
-		}
-
 		/// <summary>
 		/// A plus sign whose arms are thickness wide (in halves of the figure).
 		/// </summary>
@@ -430,67 +385,6 @@ namespace FotoviewLibrary
 			return points.ToArray();
 		}
 
-		private static PointF[] Heart()
-		{
-			const int n = 60;
-			PointF[] points = new PointF[n];
-			for (int i = 0; i < n; i++)
-			{
-				double t = 2 * Math.PI * i / n;
-				double hx = 16 * Math.Pow(Math.Sin(t), 3);
-				double hy = -(13 * Math.Cos(t) - 5 * Math.Cos(2 * t) - 2 * Math.Cos(3 * t) - Math.Cos(4 * t));
-				// The curve spans x -16..16 and y -12..17.
-				points[i] = new PointF((float)(hx / 16), (float)((hy - 2.5) / 14.5));
-			}
-			return points;
-		}
-
-		private static PointF[] Arrow()
-		{
-			return new PointF[] {
-				new PointF(-1, -0.35f), new PointF(0.2f, -0.35f), new PointF(0.2f, -0.85f), new PointF(1, 0),
-				new PointF(0.2f, 0.85f), new PointF(0.2f, 0.35f), new PointF(-1, 0.35f) };
-		}
-
-		private static PointF[] Crescent()
-		{
-			List<PointF> points = new List<PointF>();
-			// The left arc of the circle from 45 to 315 degrees, then back along the left arc of
-			// a circle through the same two ends, centred at (0.35, 0).
-			for (int i = 0; i <= 24; i++)
-			{
-				double a = (45 + 270.0 * i / 24) * Math.PI / 180;
-				points.Add(new PointF((float)Math.Cos(a), (float)Math.Sin(a)));
-			}
-			double r = Math.Sqrt(Math.Pow(Math.Sqrt(0.5) - 0.35, 2) + 0.5);
-			double end = Math.Atan2(Math.Sqrt(0.5), Math.Sqrt(0.5) - 0.35);
-			for (int i = 0; i <= 24; i++)
-			{
-				double a = 2 * Math.PI - end - (2 * Math.PI - 2 * end) * i / 24;
-				points.Add(new PointF((float)(0.35 + r * Math.Cos(a)), (float)(r * Math.Sin(a))));
-			}
-			return points.ToArray();
-		}
-
-		private static PointF[] Drop()
-		{
-			List<PointF> points = new List<PointF>();
-			points.Add(new PointF(0, -1));
-			for (int i = 0; i <= 30; i++)
-			{
-				double a = (-30 + 240.0 * i / 30) * Math.PI / 180;
-				points.Add(new PointF((float)(0.6 * Math.Cos(a)), (float)(0.4 + 0.6 * Math.Sin(a))));
-			}
-			return points.ToArray();
-		}
-
-		private static PointF[] Bolt()
-		{
-			return new PointF[] {
-				new PointF(0.2f, -1), new PointF(-0.6f, 0.1f), new PointF(-0.05f, 0.1f), new PointF(-0.3f, 1),
-				new PointF(0.6f, -0.2f), new PointF(0.05f, -0.2f), new PointF(0.4f, -1) };
-		}
-
 		private static PointF[] House()
 		{
 			return new PointF[] {
@@ -506,42 +400,6 @@ namespace FotoviewLibrary
 		private static PointF[] Parallelogram()
 		{
 			return new PointF[] { new PointF(-0.4f, -1), new PointF(1, -1), new PointF(0.4f, 1), new PointF(-1, 1) };
-		}
-
-		private static PointF[] Chevron()
-		{
-			return new PointF[] {
-				new PointF(-1, -1), new PointF(0, -0.2f), new PointF(1, -1), new PointF(1, -0.2f),
-				new PointF(0, 0.8f), new PointF(-1, -0.2f) };
-		}
-
-		/// <summary>
-		/// A flower with n round petals (a rose curve).
-		/// </summary>
-		private static PointF[] Flower(int n)
-		{
-			const int count = 90;
-			PointF[] points = new PointF[count];
-			for (int i = 0; i < count; i++)
-			{
-				double a = 2 * Math.PI * i / count;
-				double r = 0.55 + 0.45 * Math.Abs(Math.Cos(n * a / 2));
-				points[i] = new PointF((float)(r * Math.Cos(a - Math.PI / 2)), (float)(r * Math.Sin(a - Math.PI / 2)));
-			}
-			return points;
-		}
-
-		private static PointF[] Gear()
-		{
-			const int teeth = 10;
-			PointF[] points = new PointF[teeth * 4];
-			for (int i = 0; i < teeth * 4; i++)
-			{
-				double r = (i % 4 == 1 || i % 4 == 2) ? 1 : 0.78;
-				double a = 2 * Math.PI * i / (teeth * 4);
-				points[i] = new PointF((float)(r * Math.Cos(a)), (float)(r * Math.Sin(a)));
-			}
-			return points;
 		}
 
 		/// <summary>

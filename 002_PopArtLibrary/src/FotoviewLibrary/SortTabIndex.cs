@@ -20,10 +20,7 @@ namespace FotoviewLibrary
 			List<Control> children = new List<Control>();
 			foreach (Control child in control.Controls)
 				children.Add(child);
-			children.Sort(delegate(Control a, Control b)
-			{
-				return a.Top != b.Top ? a.Top.CompareTo(b.Top) : a.Left.CompareTo(b.Left);
-			});
+			children.Sort(CompareTop);
 
 			int tabIndex = 0;
 			int start = 0;
@@ -35,10 +32,7 @@ namespace FotoviewLibrary
 					end++;
 
 				List<Control> row = children.GetRange(start, end - start);
-				row.Sort(delegate(Control a, Control b)
-				{
-					return a.Left != b.Left ? a.Left.CompareTo(b.Left) : a.Top.CompareTo(b.Top);
-				});
+				row.Sort(CompareLeft);
 				foreach (Control child in row)
 				{
 					child.TabIndex = tabIndex++;
@@ -46,6 +40,16 @@ namespace FotoviewLibrary
 				}
 				start = end;
 			}
+		}
+
+		private static int CompareTop(Control a, Control b)
+		{
+			return a.Top != b.Top ? a.Top.CompareTo(b.Top) : a.Left.CompareTo(b.Left);
+		}
+
+		private static int CompareLeft(Control a, Control b)
+		{
+			return a.Left != b.Left ? a.Left.CompareTo(b.Left) : a.Top.CompareTo(b.Top);
 		}
 	}
 }

@@ -152,10 +152,10 @@ namespace FotoviewLibrary.Controls
 			menu.Items.Clear();
 			for (int i = 0; i < Math.Min(gradient.Count, colorItems.Length); i++)
 			{
-				int index = i;
 				ToolStripMenuItem item = new ToolStripMenuItem(LP.Text(language, colorItems[i]) + "...");
-				item.Image = Swatch(GetColor(index));
-				item.Click += delegate { EditColor(index); };
+				item.Image = Swatch(GetColor(i));
+				item.Tag = i;
+				item.Click += new EventHandler(colorItem_Click);
 				menu.Items.Add(item);
 			}
 			menu.Items.Add(new ToolStripSeparator());
@@ -163,53 +163,56 @@ namespace FotoviewLibrary.Controls
 			ToolStripMenuItem angles = new ToolStripMenuItem(LP.Text(language, LanguageItem.Angle));
 			for (int angle = 0; angle < 360; angle += 45)
 			{
-				int value = angle;
 				ToolStripMenuItem item = new ToolStripMenuItem(angle + "°");
 				item.Checked = gradient.GradientType == GradientType.Linear && gradient.Angle == angle;
-				item.Click += delegate { Change(delegate { gradient.GradientType = GradientType.Linear; gradient.Angle = value; }); };
+				item.Tag = angle;
+				item.Click += new EventHandler(angleItem_Click);
 				angles.DropDownItems.Add(item);
 			}
 			menu.Items.Add(angles);
 
 			ToolStripMenuItem circular = new ToolStripMenuItem(LP.Text(language, LanguageItem.CircularEffect));
 			circular.Checked = gradient.GradientType != GradientType.Linear;
-			circular.Click += delegate { Change(delegate { gradient.GradientType = gradient.GradientType == GradientType.CircularInside ? GradientType.CircularOutside : GradientType.CircularInside; }); };
+			circular.Click += new EventHandler(circular_Click);
 			menu.Items.Add(circular);
 
 			ToolStripMenuItem random = new ToolStripMenuItem(LP.Text(language, LanguageItem.Random));
-			random.Click += delegate { Change(delegate { gradient.RandomValues(); }); };
+			random.Click += new EventHandler(random_Click);
 			menu.Items.Add(random);
 
 			if (helpDelegate != null)
 			{
 				menu.Items.Add(new ToolStripSeparator());
 				ToolStripMenuItem help = new ToolStripMenuItem(LP.Text(language, LanguageItem.Help));
-				help.Click += delegate
-				{
-					try
-					{
-						helpDelegate(EffectType.MCGradient);
-					}
-					catch (Exception ex)
-					{
-						MyMsgBox.ErrorBoxDev(FindForm(), ex);
-					}
-				};
+				help.Click += new EventHandler(help_Click);
 				menu.Items.Add(help);
 			}
 			menu.Show(this, new Point(0, Height));
 		}
 
 		/// <summary>
-		/// Makes a change to the gradient, shows it and tells the dialog.
+		/// Shows the changed gradient and tells the dialog.
 		/// </summary>
-		private void Change(MethodInvoker change)
+		private void Changed()
+		{
+			Invalidate();
+			Utility.RaiseEvent(this, MCGradientChanged);
+		}
+
+		private void colorItem_Click(object sender, EventArgs e)
 		{
 			try
 			{
-				change();
-				Invalidate();
-				Utility.RaiseEvent(this, MCGradientChanged);
+				int index = (int)((ToolStripItem)sender).Tag;
+				Color color = GetColor(index);
+				if (colorPickerForm == null)
+					colorPickerForm = new ColorPickerForm(color, staticVariables);
+				colorPickerForm.Init(staticVariables, color);
+				if (colorPickerForm.ShowDialog(FindForm()) == DialogResult.OK)
+				{
+					gradient.SetColor(index, colorPickerForm.PrimaryColor);
+					Changed();
+				}
 			}
 			catch (Exception ex)
 			{
@@ -217,16 +220,51 @@ namespace FotoviewLibrary.Controls
 			}
 		}
 
-		private void EditColor(int index)
+		private void angleItem_Click(object sender, EventArgs e)
 		{
 			try
 			{
-				Color color = GetColor(index);
-				if (colorPickerForm == null)
-					colorPickerForm = new ColorPickerForm(color, staticVariables);
-				colorPickerForm.Init(staticVariables, color);
-				if (colorPickerForm.ShowDialog(FindForm()) == DialogResult.OK)
-					Change(delegate { gradient.SetColor(index, colorPickerForm.PrimaryColor); });
+				gradient.GradientType = GradientType.Linear;
+				gradient.Angle = (int)((ToolStripItem)sender).Tag;
+				Changed();
+			}
+			catch (Exception ex)
+			{
+				MyMsgBox.ErrorBoxDev(FindForm(), ex);
+			}
+		}
+
+		private void circular_Click(object sender, EventArgs e)
+		{
+			try
+			{
+				gradient.GradientType = gradient.GradientType == GradientType.CircularInside ? GradientType.CircularOutside : GradientType.CircularInside;
+				Changed();
+			}
+			catch (Exception ex)
+			{
+				MyMsgBox.ErrorBoxDev(FindForm(), ex);
+			}
+		}
+
+		private void random_Click(object sender, EventArgs e)
+		{
+			try
+			{
+				gradient.RandomValues();
+				Changed();
+			}
+			catch (Exception ex)
+			{
+				MyMsgBox.ErrorBoxDev(FindForm(), ex);
+			}
+		}
+
+		private void help_Click(object sender, EventArgs e)
+		{
+			try
+			{
+				helpDelegate(EffectType.MCGradient);
 			}
 			catch (Exception ex)
 			{
