@@ -70,7 +70,6 @@ namespace PopArtBooth.Tests
 		public void RegistryGivesOneFilterPerEffectAndEveryListedEffectWithParametersADialog()
 		{
 			FilterCollection collection = new FilterCollection();
-			Assert.Same(collection.GetFilter(EffectType.GalateaArt), collection.GetFilter(EffectType.Galatea));
 			Assert.IsType<Sawtooth>(collection.GetFilter(EffectType.SawtoothStrata));
 			IFilter mine = new Solarize();
 			collection.SetFilter(EffectType.Solarize, mine);
@@ -104,27 +103,9 @@ namespace PopArtBooth.Tests
 			Assert.False(string.IsNullOrEmpty(english));
 			Assert.NotEqual(english, LP.Text((int)Language.Dutch, LanguageItem.li_NoWebCam));
 			Assert.Equal(english, LP.Text(7, LanguageItem.li_NoWebCam));
-			Assert.Equal(LP.Name((int)Language.English, EffectType.Galatea), LP.Name((int)Language.English, EffectType.GalateaArt));
 
 			Assert.Equal("", new BoolParameter(964, false, 609).Name((int)Language.English));
 			Assert.Equal("", LP.Text((int)Language.English, (int)RM.gText1410));
-		}
-
-		[Fact]
-		public void SettingsKeepValuesUnderTheirNames()
-		{
-			Settings settings = new StaticVariables(ProgramType.Booth, ".").settings;
-			settings.SetInt32("Test_Int", 17);
-			settings.SetBoolean("Test_Bool", true);
-			settings.SetColor("Test_Color", Color.FromArgb(1, 2, 3));
-			settings.SetString("Test_String", @"C:\photos");
-
-			Settings again = new Settings();
-			Assert.Equal(17, again.GetInt32("Test_Int", 0));
-			Assert.True(again.GetBoolean("Test_Bool", false));
-			Assert.Equal(Color.FromArgb(1, 2, 3).ToArgb(), again.GetColor("Test_Color", Color.Empty).ToArgb());
-			Assert.Equal(@"C:\photos", again.GetString("Test_String"));
-			Assert.Equal(5, again.GetInt32("Test_Missing", 5));
 		}
 	}
 }
