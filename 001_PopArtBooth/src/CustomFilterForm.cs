@@ -6,28 +6,16 @@ using FotoviewLibrary;
 
 namespace PopArtBooth
 {
-	/// <summary>
-	/// Dialog of the custom filter effect: a live preview of the filter it is handed, with OK and
-	/// Cancel. No filter class sets EffectType.CustomFilter, so the effect list does not open it.
-	/// The other preview-only effect dialogs (LinearGradientForm, MCGradientForm, ShapeForm,
-	/// GrammyArtForm, TypoEffectForm) derive from it and only pass their effect and options.
-	/// </summary>
+	/// <summary>Preview dialog of the custom filter; the other preview-only effect dialogs derive from it.</summary>
 	public class CustomFilterForm : Form
 	{
 		int language = -1;
 		StaticVariables staticVariables;
 		HelpDelegate helpDelegate;
-		/// <summary>
-		/// The effect whose name and help the dialog shows.
-		/// </summary>
 		EffectType effectType;
-		/// <summary>
-		/// True in a dialog shared by several effects: it takes name and help from the filter.
-		/// </summary>
+		/// <summary>Shared by several effects: name and help come from the filter.</summary>
 		bool effectOfFilter;
-		/// <summary>
-		/// True in a dialog that makes the filtered picture when OK is pressed.
-		/// </summary>
+		/// <summary>OK makes the filtered picture (Result).</summary>
 		bool applyOnOK;
 		IFilter filter;
 		Bitmap orgImg;
@@ -48,10 +36,6 @@ namespace PopArtBooth
 		{
 		}
 
-		/// <summary>
-		/// Builds the dialog of effectType. With effectOfFilter the name and help follow the filter
-		/// it is handed; with applyOnOK, OK makes the filtered picture at full quality (Result).
-		/// </summary>
 		protected CustomFilterForm(StaticVariables staticVariables, HelpDelegate helpDelegate, EffectType effectType, bool effectOfFilter, bool applyOnOK)
 		{
 			this.staticVariables = staticVariables;
@@ -167,9 +151,6 @@ namespace PopArtBooth
 		}
 		#endregion
 
-		/// <summary>
-		/// Init with the StaticVariables and help the dialog was made with.
-		/// </summary>
 		public void Init()
 		{
 			Init(staticVariables, helpDelegate);
@@ -192,7 +173,6 @@ namespace PopArtBooth
 			{
 				if (effectOfFilter)
 				{
-					// Several effects share this dialog.
 					Text = value.Name(language);
 					effectType = value.GetEffectType();
 				}
@@ -211,10 +191,7 @@ namespace PopArtBooth
 			}
 		}
 
-		/// <summary>
-		/// The filtered picture, made when OK is pressed in a dialog with applyOnOK; until then
-		/// the unchanged picture.
-		/// </summary>
+		/// <summary>Made when OK is pressed with applyOnOK; until then the unchanged picture.</summary>
 		protected Bitmap Result
 		{
 			get { return dstImg; }
@@ -224,7 +201,6 @@ namespace PopArtBooth
 		{
 			if (WindowState == FormWindowState.Minimized)
 				return;
-			// Centres the buttons below the preview.
 			panel1.Left = (panel2.Width - panel1.Width) / 2;
 		}
 
@@ -245,7 +221,7 @@ namespace PopArtBooth
 			this.Cursor = Cursors.WaitCursor;
 			try
 			{
-				// The result is made at full quality from the picture the dialog was given.
+				// At full quality from the picture the dialog was given.
 				filter.IsPreview(false);
 				dstImg = filter.Apply(orgImg);
 			}

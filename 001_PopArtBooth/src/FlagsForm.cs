@@ -7,9 +7,7 @@ using PopArtLibrary;
 
 namespace PopArtBooth
 {
-	/// <summary>
-	/// Dialog of the flag effects: picks the country whose flag is drawn over the picture.
-	/// </summary>
+	/// <summary>Dialog of the flag effects.</summary>
 	public class FlagsForm : Form
 	{
 		int                      language = -1;
@@ -183,12 +181,10 @@ namespace PopArtBooth
 				updating = true;
 				try
 				{
-					// This throws InvalidCastException unless the value is a Flags filter.
 					filter = (Flags)value;
 					Text = filter.Name(language);
 
-					// The list order is the order of filter.Countries, so the item index is the
-					// filter's Index.
+					// The item index is the filter's Index.
 					cmbCountry.Items.Clear();
 					for (int i = 0; i < filter.Count; i++)
 					{
@@ -211,7 +207,6 @@ namespace PopArtBooth
 		{
 			if (WindowState == FormWindowState.Minimized)
 				return;
-			// Centres the controls below the preview.
 			panel1.Left = (panel2.Width - panel1.Width) / 2;
 		}
 
@@ -252,13 +247,12 @@ namespace PopArtBooth
 
 		private void preview_RandomValues(object sender, System.EventArgs e)
 		{
-			// Any country of the list; the handler of the list changes the filter.
 			cmbCountry.SelectedIndex = new Random().Next(cmbCountry.Items.Count);
 		}
 
 		private void preview_RefreshControls(object sender, System.EventArgs e)
 		{
-			// Re-running the setter re-reads the list from the filter.
+			// Reloads the list from the filter.
 			this.Filter = Filter;
 		}
 	}

@@ -8,10 +8,7 @@ using AdobeColorPicker;
 
 namespace PopArtBooth
 {
-	/// <summary>
-	/// Dialog of the gallery wrap effect: the horizontal and vertical margins, how they are filled
-	/// and the fill colour.
-	/// </summary>
+	/// <summary>Dialog of the gallery wrap effect.</summary>
 	public class GalleryWrapForm : Form
 	{
 		int                      language = -1;
@@ -45,7 +42,7 @@ namespace PopArtBooth
 			Utility.GetIcon(FormMain.staticVariables, this, EffectType.GalleryWrap);
 			Utility.SetWindowSize(this, 700, 600);
 
-			// The items follow the order of GalleryWrapType, so the item index is the type.
+			// The items follow GalleryWrapType, so the item index is the type.
 			cmbType.Items.AddRange(Enum.GetNames(typeof(GalleryWrapType)));
 		}
 
@@ -262,7 +259,6 @@ namespace PopArtBooth
 				updating = true;
 				try
 				{
-					// This throws InvalidCastException unless the value is a GalleryWrap filter.
 					filter = (GalleryWrap)value;
 
 					trackHorizontal.Value = filter.HorizontalPixels;
@@ -285,7 +281,6 @@ namespace PopArtBooth
 		{
 			if (WindowState == FormWindowState.Minimized)
 				return;
-			// Centres the controls below the preview.
 			panel1.Left = (panel2.Width - panel1.Width) / 2;
 		}
 
@@ -376,7 +371,7 @@ namespace PopArtBooth
 
 		private void preview_RefreshControls(object sender, System.EventArgs e)
 		{
-			// Re-running the setter re-reads every control from the filter.
+			// Reloads every control from the filter.
 			this.Filter = Filter;
 		}
 	}

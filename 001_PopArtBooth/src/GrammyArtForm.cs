@@ -4,12 +4,7 @@ using FotoviewLibrary;
 
 namespace PopArtBooth
 {
-	/// <summary>
-	/// Dialog of the Grammy art effect: a live preview of the filter it is handed, with OK and
-	/// Cancel; after OK, Image gives the filtered picture. No filter class sets
-	/// EffectType.GrammyArt, so the effect list does not open it. It is CustomFilterForm for this
-	/// effect, making the filtered picture on OK.
-	/// </summary>
+	/// <summary>Preview dialog that makes the filtered picture on OK; no filter class sets its effect.</summary>
 	public class GrammyArtForm : CustomFilterForm
 	{
 		public GrammyArtForm()
@@ -17,10 +12,7 @@ namespace PopArtBooth
 		{
 		}
 
-		/// <summary>
-		/// Set: the picture to work on. Get: the filtered picture, made when OK is pressed; until
-		/// then the unchanged picture.
-		/// </summary>
+		/// <summary>Get: the filtered picture, made on OK; until then the unchanged picture.</summary>
 		public new Bitmap Image
 		{
 			get { return Result; }

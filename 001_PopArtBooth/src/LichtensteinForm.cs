@@ -8,10 +8,7 @@ using AdobeColorPicker;
 
 namespace PopArtBooth
 {
-	/// <summary>
-	/// Dialog of the Lichtenstein effect: the pattern laid under the red areas, its size and its
-	/// colour.
-	/// </summary>
+	/// <summary>Dialog of the Lichtenstein effect.</summary>
 	public class LichtensteinForm : Form
 	{
 		int                      language = -1;
@@ -44,7 +41,7 @@ namespace PopArtBooth
 			Utility.GetIcon(FormMain.staticVariables, this, EffectType.Lichtenstein);
 			Utility.SetWindowSize(this, 700, 600);
 
-			// The items follow the order of LichStyle, so the item index is the style.
+			// The items follow LichStyle, so the item index is the style.
 			cmbStyle.Items.AddRange(Enum.GetNames(typeof(LichStyle)));
 		}
 
@@ -247,7 +244,6 @@ namespace PopArtBooth
 				updating = true;
 				try
 				{
-					// This throws InvalidCastException unless the value is a Lichtenstein2 filter.
 					filter = (Lichtenstein2)value;
 
 					trackSize.Value = filter.RedSize;
@@ -269,7 +265,6 @@ namespace PopArtBooth
 		{
 			if (WindowState == FormWindowState.Minimized)
 				return;
-			// Centres the controls below the preview.
 			panel1.Left = (panel2.Width - panel1.Width) / 2;
 		}
 
@@ -345,7 +340,7 @@ namespace PopArtBooth
 
 		private void preview_RefreshControls(object sender, System.EventArgs e)
 		{
-			// Re-running the setter re-reads every control from the filter.
+			// Reloads every control from the filter.
 			this.Filter = Filter;
 		}
 	}

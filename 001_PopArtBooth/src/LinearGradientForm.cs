@@ -2,11 +2,7 @@ using FotoviewLibrary;
 
 namespace PopArtBooth
 {
-	/// <summary>
-	/// Dialog of the linear gradient effect: a live preview of the filter it is handed, with OK and
-	/// Cancel. No filter class sets EffectType.LinearGradient, so the effect list does not open it.
-	/// It is CustomFilterForm for this effect.
-	/// </summary>
+	/// <summary>Preview dialog of the linear gradient effect; no filter class sets its effect.</summary>
 	public class LinearGradientForm : CustomFilterForm
 	{
 		public LinearGradientForm()

@@ -8,16 +8,10 @@ using AdobeColorPicker;
 
 namespace PopArtBooth
 {
-	/// <summary>
-	/// Dialog of the MC Escher effect: tile count, motif, border lines, perspective, colours, and
-	/// buttons that reset or simplify the motif's outline.
-	/// </summary>
+	/// <summary>Dialog of the MC Escher effect.</summary>
 	public class MCEscherForm : Form
 	{
 		int                      language = -1;
-		/// <summary>
-		/// One picker dialog is shared by all four colour buttons.
-		/// </summary>
 		ColorPickerForm          colorPickerForm = new ColorPickerForm(Color.Black, FormMain.staticVariables);
 		MCEscher                 filter;
 		FilterInfo               info;
@@ -389,11 +383,8 @@ namespace PopArtBooth
 			get { return filter; }
 			set
 			{
-				// This throws InvalidCastException unless the value is an MCEscher filter.
 				filter = (MCEscher)value;
 				info = filter.GetFilterInfo();
-				// Handlers fired while the controls are loaded see updating set; the preview is
-				// refreshed once at the end.
 				updating = true;
 				preview.Filter = filter;
 				Text = filter.Name(language);
@@ -403,7 +394,6 @@ namespace PopArtBooth
 				info.InitBoolParameter(3, language, checkBox3);
 				info.InitBoolParameter(4, language, checkBox4);
 				info.InitListParameter(1, language, lblList1, cmbList1);
-				// The colours have no screen picker here, so the buttons are loaded directly.
 				lblColor1.Text = info.colorPar[0].Name(language);
 				lblColor2.Text = info.colorPar[1].Name(language);
 				lblColor3.Text = info.colorPar[2].Name(language);
@@ -421,7 +411,6 @@ namespace PopArtBooth
 		{
 			if (WindowState == FormWindowState.Minimized)
 				return;
-			// Centres the controls below the preview.
 			panel1.Left = (panel2.Width - panel1.Width) / 2;
 		}
 
@@ -515,9 +504,7 @@ namespace PopArtBooth
 			info.SetColorParameter(this, preview, updating, 4, button4.BackColor);
 		}
 
-		/// <summary>
-		/// Gives the selected motif its original outline back.
-		/// </summary>
+		/// <summary>Gives the selected motif its original outline back.</summary>
 		private void btnReset_Click(object sender, System.EventArgs e)
 		{
 			try
@@ -532,9 +519,7 @@ namespace PopArtBooth
 			}
 		}
 
-		/// <summary>
-		/// Replaces the selected motif's outline by straight edges.
-		/// </summary>
+		/// <summary>Replaces the selected motif's outline by straight edges.</summary>
 		private void btnClear_Click(object sender, System.EventArgs e)
 		{
 			try
@@ -550,8 +535,7 @@ namespace PopArtBooth
 
 		private void preview_RefreshControls(object sender, System.EventArgs e)
 		{
-			// Re-running the setter re-reads every control from the filter, also after the
-			// preview's random values, which MCEscher.RandomValues makes.
+			// Reloads every control from the filter, also after the preview's random values.
 			this.Filter = Filter;
 		}
 	}

@@ -8,19 +8,14 @@ using AdobeColorPicker;
 
 namespace PopArtBooth
 {
-	/// <summary>
-	/// Dialog of the MC shape effect: shape type, counts, size, angle, opacity, outline, switches
-	/// and the colours of the pattern.
-	/// </summary>
+	/// <summary>Dialog of the MC shape effect.</summary>
 	public class MCShapeForm : Form
 	{
 		int                      language = -1;
 		ColorPickerForm          colorPickerForm = new ColorPickerForm(Color.Black, FormMain.staticVariables);
 		MCShape                  filter;
 		bool                     updating;
-		/// <summary>
-		/// One button per entry of filter.COLORS; only the first ColorCount are shown.
-		/// </summary>
+		/// <summary>Only the first ColorCount are shown.</summary>
 		Button[]                 btnColors = new Button[MCShape.MAX_COLORS];
 
 		private System.Windows.Forms.Panel panel1;
@@ -64,7 +59,6 @@ namespace PopArtBooth
 			Utility.GetIcon(FormMain.staticVariables, this, EffectType.MCShape);
 			Utility.SetWindowSize(this, 700, 700);
 
-			// The pattern colours sit in one row after lblColors.
 			for (int i = 0; i < btnColors.Length; i++)
 			{
 				Button button = new Button();
@@ -494,7 +488,6 @@ namespace PopArtBooth
 				updating = true;
 				try
 				{
-					// This throws InvalidCastException unless the value is an MCShape filter.
 					filter = (MCShape)value;
 
 					// The items follow filter.SHAPE_TYPE, so the item index is filter.Method.
@@ -523,8 +516,7 @@ namespace PopArtBooth
 					chkFillOut.Checked = filter.FillOut;
 					chkShift.Checked = filter.Shift;
 
-					// The filter's colours carry the opacity as alpha; the buttons show them
-					// opaque.
+					// The colours carry the opacity as alpha; the buttons show them opaque.
 					btnBackColor.BackColor = Color.FromArgb(255, filter.Color3);
 					btnBorderColor.BackColor = Color.FromArgb(255, filter.BorderColor);
 					for (int i = 0; i < btnColors.Length; i++)
@@ -556,7 +548,6 @@ namespace PopArtBooth
 		{
 			if (WindowState == FormWindowState.Minimized)
 				return;
-			// Centres the controls below the preview.
 			panel1.Left = (panel2.Width - panel1.Width) / 2;
 		}
 
@@ -883,7 +874,7 @@ namespace PopArtBooth
 
 		private void preview_RefreshControls(object sender, System.EventArgs e)
 		{
-			// Re-running the setter re-reads every control from the filter.
+			// Reloads every control from the filter.
 			this.Filter = Filter;
 		}
 	}

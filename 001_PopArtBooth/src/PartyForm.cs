@@ -8,19 +8,13 @@ using AdobeColorPicker;
 
 namespace PopArtBooth
 {
-	/// <summary>
-	/// Dialog of the party frame effects (FrameParty): frame width and height, outline thickness
-	/// of the shapes, frame colour and shape colour.
-	/// </summary>
+	/// <summary>Dialog of the party frame effects (FrameParty).</summary>
 	public class PartyForm : Form
 	{
 		int                      language = -1;
 		ColorPickerForm          colorPickerForm = new ColorPickerForm(Color.Black, FormMain.staticVariables);
 		FrameParty               filter;
-		/// <summary>
-		/// Reads and writes the filter's settings text; FrameParty keeps its frame size in fields
-		/// that only its Open and Save reach.
-		/// </summary>
+		/// <summary>FrameParty keeps its frame size where only Open and Save reach.</summary>
 		FilterIO                 filterIO = new FilterIO('#');
 		bool                     updating;
 
@@ -282,13 +276,11 @@ namespace PopArtBooth
 				updating = true;
 				try
 				{
-					// This throws InvalidCastException unless the value is a FrameParty filter.
 					filter = (FrameParty)value;
 					// Party, Birthday and WisdomTeeth share this dialog.
 					Text = filter.Name(language);
 
-					// Save writes the outline divider, frame width, frame height and the two
-					// colours, in that order.
+					// Save writes divider, frame width, frame height and the two colours.
 					string[] items = filterIO.Split(filter.Save());
 					trackBorderWidth.Value = filter.BorderWidth;
 					trackWidth.Value = int.Parse(items[1]);
@@ -311,7 +303,6 @@ namespace PopArtBooth
 		{
 			if (WindowState == FormWindowState.Minimized)
 				return;
-			// Centres the controls below the preview.
 			panel1.Left = (panel2.Width - panel1.Width) / 2;
 		}
 
@@ -345,10 +336,7 @@ namespace PopArtBooth
 			Util.SetColor(updating, colorPickerForm, btnColor2);
 		}
 
-		/// <summary>
-		/// Every control writes the whole setting back through Open, in the order Save uses; the
-		/// outline divider is 51 minus the thickness, as FrameParty.BorderWidth keeps it.
-		/// </summary>
+		/// <summary>Writes the setting back through Open; the divider is 51 minus the thickness.</summary>
 		private void control_Changed(object sender, System.EventArgs e)
 		{
 			if (updating)
@@ -366,7 +354,7 @@ namespace PopArtBooth
 
 		private void preview_RefreshControls(object sender, System.EventArgs e)
 		{
-			// Re-running the setter re-reads every control from the filter.
+			// Reloads every control from the filter.
 			this.Filter = Filter;
 		}
 	}

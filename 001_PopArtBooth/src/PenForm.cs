@@ -8,11 +8,7 @@ using FotoviewLibrary.Controls;
 
 namespace PopArtBooth
 {
-	/// <summary>
-	/// Line style dialog for a BrushPen: width, dash style, line join, colour and gap colour, with a
-	/// sample line. The caller reads pen, colorAndPicker1, colorAndPicker2 and chkUseGapColor after
-	/// OK.
-	/// </summary>
+	/// <summary>Line style dialog for a BrushPen.</summary>
 	public class PenForm : Form
 	{
 		int                      language = -1;
@@ -21,14 +17,10 @@ namespace PopArtBooth
 		bool                     antialias;
 		bool                     updating;
 
-		/// <summary>
-		/// A copy of the pen given to Init, changed by the controls.
-		/// </summary>
+		/// <summary>A copy of the pen given to Init.</summary>
 		public Pen pen = null;
 
-		/// <summary>
-		/// The items follow these arrays, so the item index picks the value.
-		/// </summary>
+		/// <summary>The item index picks the value.</summary>
 		static readonly DashStyle[] DASH_STYLES = new DashStyle[] { DashStyle.Solid, DashStyle.Dash, DashStyle.Dot, DashStyle.DashDot, DashStyle.DashDotDot };
 		static readonly LineJoin[] LINE_JOINS = new LineJoin[] { LineJoin.Miter, LineJoin.Bevel, LineJoin.Round };
 
@@ -255,10 +247,7 @@ namespace PopArtBooth
 		}
 		#endregion
 
-		/// <summary>
-		/// Loads the controls from brushPen; the dialog then works on a copy of its pen. antialias
-		/// is used only to draw the sample line.
-		/// </summary>
+		/// <summary>antialias is used only for the sample line.</summary>
 		public void Init(BrushPen brushPen, bool antialias)
 		{
 			language = staticVariables.language;
@@ -285,7 +274,6 @@ namespace PopArtBooth
 				colorAndPicker2.Color = brushPen.GapColor;
 				chkUseGapColor.Checked = brushPen.UseGapColor;
 				trackWidth.Value = (int)pen.Width;
-				// A style or join outside the lists shows as the first item.
 				cmbDashStyle.SelectedIndex = Math.Max(0, Array.IndexOf(DASH_STYLES, pen.DashStyle));
 				cmbLineJoin.SelectedIndex = Math.Max(0, Array.IndexOf(LINE_JOINS, pen.LineJoin));
 			}
@@ -297,10 +285,7 @@ namespace PopArtBooth
 			picSample.Invalidate();
 		}
 
-		/// <summary>
-		/// Draws a zigzag with the pen, over a solid line in the gap colour when that is used, so
-		/// width, dashes and joins all show.
-		/// </summary>
+		/// <summary>A zigzag, over a line in the gap colour when that is used.</summary>
 		private void picSample_Paint(object sender, PaintEventArgs e)
 		{
 			if (pen == null)

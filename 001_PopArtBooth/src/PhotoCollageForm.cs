@@ -9,35 +9,21 @@ using PopArtLibrary;
 
 namespace PopArtBooth
 {
-	/// <summary>
-	/// The advanced collage: a grid of trackCountX photos a row and trackCountY rows, laid out
-	/// by MultipyImages like the simple collage and previewed in the dialog. Start fixes the
-	/// layout, and UpdateCollage fills it again from the selected photo on: each cell keeps its
-	/// place and size and shows the photo as many slots after the selected one as when it was
-	/// laid out, cropped to the cell. Photos are drawn as taken, on white, with 3% spacing.
-	/// </summary>
+	/// <summary>The advanced collage: a fixed grid of photos, filled again from the selected photo on.</summary>
 	public class PhotoCollageForm : Form
 	{
-		/// <summary>
-		/// Space between the cells and around them, in percent of the mean cell side.
-		/// </summary>
+		/// <summary>In percent of the mean cell side.</summary>
 		const int SPACING = 3;
 
 		int language = -1;
 		WebcamImage[] wcImages;
 		int srcIndex;
-		/// <summary>
-		/// The fixed layout: the cells, the slot of each cell's photo counted from the selected
-		/// photo, and the size of the whole collage; null until laid out.
-		/// </summary>
+		/// <summary>The fixed layout (cells, photo slots from the selected one, size); null until laid out.</summary>
 		Rectangle[] cells;
 		int[] offsets;
 		Size size;
 
-		/// <summary>
-		/// The last collage made by UpdateCollage. The form owns it: the next UpdateCollage
-		/// disposes it.
-		/// </summary>
+		/// <summary>Owned by the form: the next UpdateCollage disposes it.</summary>
 		public Bitmap dstImg;
 
 		private System.Windows.Forms.Panel panelLeft;
@@ -62,10 +48,7 @@ namespace PopArtBooth
 			Utility.SetWindowSize(this, 720, 520);
 		}
 
-		/// <summary>
-		/// Clean up any resources being used. dstImg is left alone, since the main window may
-		/// still show it.
-		/// </summary>
+		/// <summary>Clean up any resources being used; dstImg is left, the main window may show it.</summary>
 		protected override void Dispose( bool disposing )
 		{
 			if( disposing )
@@ -212,10 +195,6 @@ namespace PopArtBooth
 		}
 		#endregion
 
-		/// <summary>
-		/// Takes the booth's photo list (newest first) and the slot of the selected photo, with
-		/// which the dialog previews and Start(true) lays out.
-		/// </summary>
 		public void Init(WebcamImage[] wcImages, int srcIndex)
 		{
 			this.wcImages = wcImages;
@@ -230,10 +209,7 @@ namespace PopArtBooth
 			SetCountTexts();
 		}
 
-		/// <summary>
-		/// Fixes the layout. reload lays it out again for the photos given to Init; false keeps
-		/// the layout the dialog showed and lays out only when there is none.
-		/// </summary>
+		/// <summary>Fixes the layout; reload lays it out again, false only when there is none.</summary>
 		public void Start(bool reload)
 		{
 			if (reload || cells == null)
@@ -242,12 +218,7 @@ namespace PopArtBooth
 			}
 		}
 
-		/// <summary>
-		/// Draws the collage from the photo in slot srcIndex on into a new dstImg, counting the
-		/// cells on progressBar. Photos that were not loaded before are released again after
-		/// drawing, as in the simple collage. Without any photo to lay out, dstImg is a copy of
-		/// the selected photo.
-		/// </summary>
+		/// <summary>Draws the collage from slot srcIndex on into a new dstImg.</summary>
 		public void UpdateCollage(int srcIndex, ProgressBar progressBar)
 		{
 			this.srcIndex = srcIndex;
@@ -277,9 +248,6 @@ namespace PopArtBooth
 			dstImg = img;
 		}
 
-		/// <summary>
-		/// Lays out trackCountX x trackCountY cells of the photos from srcIndex on.
-		/// </summary>
 		void Arrange()
 		{
 			CollageItem[] items = MultipyImages.Multiply(out size, FormMain.staticVariables, wcImages, srcIndex, trackCountX.Value, trackCountY.Value, SPACING, null);
@@ -292,10 +260,7 @@ namespace PopArtBooth
 			}
 		}
 
-		/// <summary>
-		/// The collage at scale (1 is full size) on white. Each photo fills its cell, cut to the
-		/// cell's aspect ratio around its centre; a cell whose slot holds no photo stays white.
-		/// </summary>
+		/// <summary>The collage at scale on white; each photo cut to its cell's aspect ratio.</summary>
 		Bitmap Render(float scale, ProgressBar progressBar)
 		{
 			int width = Math.Max(1, (int)(size.Width * scale));
@@ -303,7 +268,7 @@ namespace PopArtBooth
 			Bitmap selected = wcImages[srcIndex].srcImg;
 			Bitmap img = (selected != null ? MyImage.NewImage(selected, width, height, Color.White) : MyImage.NewImage(width, height, Color.White, 0, 0));
 
-			// Slots whose photo was not in memory before drawing, to release afterwards.
+			// Slots whose photo was not in memory before, to release afterwards.
 			List<int> loaded = new List<int>();
 			using (Graphics graphics = Graphics.FromImage(img))
 			{
@@ -345,10 +310,6 @@ namespace PopArtBooth
 			return img;
 		}
 
-		/// <summary>
-		/// The largest part of a photo of size src, around its centre, with the aspect ratio of
-		/// cell.
-		/// </summary>
 		static RectangleF Crop(Size src, Size cell)
 		{
 			float w = src.Width;
@@ -370,9 +331,6 @@ namespace PopArtBooth
 			lblCountY.Text = LP.Text(language, LanguageItem.li_Height) + ": " + trackCountY.Value.ToString();
 		}
 
-		/// <summary>
-		/// Lays out again and shows the collage scaled into the preview.
-		/// </summary>
 		void UpdatePreview()
 		{
 			if (wcImages == null)
@@ -420,10 +378,6 @@ namespace PopArtBooth
 			}
 		}
 
-		/// <summary>
-		/// While the dialog is open the preview follows the counts. The main window also sets
-		/// them from its width and height lists and then lays out with Start(true).
-		/// </summary>
 		private void trackCount_ValueChanged(object sender, System.EventArgs e)
 		{
 			try

@@ -7,9 +7,7 @@ using PopArtLibrary;
 
 namespace PopArtBooth
 {
-	/// <summary>
-	/// Dialog of the picture frame effect: picks one of the PictureFrame.FRAME_COUNT frames.
-	/// </summary>
+	/// <summary>Dialog of the picture frame effect.</summary>
 	public class PictureFrameForm : Form
 	{
 		int                      language = -1;
@@ -180,11 +178,8 @@ namespace PopArtBooth
 			get { return filter; }
 			set
 			{
-				// This throws InvalidCastException unless the value is a PictureFrame filter.
 				filter = (PictureFrame)value;
 				info = filter.GetFilterInfo();
-				// The handler fired by InitIntParameter sees updating set; the preview is
-				// refreshed once at the end.
 				updating = true;
 				preview.Filter = filter;
 				Text = filter.Name(language);
@@ -198,7 +193,6 @@ namespace PopArtBooth
 		{
 			if (WindowState == FormWindowState.Minimized)
 				return;
-			// Centres the controls below the preview.
 			panel1.Left = (panel2.Width - panel1.Width) / 2;
 		}
 
@@ -229,7 +223,7 @@ namespace PopArtBooth
 
 		private void preview_RefreshControls(object sender, System.EventArgs e)
 		{
-			// Re-running the setter re-reads the control from the filter.
+			// Reloads the control from the filter.
 			this.Filter = Filter;
 		}
 	}

@@ -8,26 +8,17 @@ using AdobeColorPicker;
 
 namespace PopArtBooth
 {
-    /// <summary>
-    /// This dialog previews one filter and edits up to four integer, two boolean, two colour and
-    /// two list parameters plus a brush. It can also sample colours from the screen. The other
-    /// numbered dialogs derive from it and only pass other counts of controls, and a text box.
-    /// </summary>
+    /// <summary>Previews one filter and edits its parameters; the numbered dialogs derive from it.</summary>
     public class PreviewForm4 : System.Windows.Forms.Form
     {
         private StaticVariables staticVariables;
         private HelpDelegate helpDelegate;
         private IFilter filter;
-        /// <summary>
-        /// A single picker form is shared by all colour buttons for the life of the dialog.
-        /// </summary>
         private ColorPickerForm colorPickerForm;
 
         private FotoviewLibrary.FilterInfo info;
         private Cursor cursorColorPick;
-        /// <summary>
-        /// The colour (from 1) being picked from the screen, 0 while none is.
-        /// </summary>
+        /// <summary>The colour (from 1) being picked from the screen, 0 while none is.</summary>
         private int pickColor;
         private bool updating;
         private System.Windows.Forms.Panel panel1;
@@ -36,9 +27,7 @@ namespace PopArtBooth
         private System.Windows.Forms.Button cancelButton;
         private System.Windows.Forms.Button okButton;
         private Preview preview;
-        /// <summary>
-        /// The controls of parameter n (from 1) of each kind are at index n - 1.
-        /// </summary>
+        /// <summary>Parameter n (from 1) of each kind is at index n - 1.</summary>
         private MyTrackbar[] trackBars;
         private System.Windows.Forms.CheckBox[] checkBoxes;
         private System.Windows.Forms.Label[] lblColors;
@@ -46,18 +35,14 @@ namespace PopArtBooth
         private System.Windows.Forms.Button[] colorButtons;
         private System.Windows.Forms.ComboBox[] cmbLists;
         private System.Windows.Forms.Label[] lblLists;
-        /// <summary>
-        /// The text box and its label, null in a dialog without them.
-        /// </summary>
+        /// <summary>Null in a dialog without a text.</summary>
         private System.Windows.Forms.Label lblString;
         private System.Windows.Forms.TextBox txtString;
         private FotoviewLibrary.Controls.ColorPick colorPick;
         private FotoviewLibrary.Controls.BrushControl brushControl;
         private System.ComponentModel.Container components = null;
 
-        /// <summary>
-        /// The screen pixel at p as a COLORREF, red in the low byte.
-        /// </summary>
+        /// <summary>The screen pixel at p as a COLORREF, red in the low byte.</summary>
         private static int GetPixel(Point p)
         {
             using (Bitmap pixel = new Bitmap(1, 1))
@@ -75,10 +60,6 @@ namespace PopArtBooth
         {
         }
 
-        /// <summary>
-        /// Builds the dialog with the given numbers of sliders, check boxes, colours and lists,
-        /// and a text box when text is true.
-        /// </summary>
         protected PreviewForm4(StaticVariables staticVariables, HelpDelegate helpDelegate, int ints, int bools, int colors, int lists, bool text)
         {
             this.staticVariables = staticVariables;
@@ -89,12 +70,10 @@ namespace PopArtBooth
 
             new SortTabIndex().Sort(this);
 
-            // This keeps the floating colour readout above the preview and the bottom panels.
             colorPick.BringToFront();
             Utility.SetWindowSize(this, 700, 600 - 208 + panel1.Height);
 
             cursorColorPick = Settings.CURSOR_COLORPICKER;
-            // The readout stays hidden until a pick starts and the mouse moves.
             colorPick.Visible = false;
         }
 
@@ -156,8 +135,7 @@ namespace PopArtBooth
             // 
             // Layout
             // 
-            // Everything stays left of the brush control (x 480..564), in rows: one slider a row,
-            // then check boxes, colours and lists two a row, then the text.
+            // Left of the brush control, in rows: sliders, then check boxes, colours and lists two a row, then the text.
             int boolsY = 16 + 28 * ints;
             int colorsY = boolsY + 24 * ((bools + 1) / 2) + 4;
             int listsY = colorsY + 28 * ((colors + 1) / 2);
@@ -406,17 +384,13 @@ namespace PopArtBooth
 
         public IFilter Filter
         {
-            // This returns the preview's filter, which the setter makes the same object as the
-            // field.
             get { return preview.Filter; }
             set
             {
                 filter = value;
-                // info is derived from the new filter, so the value must not be null.
                 info = filter.GetFilterInfo();
 
-                // While true, the Init calls below still raise the controls' change events. The
-                // handlers pass this flag on so that loading values is not treated as user edits.
+                // Keeps the handlers from taking the loading of values for edits.
                 updating = true;
 
                 int language = staticVariables.language;
@@ -447,7 +421,6 @@ namespace PopArtBooth
 
                 if (txtString != null)
                 {
-                    // The text, when the filter has one; its font keeps the filter's setting.
                     lblString.Visible = txtString.Visible = info.stringPar != null;
                     if (info.stringPar != null)
                     {
@@ -469,12 +442,9 @@ namespace PopArtBooth
 
         private void ResizeForm()
         {
-            // This skips layout while minimized.
             if (this.WindowState == FormWindowState.Minimized)
                 return;
 
-            // panel2 is docked at the bottom, so matching panel1's height keeps the preview filling the
-            // rest.
             panel2.Height = panel1.Height;
             panel1.Location = new Point((panel2.Width - panel1.Width) / 2, 0);
         }
@@ -515,23 +485,17 @@ namespace PopArtBooth
 
         private void button_Click(object sender, System.EventArgs e)
         {
-            // The updating flag is passed along with the button whose colour is being edited.
             Util.SetColor(updating, colorPickerForm, (Button)sender);
         }
 
-        /// <summary>
-        /// Starts picking the colour of the button's index from the screen. While a pick is
-        /// active, nothing changes.
-        /// </summary>
+        /// <summary>Starts picking the button's colour from the screen.</summary>
         private void btnPick_Click(object sender, System.EventArgs e)
         {
             if (pickColor == 0)
             {
                 pickColor = Array.IndexOf(btnPicks, sender) + 1;
 
-                // Capturing the mouse routes clicks and moves anywhere on screen to this form.
-                // This lets a colour be picked outside the dialog, and e.X or e.Y can then be
-                // negative.
+                // Capturing the mouse lets a colour be picked outside the dialog (e.X, e.Y can be negative).
                 this.Capture = true;
                 this.Cursor = cursorColorPick;
             }
@@ -554,11 +518,9 @@ namespace PopArtBooth
                 {
                     int rgb = GetPixel(this.PointToScreen(new Point(e.X, e.Y)));
 
-                    // GetPixel returns a COLORREF with red in the low byte and blue in the third.
+                    // GetPixel returns a COLORREF with red in the low byte.
                     Color color = Color.FromArgb(rgb & 0X000000FF, (rgb & 0X0000FF00) >> 8, (rgb & 0X00FF0000) >> 16);
 
-                    // Setting BackColor raises BackColorChanged, and that handler pushes the
-                    // picked colour into the filter.
                     colorButtons[pickColor - 1].BackColor = color;
                 }
                 catch (Exception ex)
@@ -566,8 +528,7 @@ namespace PopArtBooth
                     MyMsgBox.ErrorBoxDev(this, ex);
                 }
             }
-            // Any mouse-down in pick mode ends pick mode. Only a left click samples a colour; any
-            // other button just cancels.
+            // Any mouse-down ends the pick; only a left click samples a colour.
             pickColor = 0;
             this.Capture = false;
             this.Cursor = Cursors.Default;
@@ -583,7 +544,6 @@ namespace PopArtBooth
             {
                 int rgb = GetPixel(this.PointToScreen(new Point(e.X, e.Y)));
 
-                // The readout follows the cursor and moves to its other side near the edges.
                 colorPick.Location = new Point(
                     (e.X + 16) > (this.ClientRectangle.Width - colorPick.Width) ? (e.X - colorPick.Width - 16) : e.X + 16,
                     (e.Y + 16) > (this.ClientRectangle.Height - colorPick.Height) ? (e.Y - colorPick.Height - 20) : e.Y + 16);
@@ -619,8 +579,6 @@ namespace PopArtBooth
 
         private void brushControl_ValuesChanged(object sender, System.EventArgs e)
         {
-            // The new brush index and invert flag are copied into the filter before the preview
-            // recomputes.
             this.Refresh();
             Filter.SetBrushIndex(brushControl.SelectedIndex);
             Filter.SetBrushInvert(brushControl.Invert);
@@ -643,8 +601,7 @@ namespace PopArtBooth
 
         private void preview_RefreshControls(object sender, EventArgs e)
         {
-            // Reassigning the same filter reruns the setter, which reloads every control from the
-            // filter's current values.
+            // Reassigning the filter reloads every control from it.
             this.Filter = this.Filter;
         }
         #endregion

@@ -5,9 +5,6 @@ namespace PopArtBooth
 {
 	static class Program
 	{
-		/// <summary>
-		/// The start of the program.
-		/// </summary>
 		[STAThread]
 		static void Main()
 		{

@@ -7,17 +7,9 @@ using FotoviewLibrary;
 
 namespace PopArtBooth
 {
-	/// <summary>
-	/// Settings of the photos the booth saves: the output folder, the start of the file names
-	/// (Sequence, followed by a running number), the format, and the JPG quality and GIF
-	/// transparency threshold and dithering used for them. The choices are kept in the settings
-	/// when the dialog is closed with OK; the output folder is kept by the main window.
-	/// </summary>
+	/// <summary>Folder, file names, format and quality of the photos the booth saves.</summary>
 	public class SaveImagesForm : Form
 	{
-		/// <summary>
-		/// The formats offered, as file extensions.
-		/// </summary>
 		static readonly string[] formats = { "bmp", "jpg", "gif", "png", "tif" };
 
 		int language = -1;
@@ -258,9 +250,6 @@ namespace PopArtBooth
 		}
 		#endregion
 
-		/// <summary>
-		/// Reads the stored choices and shows them, with the texts in the program's language.
-		/// </summary>
 		public void Init()
 		{
 			Settings settings = FormMain.settings;
@@ -298,9 +287,6 @@ namespace PopArtBooth
 			txtFolder.Text = outputFolder;
 		}
 
-		/// <summary>
-		/// The folder the photos are saved in.
-		/// </summary>
 		public string OutputFolder
 		{
 			get { return outputFolder; }
@@ -311,50 +297,35 @@ namespace PopArtBooth
 			}
 		}
 
-		/// <summary>
-		/// The format of the saved photos as a lower-case file extension: bmp, jpg, gif, png or
-		/// tif.
-		/// </summary>
 		public string Outputformat
 		{
 			get { return outputformat; }
 		}
 
-		/// <summary>
-		/// The start of the file names; the running number follows it.
-		/// </summary>
+		/// <summary>The start of the file names; a running number follows.</summary>
 		public string Sequence
 		{
 			get { return sequence; }
 		}
 
-		/// <summary>
-		/// The JPG quality, 0..100.
-		/// </summary>
+		/// <summary>JPG, 0..100.</summary>
 		public int Quality
 		{
 			get { return quality; }
 		}
 
-		/// <summary>
-		/// GIF: pixels with less alpha (0..255) become transparent.
-		/// </summary>
+		/// <summary>GIF: pixels with less alpha (0..255) become transparent.</summary>
 		public int TransparencyThreshold
 		{
 			get { return transparencyThreshold; }
 		}
 
-		/// <summary>
-		/// GIF: strength of the dithering, 0 (none) .. 10.
-		/// </summary>
+		/// <summary>GIF: 0 (none) .. 10.</summary>
 		public int DitheringLevel
 		{
 			get { return ditheringLevel; }
 		}
 
-		/// <summary>
-		/// Only the settings of the chosen format can be changed.
-		/// </summary>
 		private void cmbFormat_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 			try
@@ -385,9 +356,7 @@ namespace PopArtBooth
 			}
 		}
 
-		/// <summary>
-		/// The dialog stays open while the output folder does not exist.
-		/// </summary>
+		/// <summary>The dialog stays open while the output folder does not exist.</summary>
 		private void okButton_Click(object sender, System.EventArgs e)
 		{
 			try

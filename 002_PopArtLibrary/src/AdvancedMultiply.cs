@@ -6,15 +6,9 @@ using FotoviewLibrary;
 
 namespace PopArtLibrary
 {
-	/// <summary>
-	/// Repeats the image W times across and H times down. Each tile [column, row] can be turned
-	/// (rotate with rotateFlipType: a quarter turn to the right, a half turn or a quarter turn to
-	/// the left) and then mirrored (fliph left to right, flipv top to bottom). Every tile has the
-	/// size of the image, so the result is W × H times as large.
-	/// </summary>
+	/// <summary>Repeats the image W × H times, each tile turned and mirrored on its own.</summary>
 	public class AdvancedMultiply : Filter
 	{
-		/// <summary>The most tiles in a row or a column.</summary>
 		public const int MAX = 10;
 
 		public bool[,] fliph = new bool[MAX, MAX];
@@ -51,27 +45,19 @@ namespace PopArtLibrary
 			return clone;
 		}
 
-		/// <summary>
-		/// Tiles across, 1 to MAX.
-		/// </summary>
 		public int W
 		{
 			get { return w; }
 			set { w = Math.Max(1, Math.Min(MAX, value)); }
 		}
 
-		/// <summary>
-		/// Tiles down, 1 to MAX.
-		/// </summary>
 		public int H
 		{
 			get { return h; }
 			set { h = Math.Max(1, Math.Min(MAX, value)); }
 		}
 
-		/// <summary>
-		/// Clears the flips and turns of every tile; the grid size stays.
-		/// </summary>
+		/// <summary>Clears the flips and turns; the grid size stays.</summary>
 		public void Reset()
 		{
 			for (int i = 0; i < MAX; i++)
@@ -103,9 +89,7 @@ namespace PopArtLibrary
 						int quarters;
 						bool flipX;
 						GetTurn(i, j, out quarters, out flipX);
-						// The tile is drawn through the places of the picture's upper left, upper
-						// right and lower left corners; a quarter turn of a picture that is not
-						// square is stretched back to the tile, so the grid stays regular.
+						// A quarter turn of a picture that is not square is stretched back to the tile.
 						PointF[] corners = new PointF[]
 						{
 							Corner(quarters, flipX, 0, 0, i, j, width, height),
@@ -119,10 +103,7 @@ namespace PopArtLibrary
 			return dstImg;
 		}
 
-		/// <summary>
-		/// The turn of tile [i, j] in quarters to the right, then whether it is mirrored left to
-		/// right; mirroring top to bottom is a half turn and a mirror left to right.
-		/// </summary>
+		/// <summary>Mirroring top to bottom is a half turn and a mirror left to right.</summary>
 		private void GetTurn(int i, int j, out int quarters, out bool flipX)
 		{
 			quarters = 0;
@@ -144,10 +125,7 @@ namespace PopArtLibrary
 			quarters %= 4;
 		}
 
-		/// <summary>
-		/// Where the point (u, v) of the picture (0 to 1 across and down) lies in tile [i, j]
-		/// after the tile's turn and mirror.
-		/// </summary>
+		/// <summary>Where (u, v) of the picture (0 to 1) lies in tile [i, j] after its turn and mirror.</summary>
 		private static PointF Corner(int quarters, bool flipX, float u, float v, int i, int j, int width, int height)
 		{
 			float x = u, y = v;

@@ -2,10 +2,7 @@ using System.Drawing;
 
 namespace PopArtLibrary
 {
-	/// <summary>
-	/// One cell of a collage: the slot of the photo in the booth's photo list and the rectangle
-	/// it fills in the collage.
-	/// </summary>
+	/// <summary>One cell of a collage: the photo's slot in the booth's list and the rectangle it fills.</summary>
 	public class CollageItem
 	{
 		public int index;

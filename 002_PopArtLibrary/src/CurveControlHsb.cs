@@ -2,10 +2,7 @@ namespace PopArtLibrary
 {
 	using System.Drawing;
 
-	/// <summary>
-	/// Edits the tone curves of hue, saturation and brightness, as CurveControlRgb edits those of
-	/// red, green and blue.
-	/// </summary>
+	/// <summary>CurveControlRgb for hue, saturation and brightness.</summary>
 	public class CurveControlHsb : CurveControlRgb
 	{
 		protected override Color ChannelColor(int channel)

@@ -7,14 +7,7 @@ namespace PopArtLibrary
 	using System.Windows.Forms;
 	using FotoviewLibrary;
 
-	/// <summary>
-	/// Edits the tone curves of the red, green and blue channels. Each curve is a sorted list of
-	/// control points, input level to output level, both 0..255, from (0, 0) to (255, 255) at
-	/// the start. A left click adds a point or takes one to drag, a right click removes one (the
-	/// two end points stay). The selected channels are edited together: they take the curve of
-	/// the first selected one. Curve draws smooth curves through the points instead of straight
-	/// lines. ValueChanged comes with every change of the points.
-	/// </summary>
+	/// <summary>Edits the tone curves (0..255 to 0..255) of the red, green and blue channels.</summary>
 	public class CurveControlRgb : UserControl
 	{
 		private const int CHANNELS = 3;
@@ -35,10 +28,7 @@ namespace PopArtLibrary
 
 		#region Properties
 
-		/// <summary>
-		/// The control points of the three channels. Setting copies them; a missing list is the
-		/// straight line from (0, 0) to (255, 255).
-		/// </summary>
+		/// <summary>Setting copies them; a missing list is the straight line.</summary>
 		public SortedList<int, int>[] ControlPoints
 		{
 			get { return controlPoints; }
@@ -53,9 +43,7 @@ namespace PopArtLibrary
 			}
 		}
 
-		/// <summary>
-		/// Smooth curves through the points instead of straight lines.
-		/// </summary>
+		/// <summary>Smooth curves through the points instead of straight lines.</summary>
 		public bool Curve
 		{
 			get { return curve; }
@@ -66,9 +54,6 @@ namespace PopArtLibrary
 
 		#region Public methods
 
-		/// <summary>
-		/// Puts the selected channels back to the straight line.
-		/// </summary>
 		public void ResetControlPoints()
 		{
 			for (int c = 0; c < CHANNELS; c++)
@@ -80,9 +65,6 @@ namespace PopArtLibrary
 			Utility.RaiseEvent(this, ValueChanged);
 		}
 
-		/// <summary>
-		/// Selects channel (0 to 2) for editing, or not.
-		/// </summary>
 		public void SetSelected(int channel, bool value)
 		{
 			selected[channel] = value;
@@ -91,9 +73,6 @@ namespace PopArtLibrary
 
 		#endregion
 
-		/// <summary>
-		/// The colour of channel's curve.
-		/// </summary>
 		protected virtual Color ChannelColor(int channel)
 		{
 			return channel == 0 ? Color.Red : (channel == 1 ? Color.Green : Color.Blue);
@@ -116,9 +95,7 @@ namespace PopArtLibrary
 				to.Add(point.Key, point.Value);
 		}
 
-		/// <summary>
-		/// The first selected channel, whose curve is edited; -1 for none.
-		/// </summary>
+		/// <summary>The first selected channel; -1 for none.</summary>
 		private int EditChannel
 		{
 			get
@@ -130,9 +107,6 @@ namespace PopArtLibrary
 			}
 		}
 
-		/// <summary>
-		/// Gives the other selected channels the curve of the edited one.
-		/// </summary>
 		private void SyncSelected(int edit)
 		{
 			for (int c = 0; c < CHANNELS; c++)
@@ -170,9 +144,7 @@ namespace PopArtLibrary
 			return Math.Max(0, Math.Min(255, (int)Math.Round((area.Bottom - 1 - y) * 255.0 / Math.Max(1, area.Height - 1))));
 		}
 
-		/// <summary>
-		/// The key of the point of points within reach of (x, y); -1 for none.
-		/// </summary>
+		/// <summary>-1 for none.</summary>
 		private int PointAt(SortedList<int, int> points, int x, int y)
 		{
 			foreach (KeyValuePair<int, int> point in points)
@@ -205,7 +177,7 @@ namespace PopArtLibrary
 			}
 
 			g.SmoothingMode = SmoothingMode.AntiAlias;
-			// The channels not selected are drawn faint and first, the selected ones over them.
+			// Unselected channels drawn faint and first.
 			for (int pass = 0; pass < 2; pass++)
 			{
 				for (int c = 0; c < CHANNELS; c++)

@@ -3,23 +3,13 @@ using FotoviewLibrary;
 
 namespace PopArtLibrary
 {
-	/// <summary>
-	/// The filters of one owner (an effect control, a document), one per effect. A filter is
-	/// created with its default settings the first time its effect is asked for, from the class
-	/// that makes that effect; SetFilter replaces it, for example by the copy a dialog confirmed.
-	/// Only whole-image effects are made here: paint tools and pens that need mouse positions,
-	/// and clip-art effects that need a clip-art list, give null. So do Shape and MCGradient,
-	/// which show nothing of the photo and have nothing to set, ColorFill (see the README), and
-	/// NEONART and PSYCHEDELIC, which the effect control, ignoring case, takes for NeonArt and
-	/// Psychedelic.
-	/// </summary>
+	/// <summary>One filter per effect, made on first use. Paint tools, clip-art effects, Shape, MCGradient, ColorFill,
+	/// NEONART and PSYCHEDELIC (the effect control takes these for NeonArt, Psychedelic) give null.</summary>
 	public class FilterCollection
 	{
 		private Dictionary<EffectType, IFilter> filters = new Dictionary<EffectType, IFilter>();
 
-		/// <summary>
-		/// The collection's filter for effectType, or null for an effect it does not make.
-		/// </summary>
+		/// <summary>Null for an effect it does not make.</summary>
 		public IFilter GetFilter(EffectType effectType)
 		{
 			IFilter filter;
@@ -32,19 +22,12 @@ namespace PopArtLibrary
 			return filter;
 		}
 
-		/// <summary>
-		/// Replaces the collection's filter for effectType. The replaced filter is not disposed,
-		/// as a caller may still hold it.
-		/// </summary>
+		/// <summary>The replaced filter is not disposed, as a caller may still hold it.</summary>
 		public void SetFilter(EffectType effectType, IFilter filter)
 		{
 			filters[effectType] = filter;
 		}
 
-		/// <summary>
-		/// A new filter with default settings for effectType. Aliased names are one value and so
-		/// one case.
-		/// </summary>
 		private static IFilter NewFilter(EffectType effectType)
 		{
 			switch (effectType)

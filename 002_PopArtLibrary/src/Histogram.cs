@@ -5,12 +5,7 @@ namespace PopArtLibrary
 	using System.Windows.Forms;
 	using FotoviewLibrary;
 
-	/// <summary>
-	/// Shows the histogram of an image: the counts of the 256 levels in Values, in grey, or, for a
-	/// colour image (Values set to the same array as RedValues), the red, green and blue counts of
-	/// the channels switched on by Red, Green and Blue. A levels histogram (IsLevels) also
-	/// shades the levels below the input black point and above the input white point.
-	/// </summary>
+	/// <summary>Shows the histogram of an image, in grey or by red, green and blue.</summary>
 	public class Histogram : UserControl
 	{
 		private int[] values;
@@ -33,9 +28,7 @@ namespace PopArtLibrary
 
 		#region Properties
 
-		/// <summary>
-		/// The counts of the levels 0 to 255; null shows an empty histogram.
-		/// </summary>
+		/// <summary>Null shows an empty histogram.</summary>
 		public int[] Values
 		{
 			get { return values; }
@@ -78,27 +71,19 @@ namespace PopArtLibrary
 			set { blue = value; Invalidate(); }
 		}
 
-		/// <summary>
-		/// Heights on a logarithmic scale.
-		/// </summary>
 		public bool LogView
 		{
 			get { return logView; }
 			set { logView = value; Invalidate(); }
 		}
 
-		/// <summary>
-		/// Shows the input levels set by SetInputLevels.
-		/// </summary>
 		public bool IsLevels
 		{
 			get { return isLevels; }
 			set { isLevels = value; Invalidate(); }
 		}
 
-		/// <summary>
-		/// The count drawn at full height; 0 takes the largest count shown.
-		/// </summary>
+		/// <summary>The count drawn at full height; 0 takes the largest count shown.</summary>
 		public int Max
 		{
 			get { return max; }
@@ -107,9 +92,7 @@ namespace PopArtLibrary
 
 		#endregion
 
-		/// <summary>
-		/// Takes the input black and white points of a levels filter: its int parameters 1 and 2.
-		/// </summary>
+		/// <summary>The int parameters 1 and 2 of a levels filter.</summary>
 		public void SetInputLevels(FilterInfo info)
 		{
 			inputBlack = info.Int1;
@@ -177,9 +160,6 @@ namespace PopArtLibrary
 			return area.Left + level * area.Width / 256;
 		}
 
-		/// <summary>
-		/// Fills the counts as columns from the bottom of area, top giving the full height.
-		/// </summary>
 		private void DrawCounts(Graphics g, Rectangle area, int[] counts, int top, Color color)
 		{
 			if (counts == null || top <= 0)

@@ -5,11 +5,7 @@ using FotoviewLibrary;
 
 namespace PopArtLibrary
 {
-    /// <summary>
-    /// Levels (LevelsForm): input black and white (Int1, Int2) become output black and white
-    /// (Int4, Int5), with gamma Int3 / 100 between them, in the channels switched on (Bool1 red,
-    /// Bool2 green, Bool3 blue). Alpha is never touched.
-    /// </summary>
+    /// <summary>Levels: input black and white to output black and white, with gamma Int3 / 100.</summary>
     public class Levels : Filter
     {
         public override void Init()
@@ -40,7 +36,6 @@ namespace PopArtLibrary
 
         public override Bitmap Apply(Bitmap srcImg)
         {
-            // Example: input black 64 and white 192 with gamma 100 turn 128 into 128 and 64 into 0.
             byte[] table = new byte[256];
             double range = Math.Max(1, info.Int2 - info.Int1);
             double power = 100.0 / Math.Max(1, info.Int3);

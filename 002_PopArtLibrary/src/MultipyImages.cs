@@ -7,42 +7,22 @@ using FotoviewLibrary;
 
 namespace PopArtLibrary
 {
-	/// <summary>
-	/// Lays out a grid of photos: n photos a row and m rows, each photo keeping its aspect
-	/// ratio. The cells take the photos in turn, starting again with the first when there are
-	/// more cells than photos, and all photos of a row share one height so that every row is
-	/// equally wide.
-	/// </summary>
+	/// <summary>Lays out a grid of photos; the photos of a row share one height, so rows are equally wide.</summary>
 	public static class MultipyImages
 	{
-		/// <summary>
-		/// The width of a row of n images at their own size: the widths of the first n images
-		/// added up, taking the non-null entries of images in turn. Two 640 x 480 images and
-		/// n = 3 give 1920.
-		/// </summary>
+		/// <summary>The widths of the first n images added up, taking the non-null entries in turn.</summary>
 		public static int GetWidth(Bitmap[] images, int n)
 		{
 			return GetWidth(GetSizes(images), n);
 		}
 
-		/// <summary>
-		/// The height of row of a grid n images wide and width pixels wide: the height at which
-		/// the row's images, side by side and keeping their aspect ratios, are width wide. With
-		/// 640 x 480 images, n = 3 and width = 1920 every row is 480 high.
-		/// </summary>
+		/// <summary>The height at which the row's images, side by side, are width wide.</summary>
 		public static int GetHeight(Bitmap[] images, int n, int width, int row)
 		{
 			return GetHeight(GetSizes(images), n, width, row);
 		}
 
-		/// <summary>
-		/// The cells of a collage n photos wide and m rows high of the photos in wcImages from
-		/// srcIndex on; photos without a size (not loadable) are left out. The collage is shrunk
-		/// in proportion to at most staticVariables.maxImageSize pixels, and spacing percent of
-		/// the mean cell side is left between the cells and around them. size is the size of
-		/// the whole collage. Each laid out cell advances progressBar by one, up to its
-		/// Maximum. Without photos the result is empty and size is 0 x 0.
-		/// </summary>
+		/// <summary>The cells of an n x m collage of the photos from srcIndex on, shrunk to maxImageSize.</summary>
 		public static CollageItem[] Multiply(out Size size, StaticVariables staticVariables, WebcamImage[] wcImages, int srcIndex, int n, int m, int spacing, ProgressBar progressBar)
 		{
 			List<int> indexes = new List<int>();
@@ -75,8 +55,7 @@ namespace PopArtLibrary
 				height += rowHeights[y];
 			}
 
-			// Same limit as a pop art picture: a grid of more than maxImageSize pixels is scaled
-			// by sqrt(area / maxImageSize).
+			// Same limit as a pop art picture.
 			double factor = 1;
 			if (staticVariables.maxImageSize > 0 && (double)width * height > staticVariables.maxImageSize)
 			{
@@ -97,8 +76,7 @@ namespace PopArtLibrary
 			for (int y = 0; y < m; y++)
 			{
 				int left = 0;
-				// The last row takes the height that is left, so rounding leaves no strip at the
-				// bottom; likewise the last cell of a row takes the width that is left.
+				// The last row and the last cell of a row take what is left, so rounding leaves no strip.
 				int rowHeight = (y == m - 1 ? h - top : (int)(rowHeights[y] / factor));
 				for (int x = 0; x < n; x++)
 				{
@@ -149,10 +127,7 @@ namespace PopArtLibrary
 			return width;
 		}
 
-		/// <summary>
-		/// Cell k of the grid (row by row) shows sizes[k % sizes.Length], so row holds the cells
-		/// row * n to row * n + n - 1.
-		/// </summary>
+		/// <summary>Cell k (row by row) shows sizes[k % sizes.Length].</summary>
 		static int GetHeight(Size[] sizes, int n, int width, int row)
 		{
 			if (sizes.Length == 0)

@@ -7,16 +7,10 @@ using FotoviewLibrary;
 
 namespace PopArtLibrary
 {
-	/// <summary>
-	/// Cuts the image into jigsaw pieces: Count pieces across, as many rows as keep them about
-	/// square, edges shaped by Style. RemovePieces takes RemoveCount percent of the pieces out
-	/// (edge pieces only with RemoveEdgePieces), so the background shows; Rotate scatters
-	/// RotateCount percent of the removed pieces over the picture, turned. The layout is drawn
-	/// from a seed kept by the filter, so a preview and the final picture match.
-	/// </summary>
+	/// <summary>Cuts the image into jigsaw pieces, some taken out or scattered.</summary>
 	public class Puzzle : Filter
 	{
-		/// <summary>Edge shapes: round knob, small round knob, square knob, pointed knob, straight, wave.</summary>
+		/// <summary>Round knob, small round knob, square knob, pointed knob, straight, wave.</summary>
 		public const int STYLE_COUNT = 6;
 
 		private static GraphicsPath[] styles;
@@ -79,7 +73,7 @@ namespace PopArtLibrary
 			clone.grayscale = grayscale;
 			clone.wikipedia = wikipedia;
 			clone.mcGradient = new MCGradient(mcGradient);
-			// The texture belongs to whoever made it (the dialog keeps its image), so it is shared.
+			// The texture belongs to the dialog, so it is shared.
 			clone.textureBrush = textureBrush;
 			clone.seed = seed;
 			clone.opacity = opacity;
@@ -88,40 +82,34 @@ namespace PopArtLibrary
 
 		#region Properties
 
-		/// <summary>Pieces across, 2 to 50.</summary>
 		public int Count { get { return count; } set { count = Math.Max(2, Math.Min(50, value)); } }
 
-		/// <summary>Edge shape, 0 to STYLE_COUNT - 1.</summary>
 		public int Style { get { return style; } set { style = Math.Max(0, Math.Min(STYLE_COUNT - 1, value)); } }
 
-		/// <summary>What shows where pieces are missing: Color (Color2), Transparent, CurrentImage
-		/// (the picture, faded), DottedGradient (MCGradient) or TextureBrush.</summary>
+		/// <summary>What shows where pieces are missing.</summary>
 		public BackgroundType BackGround { get { return backGround; } set { backGround = value; } }
 
 		public bool RemovePieces { get { return removePieces; } set { removePieces = value; } }
 
-		/// <summary>Percent of the pieces taken out, 0 to 100.</summary>
+		/// <summary>Percent of the pieces taken out.</summary>
 		public int RemoveCount { get { return removeCount; } set { removeCount = Math.Max(0, Math.Min(100, value)); } }
 
-		/// <summary>Pieces at the border may be taken out too.</summary>
 		public bool RemoveEdgePieces { get { return removeEdgePieces; } set { removeEdgePieces = value; } }
 
 		/// <summary>Removed pieces are scattered over the picture.</summary>
 		public bool Rotate { get { return rotate; } set { rotate = value; } }
 
-		/// <summary>Percent of the removed pieces that are scattered, 0 to 100.</summary>
+		/// <summary>Percent of the removed pieces that are scattered.</summary>
 		public int RotateCount { get { return rotateCount; } set { rotateCount = Math.Max(0, Math.Min(100, value)); } }
 
-		/// <summary>Pieces cast a shadow.</summary>
 		public bool Shadow { get { return shadow; } set { shadow = value; } }
 
 		/// <summary>The picture turns into the puzzle from left to right.</summary>
 		public bool Fade { get { return fade; } set { fade = value; } }
 
-		/// <summary>The pieces are grey.</summary>
 		public bool Grayscale { get { return grayscale; } set { grayscale = value; } }
 
-		/// <summary>The puzzle is a ball, like the logo of Wikipedia.</summary>
+		/// <summary>The puzzle is a ball.</summary>
 		public bool Wikipedia { get { return wikipedia; } set { wikipedia = value; } }
 
 		public MCGradient MCGradient { get { return mcGradient; } set { mcGradient = value; } }
@@ -132,11 +120,7 @@ namespace PopArtLibrary
 
 		#region Styles
 
-		/// <summary>
-		/// The outline of one piece of style index, in a square of 100 with knobs outside at the
-		/// top and the right and inside at the bottom and the left; null for another index. The
-		/// path belongs to the filter.
-		/// </summary>
+		/// <summary>One piece of style index in a square of 100; null for another index.</summary>
 		public GraphicsPath GetStyle(int index)
 		{
 			if (index < 0 || index >= STYLE_COUNT)
@@ -158,17 +142,12 @@ namespace PopArtLibrary
 			return styles[index];
 		}
 
-		/// <summary>
-		/// Adds the points of an edge from a to b (b itself excluded) to points. The knob of
-		/// style bulges to the left of the direction a to b for sign 1 (outside of a piece whose
-		/// outline runs clockwise), to the right for -1; knob is the size of a knob's piece.
-		/// </summary>
+		/// <summary>Adds the edge from a to b (b excluded); the knob bulges left of a to b for sign 1.</summary>
 		private static void AddEdge(List<PointF> points, PointF a, PointF b, int sign, float knob, int style)
 		{
 			float dx = b.X - a.X;
 			float dy = b.Y - a.Y;
 			float length = (float)Math.Sqrt(dx * dx + dy * dy);
-			// The outward normal of a clockwise outline in screen coordinates.
 			float nx = dy / length;
 			float ny = -dx / length;
 			foreach (PointF p in Profile(style))
@@ -178,9 +157,6 @@ namespace PopArtLibrary
 			}
 		}
 
-		/// <summary>
-		/// The shape of an edge of style: points from (0, 0) on, before (1, 0).
-		/// </summary>
 		private static List<PointF> Profile(int style)
 		{
 			List<PointF> p = new List<PointF>();
@@ -190,7 +166,6 @@ namespace PopArtLibrary
 				case 0:
 				case 1:
 					{
-						// A neck and a round head.
 						float r = style == 0 ? 0.13f : 0.09f;
 						float cy = style == 0 ? 0.2f : 0.14f;
 						p.Add(new PointF(0.5f - 2.2f * r, 0));
@@ -239,8 +214,7 @@ namespace PopArtLibrary
 			float pieceHeight = (float)height / rows;
 			float knob = Math.Min(pieceWidth, pieceHeight);
 
-			// Knobs of the inner edges: vertical[i, j] lies right of piece (i, j), horizontal[i, j]
-			// below it; each runs left to right or top to bottom and is shared by both pieces.
+			// Inner edges: vertical[i, j] right of piece (i, j), horizontal[i, j] below it.
 			PointF[,][] vertical = new PointF[cols, rows][];
 			PointF[,][] horizontal = new PointF[cols, rows][];
 			for (int i = 0; i < cols; i++)
@@ -254,7 +228,6 @@ namespace PopArtLibrary
 				}
 			}
 
-			// Which pieces leave their place, and which of those lie scattered.
 			bool[,] removed = new bool[cols, rows];
 			List<Point> candidates = new List<Point>();
 			for (int i = 0; i < cols; i++)
@@ -290,7 +263,7 @@ namespace PopArtLibrary
 				using (Pen light = new Pen(Color.FromArgb(110, 255, 255, 255), Math.Max(1f, knob / 60)))
 				{
 					float shadowOffset = Math.Max(1f, knob / 14);
-					// The pieces in place, shadows first so no shadow covers a piece.
+					// Shadows first so no shadow covers a piece.
 					for (int pass = 0; pass < 2; pass++)
 					{
 						for (int i = 0; i < cols; i++)
@@ -316,7 +289,6 @@ namespace PopArtLibrary
 						}
 					}
 
-					// The scattered pieces lie on top, each turned and moved.
 					foreach (Point p in scattered)
 					{
 						using (GraphicsPath path = PiecePath(p.X, p.Y, cols, rows, pieceWidth, pieceHeight, vertical, horizontal))
@@ -355,9 +327,6 @@ namespace PopArtLibrary
 			return ApplyBrush(srcImg, dstImg);
 		}
 
-		/// <summary>
-		/// The points of the edge from a to b with a knob of the filter's style on side sign.
-		/// </summary>
 		private PointF[] Edge(PointF a, PointF b, int sign, float knob)
 		{
 			List<PointF> points = new List<PointF>();
@@ -366,9 +335,6 @@ namespace PopArtLibrary
 			return points.ToArray();
 		}
 
-		/// <summary>
-		/// The outline of piece (i, j), clockwise.
-		/// </summary>
 		private static GraphicsPath PiecePath(int i, int j, int cols, int rows, float pieceWidth, float pieceHeight, PointF[,][] vertical, PointF[,][] horizontal)
 		{
 			float x0 = i * pieceWidth, x1 = (i + 1) * pieceWidth;
@@ -416,9 +382,6 @@ namespace PopArtLibrary
 			g.Restore(state);
 		}
 
-		/// <summary>
-		/// A dark cut with a light edge beside it, so the pieces look cut out of card.
-		/// </summary>
 		private static void DrawOutline(Graphics g, GraphicsPath path, Pen dark, Pen light)
 		{
 			GraphicsState state = g.Save();
@@ -437,7 +400,6 @@ namespace PopArtLibrary
 					g.Clear(Color.Transparent);
 					break;
 				case BackgroundType.CurrentImage:
-					// The picture shows through, washed out so the holes stay visible.
 					g.DrawImage(srcImg, rect, 0, 0, width, height, GraphicsUnit.Pixel);
 					using (SolidBrush wash = new SolidBrush(Color.FromArgb(140, 255, 255, 255)))
 						g.FillRectangle(wash, rect);
@@ -446,7 +408,6 @@ namespace PopArtLibrary
 					g.Clear(Color2);
 					if (mcGradient != null)
 						mcGradient.Draw(g, rect);
-					// White dots in a grid of about a sixth of a piece.
 					float step = Math.Max(4f, knob / 6);
 					float size = step / 3;
 					g.SmoothingMode = SmoothingMode.AntiAlias;
@@ -469,9 +430,6 @@ namespace PopArtLibrary
 			}
 		}
 
-		/// <summary>
-		/// A grey copy of img.
-		/// </summary>
 		private static unsafe Bitmap Gray(Bitmap img)
 		{
 			Bitmap dstImg = MyImage.Clone(img);
@@ -489,9 +447,6 @@ namespace PopArtLibrary
 			return dstImg;
 		}
 
-		/// <summary>
-		/// The puzzle mapped onto a lit ball in the middle of the background.
-		/// </summary>
 		private unsafe Bitmap Ball(Bitmap srcImg, Bitmap puzzleImg, float knob)
 		{
 			int width = srcImg.Width;
@@ -520,11 +475,9 @@ namespace PopArtLibrary
 						if (r2 >= 1)
 							continue;
 						double nz = Math.Sqrt(1 - r2);
-						// The front half of the ball shows the whole puzzle.
 						double u = (Math.Asin(nx) / Math.PI + 0.5) * (width - 1);
 						double v = (Math.Asin(ny) / Math.PI + 0.5) * (height - 1);
 						ClampBilinear(width, height, u, v, color, src, srcData.Stride);
-						// Light from the upper left.
 						double light = 0.35 + 0.65 * Math.Max(0, (-0.4 * nx - 0.5 * ny + 0.77 * nz));
 						double a = color[3] / 255.0;
 						for (int c = 0; c < 3; c++)
@@ -541,9 +494,7 @@ namespace PopArtLibrary
 			return dstImg;
 		}
 
-		/// <summary>
-		/// Mixes the original back in, fully at the left edge and not at all at the right.
-		/// </summary>
+		/// <summary>Mixes the original back in, fully at the left edge and not at all at the right.</summary>
 		private static unsafe void FadeIn(Bitmap srcImg, Bitmap dstImg)
 		{
 			Rectangle rect = new Rectangle(0, 0, srcImg.Width, srcImg.Height);

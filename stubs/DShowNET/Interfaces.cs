@@ -3,32 +3,20 @@ using System;
 
 namespace DShowNET
 {
-	/// <summary>
-	/// A filter of the graph: the capture device and the sample grabber.
-	/// </summary>
 	public interface IBaseFilter
 	{
 	}
 
-	/// <summary>
-	/// One media sample, passed to ISampleGrabberCB.SampleCB.
-	/// </summary>
 	public interface IMediaSample
 	{
 	}
 
-	/// <summary>
-	/// The filter graph. The same object is also used as IMediaControl, IMediaEventEx and
-	/// IVideoWindow.
-	/// </summary>
+	/// <summary>Also used as IMediaControl, IMediaEventEx and IVideoWindow.</summary>
 	public interface IGraphBuilder
 	{
 		int AddFilter(IBaseFilter pFilter, string pName);
 	}
 
-	/// <summary>
-	/// Connects the pins of the capture filter.
-	/// </summary>
 	public interface ICaptureGraphBuilder2
 	{
 		int SetFiltergraph(IGraphBuilder pfg);
@@ -36,9 +24,6 @@ namespace DShowNET
 		int RenderStream(ref Guid pCategory, ref Guid pType, IBaseFilter pSource, IBaseFilter pfCompressor, IBaseFilter pfRenderer);
 	}
 
-	/// <summary>
-	/// Starts and stops the graph.
-	/// </summary>
 	public interface IMediaControl
 	{
 		int Run();
@@ -46,9 +31,6 @@ namespace DShowNET
 		int Stop();
 	}
 
-	/// <summary>
-	/// Graph events, posted as a window message and read with GetEvent.
-	/// </summary>
 	public interface IMediaEventEx
 	{
 		int GetEvent(out DsEvCode lEventCode, out int lParam1, out int lParam2, int msTimeout);
@@ -58,9 +40,6 @@ namespace DShowNET
 		int SetNotifyWindow(IntPtr hwnd, int lMsg, IntPtr lInstanceData);
 	}
 
-	/// <summary>
-	/// The window of the video renderer.
-	/// </summary>
 	public interface IVideoWindow
 	{
 		int put_Owner(IntPtr Owner);
@@ -72,9 +51,6 @@ namespace DShowNET
 		int SetWindowPosition(int Left, int Top, int Width, int Height);
 	}
 
-	/// <summary>
-	/// The sample grabber filter, which hands frames to an ISampleGrabberCB.
-	/// </summary>
 	public interface ISampleGrabber
 	{
 		int SetOneShot(bool OneShot);
@@ -85,15 +61,10 @@ namespace DShowNET
 
 		int SetBufferSamples(bool BufferThem);
 
-		/// <summary>
-		/// WhichMethodToCallback: 0 calls SampleCB, 1 calls BufferCB.
-		/// </summary>
+		/// <summary>0 calls SampleCB, 1 calls BufferCB.</summary>
 		int SetCallback(ISampleGrabberCB pCallback, int WhichMethodToCallback);
 	}
 
-	/// <summary>
-	/// Receives the frames of an ISampleGrabber.
-	/// </summary>
 	public interface ISampleGrabberCB
 	{
 		int SampleCB(double SampleTime, IMediaSample pSample);

@@ -5,10 +5,7 @@ using FotoviewLibrary;
 
 namespace PopArtBooth.Controls
 {
-	/// <summary>
-	/// Check box that turns the Space key into a TakePicture event instead of its normal
-	/// handling.
-	/// </summary>
+	/// <summary>Check box that turns the Space key into a TakePicture event.</summary>
 	public class MyCheckBox : System.Windows.Forms.CheckBox
 	{
 		private System.ComponentModel.IContainer components;
@@ -50,9 +47,8 @@ namespace PopArtBooth.Controls
 		/// <param name="e">A <see cref="System.Windows.Forms.KeyEventArgs"/> containing the event data.</param>
 		protected override void OnKeyDown(KeyEventArgs e)
 		{
-			// Space is consumed here and never reaches base.OnKeyDown, so the check box is not
-			// pressed by it and the key-up does not click it; every other key keeps the default
-			// behaviour.
+			// Space is consumed here and never reaches base.OnKeyDown, so it does not click the
+			// check box; every other key keeps the default behaviour.
 			if (e.KeyCode == Keys.Space)
 			{
 				Utility.RaiseEvent(this, takePicture);

@@ -4,11 +4,7 @@ using System.Drawing;
 
 namespace ColorSpace
 {
-	/// <summary>
-	/// A table of print colours to draw random colours from: 24 hues 15 degrees apart, each at
-	/// two saturations and five lightnesses. The colours below lightness 0.5 are the dark ones,
-	/// those above it the light ones, and the fully saturated ones are the pop-art colours.
-	/// </summary>
+	/// <summary>A generated table of 24 hues at two saturations and five lightnesses to draw random colours from.</summary>
 	public static class PMS
 	{
 		static readonly Color[] colors;
@@ -66,42 +62,29 @@ namespace ColorSpace
 			lightPopArtColors = lightPop.ToArray();
 		}
 
-		/// <summary>
-		/// Any colour of the table.
-		/// </summary>
 		public static Color RandomColor(Random rand)
 		{
 			return colors[rand.Next(colors.Length)];
 		}
 
-		/// <summary>
-		/// A colour of lightness 0.25 or 0.35.
-		/// </summary>
+		/// <summary>Lightness 0.25 or 0.35.</summary>
 		public static Color GetDarkColor(Random rand)
 		{
 			return darkColors[rand.Next(darkColors.Length)];
 		}
 
-		/// <summary>
-		/// A colour of lightness 0.65 or 0.8.
-		/// </summary>
+		/// <summary>Lightness 0.65 or 0.8.</summary>
 		public static Color GetLightColor(Random rand)
 		{
 			return lightColors[rand.Next(lightColors.Length)];
 		}
 
-		/// <summary>
-		/// A fully saturated light colour.
-		/// </summary>
 		public static Color GetLightPopArtColor(Random rand)
 		{
 			return lightPopArtColors[rand.Next(lightPopArtColors.Length)];
 		}
 
-		/// <summary>
-		/// A fully saturated dark colour whose hue is at least 90 degrees away from the hue of
-		/// light, so the two stand apart: for a yellow (60) it is a green, cyan, blue, violet or magenta.
-		/// </summary>
+		/// <summary>A hue at least 90 degrees away from light's, so the two stand apart.</summary>
 		public static Color GetDarkPopArtColor(Random rand, Color light)
 		{
 			int lightHue = ColorSpaceConverter.RGB2HSL(light).H;

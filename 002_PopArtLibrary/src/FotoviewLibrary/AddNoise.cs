@@ -3,11 +3,7 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Adds evenly spread random noise to every colour channel, Int1 percent (0 to 400) strong:
-	/// 100 % is up to 64 levels up or down, 400 % the whole range. With Bool1 the three channels
-	/// of a pixel get the same amount, so the noise is grey.
-	/// </summary>
+	/// <summary>Random noise, Int1 percent strong (100 % is up to 64 levels); Bool1 makes it grey.</summary>
 	public class AddNoise : Filter
 	{
 		public AddNoise()

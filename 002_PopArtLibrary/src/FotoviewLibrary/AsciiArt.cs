@@ -6,15 +6,7 @@ using System.Drawing.Text;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Writes the picture with letters. As ASCII art the image is laid out in cells of one
-	/// letter on the background Color2, each letter in the colour of the picture under it: with
-	/// RepeatText the text runs on from cell to cell, otherwise every cell takes the letter of
-	/// Text that matches its brightness (the first for dark, the last for bright). Vertical
-	/// fills the cells in columns. As embossed text the text, repeated over the picture or once
-	/// in its middle and turned by Angle, is raised from the picture as a relief. Opacity mixes
-	/// the result with the picture.
-	/// </summary>
+	/// <summary>Writes the picture with coloured letters, or raises the text from it as a relief.</summary>
 	public class AsciiArt : Filter
 	{
 		private string text;
@@ -73,7 +65,7 @@ namespace FotoviewLibrary
 
 		public string Text { get { return text; } set { text = value ?? ""; } }
 		public string FamilyName { get { return familyName; } set { familyName = value; } }
-		/// <summary>The size of the letters in pixels, 8 to 2000.</summary>
+		/// <summary>In pixels.</summary>
 		public int TextSize { get { return textSize; } set { textSize = Utility.Clamp(value, 8, 2000); } }
 		public bool Bold { get { return bold; } set { bold = value; } }
 		public bool Italic { get { return italic; } set { italic = value; } }
@@ -82,9 +74,9 @@ namespace FotoviewLibrary
 		public bool Vertical { get { return vertical; } set { vertical = value; } }
 		public bool EmbossedText { get { return embossedText; } set { embossedText = value; } }
 		public bool RepeatText { get { return repeatText; } set { repeatText = value; } }
-		/// <summary>The turn of embossed text in degrees, 0 to 360.</summary>
+		/// <summary>Of embossed text, in degrees.</summary>
 		public int Angle { get { return angle; } set { angle = value; } }
-		/// <summary>How much of the result shows over the picture, 0 to 100 percent.</summary>
+		/// <summary>In percent.</summary>
 		public int Opacity { get { return textOpacity; } set { textOpacity = Utility.Clamp(value, 0, 100); } }
 
 		#endregion
@@ -109,15 +101,12 @@ namespace FotoviewLibrary
 			return ApplyBrush(srcImg, dstImg);
 		}
 
-		/// <summary>
-		/// The picture written in coloured letters on Color2.
-		/// </summary>
 		private unsafe Bitmap Letters(Bitmap srcImg, Font font)
 		{
 			int w = srcImg.Width;
 			int h = srcImg.Height;
 			Bitmap dstImg = MyImage.NewImage(srcImg, Color.FromArgb(255, info.Color2));
-			// The cell of a letter: the height of a line and about the width of a wide letter.
+			// A line high and about a wide letter wide.
 			Size letter = Fonts.MeasureString(font, "W");
 			int cellW = Math.Max(1, (int)(letter.Width * 0.8));
 			int cellH = Math.Max(1, (int)(font.GetHeight() * 0.9));
@@ -140,7 +129,6 @@ namespace FotoviewLibrary
 						int row = vertical ? n % rows : n / columns;
 						int x0 = column * cellW, y0 = row * cellH;
 
-						// The average colour of the picture in the cell.
 						long r = 0, gr = 0, b = 0, count = 0;
 						for (int y = y0; y < Math.Min(h, y0 + cellH); y++)
 						{
@@ -179,10 +167,7 @@ namespace FotoviewLibrary
 			return dstImg;
 		}
 
-		/// <summary>
-		/// The picture with the text raised from it: lit from the upper left, so letters get a
-		/// light upper left edge and a dark lower right one.
-		/// </summary>
+		/// <summary>The text raised from the picture, lit from the upper left.</summary>
 		private unsafe Bitmap Emboss(Bitmap srcImg, Font font)
 		{
 			int w = srcImg.Width;
@@ -202,7 +187,6 @@ namespace FotoviewLibrary
 					float diagonal = (float)MyMath.Pythagoras((double)w, (double)h);
 					if (repeatText)
 					{
-						// Lines of the text, one after the other over the whole turned picture.
 						Size size = Fonts.MeasureString(font, text);
 						float lineW = Math.Max(1, size.Width), lineH = Math.Max(1, font.GetHeight() * 1.5f);
 						string line = text;
@@ -217,7 +201,7 @@ namespace FotoviewLibrary
 					}
 				}
 
-				// The relief: the difference of the text to its neighbour at the upper left.
+				// The relief: the text less its neighbour at the upper left.
 				int depth = Math.Max(1, textSize / 20);
 				BitmapData maskData = mask.LockBits(new Rectangle(0, 0, w, h), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
 				BitmapData dstData = dstImg.LockBits(new Rectangle(0, 0, w, h), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
@@ -240,9 +224,7 @@ namespace FotoviewLibrary
 			return dstImg;
 		}
 
-		/// <summary>
-		/// Mixes dstImg with srcImg (same size): opacity 100 keeps dstImg, 0 gives srcImg.
-		/// </summary>
+		/// <summary>Opacity 100 keeps dstImg, 0 gives srcImg.</summary>
 		private static unsafe void Mix(Bitmap srcImg, Bitmap dstImg, int opacity)
 		{
 			if (opacity >= 100)

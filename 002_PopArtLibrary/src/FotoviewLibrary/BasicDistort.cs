@@ -2,17 +2,9 @@ using System.Drawing;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Base of the filters that bend the image by corner handles. The handles are info.points[i, 0]
-	/// in a space from 0 to Max across and down, whatever the image size, so DeformControl can
-	/// move them over a preview of any size. The filter draws its shadow with shadowBrush and its
-	/// background with bgGradient.
-	/// </summary>
+	/// <summary>Base of the filters that bend the image by handles, kept in 0..Max whatever the image size.</summary>
 	public abstract class BasicDistort : Filter
 	{
-		/// <summary>
-		/// The right and bottom edge of the image in the space of the handles.
-		/// </summary>
 		public const int Max = 10000;
 
 		protected MCGradient bgGradient = new MCGradient();
@@ -22,9 +14,6 @@ namespace FotoviewLibrary
 			shadowBrush = new SolidBrush(Color.Black);
 		}
 
-		/// <summary>
-		/// Puts the handles back at their starting places.
-		/// </summary>
 		public abstract void InitPoints();
 
 		public PointF GetPointF(int index)
@@ -42,10 +31,7 @@ namespace FotoviewLibrary
 			SetPointF(index, new PointF(x, y));
 		}
 
-		/// <summary>
-		/// Handle index of points in pixels of an image of width × height: (5000, 2500) on
-		/// 800 × 600 gives (400, 150).
-		/// </summary>
+		/// <summary>Handle index in pixels of a width × height image.</summary>
 		protected PointF CalculatePoint(PointF[,] points, int index, int width, int height)
 		{
 			return new PointF(points[index, 0].X * width / Max, points[index, 0].Y * height / Max);

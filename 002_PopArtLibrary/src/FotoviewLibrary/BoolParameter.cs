@@ -1,8 +1,5 @@
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// A yes/no parameter, shown as a check box.
-	/// </summary>
 	public class BoolParameter : FilterParameter
 	{
 		public bool Value;

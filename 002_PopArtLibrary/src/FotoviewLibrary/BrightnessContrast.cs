@@ -3,10 +3,7 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Brightness Int1 (-100 to 100 percent of the full range, 0 leaves it) and contrast Int2
-	/// (percent, 100 leaves it): v becomes (v - 128) * Int2 / 100 + 128 + Int1 * 255 / 100.
-	/// </summary>
+	/// <summary>v becomes (v - 128) * Int2 / 100 + 128 + Int1 * 255 / 100.</summary>
 	public class BrightnessContrast : Filter
 	{
 		public BrightnessContrast()

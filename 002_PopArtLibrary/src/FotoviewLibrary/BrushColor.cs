@@ -1,8 +1,6 @@
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Indexes of the colours of a FrameBrush, for FrameBrush.ColorX.
-	/// </summary>
+	/// <summary>Indexes for FrameBrush.ColorX.</summary>
 	public static class BrushColor
 	{
 		/// <summary>The colour that fills the frame in BrushMode.COLOR.</summary>

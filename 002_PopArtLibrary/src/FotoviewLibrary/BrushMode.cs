@@ -1,8 +1,6 @@
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// What a FrameBrush fills its frame with; the value is kept in the brush's info.Int1.
-	/// </summary>
+	/// <summary>What a FrameBrush fills its frame with, kept in info.Int1.</summary>
 	public static class BrushMode
 	{
 		public const int COLOR = 0;

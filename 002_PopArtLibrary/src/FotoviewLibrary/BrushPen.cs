@@ -5,10 +5,7 @@ using System.Globalization;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// A pen for outlines whose dashes can leave their gaps in a second colour: with UseGapColor
-	/// every line is first drawn solid in GapColor and then with the pen on top.
-	/// </summary>
+	/// <summary>A pen for outlines whose dash gaps can take a second colour.</summary>
 	public class BrushPen
 	{
 		public Pen pen;
@@ -69,11 +66,7 @@ namespace FotoviewLibrary
 
 		#region Save and open
 
-		/// <summary>
-		/// With save true, returns the pen's settings as text (colour, gap colour, width, use of
-		/// the gap colour, dash style, line join, caps and dash cap, joined by ';'); with save
-		/// false, reads such a text and returns "".
-		/// </summary>
+		/// <summary>save true returns the settings joined by ';'; false reads them and returns "".</summary>
 		public string BrushPenIO(bool save, string text)
 		{
 			if (save)
@@ -153,10 +146,7 @@ namespace FotoviewLibrary
 			}
 		}
 
-		/// <summary>
-		/// Draws path with a solid copy of the pen in the gap colour first when the pen has gaps
-		/// and the gap colour is used, then with the pen. A pen of width 0 draws nothing.
-		/// </summary>
+		/// <summary>The gap colour first, solid, when used; a pen of width 0 draws nothing.</summary>
 		public void DrawPath(Graphics g, GraphicsPath path)
 		{
 			if (pen.Width <= 0)

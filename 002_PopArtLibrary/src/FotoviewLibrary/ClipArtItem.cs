@@ -3,9 +3,7 @@ using System.Drawing.Drawing2D;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// A clip art: one character of a symbol font, its colour and its outline.
-	/// </summary>
+	/// <summary>One character of a symbol font, its colour and its outline.</summary>
 	public class ClipArtItem
 	{
 		public string fontFamily;

@@ -2,17 +2,11 @@ using System.Drawing;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Carries a finished picture as a filter: Apply gives a copy of the picture, whatever image
-	/// it is given. Used for effects whose dialog renders the result itself.
-	/// </summary>
+	/// <summary>A finished picture as a filter, for effects whose dialog renders the result itself.</summary>
 	public class CloneImage : Filter
 	{
 		private Bitmap img;
 
-		/// <summary>
-		/// Keeps a copy of img under the name of effectType.
-		/// </summary>
 		public CloneImage(EffectType effectType, Bitmap img)
 		{
 			this.effectType = effectType;

@@ -4,12 +4,7 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Paints random clouds of the size of the image, shading from Color1 to Color2. Int1 is the
-	/// size of the largest clouds in pixels; every half size adds finer clouds counting Int2
-	/// percent of the coarser ones, so a high Int2 gives rough clouds. The image's pixels are not
-	/// used.
-	/// </summary>
+	/// <summary>Random clouds from Color1 to Color2; Int1 the largest cloud size, Int2 the roughness in percent.</summary>
 	public class Clouds : Filter
 	{
 		public Clouds(EffectType effectType)
@@ -38,7 +33,6 @@ namespace FotoviewLibrary
 			int h = srcImg.Height;
 			float[] noise = new float[w * h];
 
-			// Octaves of smoothly interpolated random values on ever finer grids.
 			float amplitude = 1f;
 			float persistence = Utility.Clamp(info.Int2, 0, 100) / 100f;
 			for (int cell = Math.Max(2, info.Int1); cell >= 2 && amplitude > 0.001f; cell /= 2, amplitude *= persistence)
@@ -76,7 +70,6 @@ namespace FotoviewLibrary
 				}
 			}
 
-			// The sum is stretched to the full range between the two colours.
 			float min = float.MaxValue, max = float.MinValue;
 			foreach (float v in noise)
 			{

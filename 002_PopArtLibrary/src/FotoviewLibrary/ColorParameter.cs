@@ -2,9 +2,6 @@ using System.Drawing;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// A colour parameter, shown as a colour button with a screen picker.
-	/// </summary>
 	public class ColorParameter : FilterParameter
 	{
 		public Color Value;

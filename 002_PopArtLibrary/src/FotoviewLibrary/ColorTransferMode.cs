@@ -1,9 +1,6 @@
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Which curves of a Curves filter work on the image: the red, green and blue curves, or the
-	/// hue, saturation and brightness curves.
-	/// </summary>
+	/// <summary>The RGB or the HSB curves of a Curves filter.</summary>
 	public enum ColorTransferMode
 	{
 		ctRgb,

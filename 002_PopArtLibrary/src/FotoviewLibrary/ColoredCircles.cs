@@ -4,21 +4,13 @@ using System.Drawing.Drawing2D;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Stamps a target of coloured rings for the retro pen: info.Int2 rings, one inside the
-	/// other, filled with the colours Color2 to Color6 in turn from a random one and edged with
-	/// Color1; as squares turned by Int3 degrees when Bool2 is set, and of a random size when
-	/// Bool1 is set.
-	/// </summary>
+	/// <summary>Stamps a target of coloured rings for the retro pen.</summary>
 	public class ColoredCircles
 	{
 		public FilterInfo info = new FilterInfo();
 		private Random rand = new Random();
 
-		/// <summary>
-		/// Draws one target in the square of side w at (x, y); colors, when not null, stand in
-		/// for Color2 to Color6.
-		/// </summary>
+		/// <summary>colors, when not null, stand in for Color2 to Color6.</summary>
 		public void DrawShape(Graphics g, Color[] colors, float x, float y, int w)
 		{
 			if (colors == null)

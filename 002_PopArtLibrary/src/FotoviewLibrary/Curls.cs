@@ -4,11 +4,7 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Twirls the image in a grid of round curls. Int1 is the size of a curl in percent of the
-	/// shorter side, Int2 the turn at a curl's centre in tens of degrees; the turn fades to none
-	/// at the curl's rim and each curl turns either way at random.
-	/// </summary>
+	/// <summary>Twirls the image in a grid of round curls, each turning either way at random.</summary>
 	public class Curls : Filter
 	{
 		public Curls()

@@ -5,13 +5,7 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Tone curves: each channel, red, green and blue (ColorTransferMode.ctRgb) or hue,
-	/// saturation and brightness (ctHue), is mapped through a curve given by control points
-	/// from 0 to 255 (x to y), smooth (Curve) or straight from point to point, and level before
-	/// the first and after the last point. A channel without points is left as it is. The
-	/// selected channels are the ones the dialog edits; every curve applies.
-	/// </summary>
+	/// <summary>Maps each RGB or HSB channel through a tone curve; a channel without points stays.</summary>
 	public class Curves : Filter
 	{
 		public SortedList<int, int>[] controlPointsRgb;
@@ -26,9 +20,7 @@ namespace FotoviewLibrary
 			Init();
 		}
 
-		/// <summary>
-		/// No curves, RGB, smooth, all channels selected.
-		/// </summary>
+		/// <summary>No curves, RGB, smooth, all channels selected.</summary>
 		public override void Init()
 		{
 			effectType = EffectType.Curves;
@@ -60,18 +52,12 @@ namespace FotoviewLibrary
 			set { colorTransferMode = value; }
 		}
 
-		/// <summary>
-		/// Smooth curves through the control points, or straight lines between them.
-		/// </summary>
 		public bool Curve
 		{
 			get { return curve; }
 			set { curve = value; }
 		}
 
-		/// <summary>
-		/// Whether channel (0 to 2) of the current mode is selected.
-		/// </summary>
 		public bool GetSelected(int channel)
 		{
 			return (colorTransferMode == ColorTransferMode.ctHue ? selectedHsb : selectedRgb)[channel];
@@ -82,9 +68,7 @@ namespace FotoviewLibrary
 			(colorTransferMode == ColorTransferMode.ctHue ? selectedHsb : selectedRgb)[channel] = selected;
 		}
 
-		/// <summary>
-		/// Keeps copies of the control points of the RGB and the HSB curves, three channels each.
-		/// </summary>
+		/// <summary>Keeps copies of the points.</summary>
 		public void SetControlPoints(SortedList<int, int>[] rgb, SortedList<int, int>[] hsb)
 		{
 			controlPointsRgb = Copy(rgb);
@@ -139,9 +123,7 @@ namespace FotoviewLibrary
 			return ApplyBrush(srcImg, dstImg);
 		}
 
-		/// <summary>
-		/// The curve through points for the values 0 to 255; the identity without points.
-		/// </summary>
+		/// <summary>The identity without points.</summary>
 		private byte[] GetTable(SortedList<int, int> points)
 		{
 			byte[] table = new byte[256];
@@ -183,9 +165,7 @@ namespace FotoviewLibrary
 			return table;
 		}
 
-		/// <summary>
-		/// Hue 0 to 360, saturation and brightness 0 to 1 of a colour.
-		/// </summary>
+		/// <summary>Hue 0 to 360, saturation and brightness 0 to 1.</summary>
 		private static void ToHsb(int r, int g, int b, out double hue, out double saturation, out double brightness)
 		{
 			int max = Math.Max(r, Math.Max(g, b));

@@ -3,11 +3,7 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Colour balance in printing inks: adds Int1 percent cyan, Int2 magenta, Int3 yellow and Int4
-	/// black (-100 to 100). More cyan takes away red, more magenta green, more yellow blue, and
-	/// black takes away from all three.
-	/// </summary>
+	/// <summary>Colour balance in printing inks, -100 to 100 percent each.</summary>
 	public class CyanMagentaYellowKey : Filter
 	{
 		public CyanMagentaYellowKey()

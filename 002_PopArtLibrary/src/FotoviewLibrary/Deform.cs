@@ -5,27 +5,18 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Builds a new image by taking, for every output pixel, the source pixel at a position
-	/// given in a table of the output's size. The source is not changed.
-	/// </summary>
+	/// <summary>Takes each output pixel from the source position a table gives.</summary>
 	public static class Deform
 	{
 		#region Whole-pixel maps
 
-		/// <summary>
-		/// Output pixel (x, y) is source pixel (x + offsets[x, y].X, y + offsets[x, y].Y).
-		/// Positions outside the source give transparent pixels.
-		/// </summary>
+		/// <summary>Relative offsets; outside the source is transparent.</summary>
 		public static Bitmap OffsetFilter(Bitmap srcImg, Point[,] offsets)
 		{
 			return Map(srcImg, offsets, true);
 		}
 
-		/// <summary>
-		/// Output pixel (x, y) is source pixel (offsets[x, y].X, offsets[x, y].Y). Positions
-		/// outside the source give transparent pixels.
-		/// </summary>
+		/// <summary>Absolute positions; outside the source is transparent.</summary>
 		public static Bitmap OffsetFilterAbs(Bitmap srcImg, Point[,] offsets)
 		{
 			return Map(srcImg, offsets, false);
@@ -75,28 +66,17 @@ namespace FotoviewLibrary
 
 		#region Sub-pixel maps
 
-		/// <summary>
-		/// Output pixel (x, y) is the source sampled bilinearly at (offsets[x, y, 0],
-		/// offsets[x, y, 1]); positions outside the source take the nearest edge pixel.
-		/// </summary>
+		/// <summary>Bilinear; outside the source takes the nearest edge pixel.</summary>
 		public static Bitmap OffsetFilterAntiAlias(Bitmap srcImg, double[,,] offsets)
 		{
 			return OffsetFilterAntiAlias(srcImg, offsets, InterpolationMode.Bilinear, false);
 		}
 
-		/// <summary>
-		/// With transparent true, positions outside the source give transparent pixels; with
-		/// false, the same as OffsetFilterAntiAlias(srcImg, offsets).
-		/// </summary>
 		public static Bitmap OffsetFilterAntiAlias(Bitmap srcImg, double[,,] offsets, bool transparent)
 		{
 			return OffsetFilterAntiAlias(srcImg, offsets, InterpolationMode.Bilinear, transparent);
 		}
 
-		/// <summary>
-		/// Samples with the given interpolation: NearestNeighbor takes the nearest pixel, Bicubic
-		/// and HighQualityBicubic weigh 4x4 neighbours, every other mode is bilinear (2x2).
-		/// </summary>
 		public static unsafe Bitmap OffsetFilterAntiAlias(Bitmap srcImg, double[,,] offsets, InterpolationMode mode, bool transparent)
 		{
 			int width = offsets.GetLength(0);

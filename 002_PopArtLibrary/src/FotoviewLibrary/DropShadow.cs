@@ -4,12 +4,7 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Puts a soft black shadow of the image's opaque parts behind it: Int1 and Int2 shift the
-	/// shadow right and down (negative values left and up), Int3 is how far it spreads in pixels
-	/// and Int4 its strength in percent. The result grows by the room the shadow needs;
-	/// OrgImagePosition tells where the image lies in it.
-	/// </summary>
+	/// <summary>A soft shadow behind the image's opaque parts; the result grows by the room it needs.</summary>
 	public class DropShadow : Filter
 	{
 		public DropShadow()
@@ -31,9 +26,7 @@ namespace FotoviewLibrary
 			return info.Clone(new DropShadow());
 		}
 
-		/// <summary>
-		/// The top left corner of srcImg in the image Apply makes of it.
-		/// </summary>
+		/// <summary>The top left corner of srcImg in the result.</summary>
 		public Point OrgImagePosition(Bitmap srcImg)
 		{
 			int spread = Math.Max(0, info.Int3);
@@ -55,7 +48,6 @@ namespace FotoviewLibrary
 			int dw = w + left + Math.Max(0, spread + dx);
 			int dh = h + top + Math.Max(0, spread + dy);
 
-			// The shadow is the alpha of the image, shifted and then blurred.
 			int[] shadow = new int[dw * dh];
 			Rectangle rect = new Rectangle(0, 0, w, h);
 			BitmapData srcData = srcImg.LockBits(rect, ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
@@ -77,8 +69,7 @@ namespace FotoviewLibrary
 				srcImg.UnlockBits(srcData);
 			}
 
-			// Three box blurs of a third of the spread come close to a gaussian reaching the
-			// whole spread.
+			// Three box blurs of a third of the spread come close to a gaussian.
 			int box = spread / 3;
 			if (box > 0)
 			{
@@ -112,7 +103,6 @@ namespace FotoviewLibrary
 								dst[3] = (byte)a0;
 								continue;
 							}
-							// The image over the black shadow.
 							byte* p = src + sx * 4;
 							int a1 = p[3];
 							int a = a1 + a0 * (255 - a1) / 255;
@@ -137,10 +127,7 @@ namespace FotoviewLibrary
 			return dstImg;
 		}
 
-		/// <summary>
-		/// Averages each of count lines of length values (step apart, lines lineStep apart) over
-		/// radius values on either side; values beyond the ends count as 0.
-		/// </summary>
+		/// <summary>Values beyond the ends count as 0.</summary>
 		private static void BoxBlur(int[] values, int[] temp, int count, int length, int step, int lineStep, int radius)
 		{
 			int size = 2 * radius + 1;

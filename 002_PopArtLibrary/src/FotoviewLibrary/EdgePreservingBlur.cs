@@ -4,12 +4,7 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Smooths the image while keeping its edges (a surface blur): each channel is averaged over
-	/// the neighbours within radius Int1, along the rows and then the columns, and a neighbour
-	/// counts less the more it differs from the pixel; from 2.5 times the threshold Int2 on it does
-	/// not count at all, so two areas that differ that much stay apart.
-	/// </summary>
+	/// <summary>A surface blur: neighbours count less the more they differ, not at all from 2.5 times Int2.</summary>
 	public class EdgePreservingBlur : Filter
 	{
 		public EdgePreservingBlur()
@@ -46,7 +41,6 @@ namespace FotoviewLibrary
 			Bitmap dstImg = MyImage.NewImage(srcImg);
 			BitmapData srcData = srcImg.LockBits(new Rectangle(0, 0, w, h), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
 			BitmapData dstData = dstImg.LockBits(new Rectangle(0, 0, w, h), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
-			// The rows smoothed along x, read again for the columns.
 			byte[] tmp = new byte[w * h * 4];
 
 			for (int y = 0; y < h; y++)

@@ -1,8 +1,6 @@
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Every effect, tool and command the program names; LP gives each a name.
-	/// </summary>
+	/// <summary>Every effect, tool and command the program names.</summary>
 	public enum EffectType
 	{
 		None,
@@ -148,8 +146,7 @@ namespace FotoviewLibrary
 		MildredScheel,
 		Mosaic,
 		MoveHandleTool,
-		// NeonArt and Psychedelic come before their names in capitals (Panels), as Enum.Parse
-		// ignoring case gives the first of them.
+		// NeonArt and Psychedelic come first, as Enum.Parse ignoring case gives the first.
 		NeonArt,
 		NEONART,
 		NeonGlow,

@@ -2,12 +2,7 @@ using System.Collections.Generic;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// The effects a brush can paint with. effectTypes lists every whole-image effect of the
-	/// FilterCollection, each once (aliased names are one effect); paint tools and pens that
-	/// need mouse positions, and clip-art effects, are not listed. sortedTypes is filled by the
-	/// effect control with "name|EffectType" entries in the order of its list.
-	/// </summary>
+	/// <summary>The effects a brush can paint with: every whole-image effect of the FilterCollection, once.</summary>
 	public class Effectbrush
 	{
 		public EffectType[] effectTypes = new EffectType[]
@@ -68,9 +63,6 @@ namespace FotoviewLibrary
 
 		public List<string> sortedTypes = new List<string>();
 
-		/// <summary>
-		/// The list is the same for every effect the brush starts with.
-		/// </summary>
 		public Effectbrush(EffectType effectType)
 		{
 		}

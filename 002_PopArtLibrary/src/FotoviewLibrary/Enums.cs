@@ -1,35 +1,24 @@
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Which program the library serves.
-	/// </summary>
 	public enum ProgramType
 	{
 		Booth
 	}
 
-	/// <summary>
-	/// Whether the copy runs as a trial or with a licence.
-	/// </summary>
 	public enum RegistrationType
 	{
 		Trial,
 		License
 	}
 
-	/// <summary>
-	/// Which pixels of the clicked colour a flood fill takes: those joined to the clicked point
-	/// (Local, 0), or all of the picture (Explicit).
-	/// </summary>
+	/// <summary>Local fills the pixels joined to the clicked point, Explicit all of the picture.</summary>
 	public enum FloodModeType
 	{
 		Local,
 		Explicit
 	}
 
-	/// <summary>
-	/// A bend direction; the order is the order of the dialog's list (clear, left, right, random).
-	/// </summary>
+	/// <summary>In the order of the dialog's list.</summary>
 	public enum DirectionType
 	{
 		Clear,
@@ -38,9 +27,6 @@ namespace FotoviewLibrary
 		Random
 	}
 
-	/// <summary>
-	/// What fills the background behind an effect.
-	/// </summary>
 	public enum BackgroundType
 	{
 		Color,
@@ -62,9 +48,6 @@ namespace FotoviewLibrary
 		gradient = Gradient
 	}
 
-	/// <summary>
-	/// How a gallery wrap fills the sides of the canvas.
-	/// </summary>
 	public enum GalleryWrapType
 	{
 		Stretch,
@@ -72,9 +55,7 @@ namespace FotoviewLibrary
 		Fill
 	}
 
-	/// <summary>
-	/// The tessellation motifs; the order is the order of the MCEscher type list.
-	/// </summary>
+	/// <summary>In the order of the MCEscher type list.</summary>
 	public enum EscherType
 	{
 		Fish,
@@ -86,9 +67,6 @@ namespace FotoviewLibrary
 		StrongMen
 	}
 
-	/// <summary>
-	/// The look of the Lichtenstein effect's red areas.
-	/// </summary>
 	public enum LichStyle
 	{
 		Blank,
@@ -96,9 +74,7 @@ namespace FotoviewLibrary
 		Style2
 	}
 
-	/// <summary>
-	/// Index of a pop art style in the booth's list (Monochrome, FourColors, Contrast, …).
-	/// </summary>
+	/// <summary>Index of a pop art style in the booth's list.</summary>
 	public enum WarholIndex
 	{
 		FourColors = 1

@@ -5,11 +5,7 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Base of every effect. A filter keeps its parameters in info (an empty one when the filter
-	/// makes none), opens and saves them as text, and mixes its result with the original through
-	/// ApplyBrush, by its opacity.
-	/// </summary>
+	/// <summary>Base of every effect; mixes its result with the original through ApplyBrush.</summary>
 	public abstract class Filter : IFilter
 	{
 		protected static Random random = new Random();
@@ -22,7 +18,7 @@ namespace FotoviewLibrary
 		protected bool isPreview = true;
 		protected int brushIndex;
 		protected bool brushInvert;
-		/// <summary>A colour that no parameter colour equals, used as colour key (see CheckColor).</summary>
+		/// <summary>A colour key that no parameter colour equals (see CheckColor).</summary>
 		protected Color tpcColor = Color.FromArgb(255, 0, 255);
 		protected SolidBrush shadowBrush;
 		protected int frameWidth;
@@ -37,9 +33,7 @@ namespace FotoviewLibrary
 
 		public abstract Bitmap Apply(Bitmap srcImg);
 
-		/// <summary>
-		/// Replaces img by the filtered image, disposing the old one.
-		/// </summary>
+		/// <summary>Replaces img by the filtered image, disposing the old one.</summary>
 		public void Apply(ref Bitmap img)
 		{
 			Bitmap dstImg = Apply(img);
@@ -48,9 +42,7 @@ namespace FotoviewLibrary
 			img = dstImg;
 		}
 
-		/// <summary>
-		/// Paint tools draw on srcImg from the original orgImg.
-		/// </summary>
+		/// <summary>Paint tools draw on srcImg from the original orgImg.</summary>
 		public virtual void Apply(Bitmap srcImg, Bitmap orgImg)
 		{
 		}
@@ -95,17 +87,12 @@ namespace FotoviewLibrary
 			info.RandomValues(rand);
 		}
 
-		/// <summary>
-		/// The number of preset settings (SetParam(0) … SetParam(GetParamCount() - 1)).
-		/// </summary>
+		/// <summary>The number of presets (SetParam(0) …).</summary>
 		public virtual int GetParamCount()
 		{
 			return 0;
 		}
 
-		/// <summary>
-		/// The preset shown first.
-		/// </summary>
 		public virtual int GetParamMainIndex()
 		{
 			return 0;
@@ -126,17 +113,12 @@ namespace FotoviewLibrary
 			return GetParamCount();
 		}
 
-		/// <summary>
-		/// Opens preset index.
-		/// </summary>
 		public virtual void Open(int index)
 		{
 			SetParam(index);
 		}
 
-		/// <summary>
-		/// Scales sizes in pixels to an image scaled by scale percent; ScaleBack undoes it.
-		/// </summary>
+		/// <summary>Scales sizes in pixels by scale percent; ScaleBack undoes it.</summary>
 		public virtual void ScaleFilter(float scale, int par1)
 		{
 		}
@@ -188,16 +170,11 @@ namespace FotoviewLibrary
 
 		#region Helpers for filters
 
-		/// <summary>
-		/// Mixes the filtered image dstImg over the original srcImg by the filter's opacity and
-		/// info.Opacity (both in percent), and by the brush mask when a brush is set, and returns
-		/// dstImg.
-		/// </summary>
+		/// <summary>Mixes dstImg over srcImg by the opacities and the brush mask; returns dstImg.</summary>
 		protected Bitmap ApplyBrush(Bitmap srcImg, Bitmap dstImg)
 		{
 			int alpha = opacity * info.Opacity * 255 / 10000;
-			// A brush (index 1 and up) weighs the mix by the brightness of its mask, scaled to
-			// the image and inverted when brushInvert is set; index 0 is the whole image.
+			// A brush (index 1 and up) weighs the mix by its mask's brightness; 0 is the whole image.
 			Bitmap mask = brushIndex > 0 ? Settings.GetMaskFile(brushIndex) : null;
 			if (alpha >= 255 && mask == null)
 				return dstImg;
@@ -252,9 +229,6 @@ namespace FotoviewLibrary
 			return dstImg;
 		}
 
-		/// <summary>
-		/// An image of the size of srcImg filled with color, mixed through ApplyBrush.
-		/// </summary>
 		protected Bitmap ApplyFill(Bitmap srcImg, Color color)
 		{
 			Bitmap dstImg = new Bitmap(srcImg.Width, srcImg.Height, PixelFormat.Format32bppArgb);
@@ -263,19 +237,13 @@ namespace FotoviewLibrary
 			return ApplyBrush(srcImg, dstImg);
 		}
 
-		/// <summary>
-		/// Finishes a filter that changed its image in place. The soft parameters of info are off
-		/// unless a dialog turns them on, and then the change is already eased in the image.
-		/// </summary>
+		/// <summary>The soft parameters are off unless a dialog turns them on, so the image is final.</summary>
 		protected Bitmap ApplySoft(Bitmap img)
 		{
 			return img;
 		}
 
-		/// <summary>
-		/// The two-colour image of threshold; invert swaps its colours, so the light parts get
-		/// the dark colour and the dark parts the light one.
-		/// </summary>
+		/// <summary>invert swaps the two colours.</summary>
 		protected Bitmap GetThresholdImg(Bitmap srcImg, Threshold threshold, bool invert)
 		{
 			if (!invert)
@@ -289,9 +257,7 @@ namespace FotoviewLibrary
 			return dstImg;
 		}
 
-		/// <summary>
-		/// Chooses tpcColor so that it differs from the colours 1 to n of info.
-		/// </summary>
+		/// <summary>Chooses tpcColor unlike the colours 1 to n of info.</summary>
 		protected void CheckColor(int n)
 		{
 			for (int i = 0; i < n; i++)
@@ -304,9 +270,6 @@ namespace FotoviewLibrary
 			}
 		}
 
-		/// <summary>
-		/// Copies the alpha channel of srcImg into dstImg (same size).
-		/// </summary>
 		protected void CopyAlpha(Bitmap srcImg, Bitmap dstImg)
 		{
 			Rectangle r = new Rectangle(0, 0, srcImg.Width, srcImg.Height);
@@ -326,9 +289,6 @@ namespace FotoviewLibrary
 			dstImg.UnlockBits(dstData);
 		}
 
-		/// <summary>
-		/// Fills the border of width horizontal and height vertical around an image of size w × h.
-		/// </summary>
 		protected void DrawFrame(Graphics g, Color color, int w, int h, int horizontal, int vertical)
 		{
 			using (SolidBrush brush = new SolidBrush(color))
@@ -340,9 +300,6 @@ namespace FotoviewLibrary
 			}
 		}
 
-		/// <summary>
-		/// Draws the original image inside the frame (frameWidth, frameHeight) of dstImg.
-		/// </summary>
 		protected void DrawOrgImage(Graphics g, Bitmap srcImg, Bitmap dstImg)
 		{
 			g.DrawImage(srcImg, new Rectangle(frameWidth, frameHeight, dstImg.Width - 2 * frameWidth, dstImg.Height - 2 * frameHeight));
@@ -352,10 +309,7 @@ namespace FotoviewLibrary
 
 		#region Sampling
 
-		/// <summary>
-		/// Writes to dst the pixel of src (w × h, stride bytes a row, 32 bits a pixel) at (x, y),
-		/// bilinearly interpolated; positions outside are clamped to the edge.
-		/// </summary>
+		/// <summary>Pixel (x, y) of src (32 bits a pixel), bilinear, clamped to the edge.</summary>
 		public static unsafe void ClampBilinear(int w, int h, double x, double y, byte* dst, byte* src, int stride)
 		{
 			x = Math.Max(0, Math.Min(w - 1, x));
@@ -375,9 +329,7 @@ namespace FotoviewLibrary
 			}
 		}
 
-		/// <summary>
-		/// As ClampBilinear, with bicubic interpolation over the 4 × 4 neighbours.
-		/// </summary>
+		/// <summary>As ClampBilinear, bicubic.</summary>
 		public static unsafe void ClampBicubic(int w, int h, double x, double y, byte* dst, byte* src, int stride)
 		{
 			x = Math.Max(0, Math.Min(w - 1, x));

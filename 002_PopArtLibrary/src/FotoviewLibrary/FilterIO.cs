@@ -4,12 +4,7 @@ using System.Globalization;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Writes filter settings as text: values joined by one separator character, read back with Split,
-	/// which takes '#' and '|' alike, so a FilterIO reads what another wrote.
-	/// Colours are written as "R,G,B" ("A,R,G,B" when not opaque), points as "x,y" with a given
-	/// number of decimals.
-	/// </summary>
+	/// <summary>Filter settings as text; Split takes '#' and '|' alike, so a FilterIO reads what another wrote.</summary>
 	public class FilterIO
 	{
 		public readonly string SEPERATOR;
@@ -92,9 +87,7 @@ namespace FotoviewLibrary
 			return SaveFloat1(p.X, decimals) + "," + SaveFloat1(p.Y, decimals);
 		}
 
-		/// <summary>
-		/// The number of points (0 for none), then each point.
-		/// </summary>
+		/// <summary>The number of points, then each point.</summary>
 		public string SavePointFArray(PointF[] points, int decimals)
 		{
 			if (points == null)

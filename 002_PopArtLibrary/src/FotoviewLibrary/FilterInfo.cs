@@ -4,11 +4,7 @@ using ColorSpace;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// The parameters of a filter: up to six ints, six bools, six colours, three lists, a string
-	/// with its font, and control points. A value whose slot has no parameter is still kept.
-	/// The info saves its values as text and opens them again.
-	/// </summary>
+	/// <summary>The parameters of a filter; saves its values as text and opens them again.</summary>
 	public class FilterInfo
 	{
 		public const int MAX_INT = 6;
@@ -46,9 +42,6 @@ namespace FotoviewLibrary
 
 		#region Constructors
 
-		/// <summary>
-		/// A filter without parameters.
-		/// </summary>
 		public FilterInfo()
 		{
 		}
@@ -222,19 +215,14 @@ namespace FotoviewLibrary
 			get { return stringPar != null ? stringPar.Value : ""; }
 		}
 
-		/// <summary>
-		/// How much of the filter's result shows over the original, in percent.
-		/// </summary>
+		/// <summary>In percent.</summary>
 		public int Opacity
 		{
 			get { return opacity; }
 			set { opacity = value; }
 		}
 
-		/// <summary>
-		/// Mixes a colour, first turned by Color1 (exclusive or), towards Color2: amount 0 keeps
-		/// it, 255 gives Color2.
-		/// </summary>
+		/// <summary>The colour xor Color1, mixed towards Color2 by amount (0..255).</summary>
 		public Color Color1XorColor2(Color color, int amount)
 		{
 			Color c1 = Color1;
@@ -252,18 +240,12 @@ namespace FotoviewLibrary
 
 		#region Random values
 
-		/// <summary>
-		/// Gives the parameter a random value within its range.
-		/// </summary>
 		public void RandomInt(IntParameter par, Random rand)
 		{
 			if (par != null)
 				par.Value = par.Minimum + rand.Next(par.Maximum - par.Minimum + 1);
 		}
 
-		/// <summary>
-		/// Gives every parameter a random value.
-		/// </summary>
 		public void RandomValues(Random rand)
 		{
 			foreach (IntParameter par in intPar)
@@ -283,9 +265,7 @@ namespace FotoviewLibrary
 
 		#region Texts
 
-		/// <summary>
-		/// "Name = value unit" of int parameter n (from 1).
-		/// </summary>
+		/// <summary>"Name = value unit" of int parameter n (from 1).</summary>
 		public string TextInt1(int language, int n)
 		{
 			IntParameter par = intPar[n - 1];
@@ -307,9 +287,6 @@ namespace FotoviewLibrary
 			return TextInt12(language) + ", " + TextInt1(language, 3);
 		}
 
-		/// <summary>
-		/// Int parameter n and bool parameter b (both from 1).
-		/// </summary>
 		public string TextInt1Bool1(int language, int n, int b)
 		{
 			return TextInt1(language, n) + ", " + boolPar[b - 1].Name(language) + " = " + (boolPar[b - 1].Value ? "1" : "0");
@@ -319,27 +296,18 @@ namespace FotoviewLibrary
 
 		#region Dialog controls
 
-		/// <summary>
-		/// Shows the brush control only for a filter that can be limited by a mask.
-		/// </summary>
 		public void InitBrushControl(FotoviewLibrary.Controls.BrushControl brushControl)
 		{
 			brushControl.Visible = mask;
 		}
 
-		/// <summary>
-		/// Binds int parameter n (from 1) to trackBar: its range, its value and its name as the
-		/// slider's label. Without such a parameter the slider is hidden.
-		/// </summary>
+		/// <summary>Binds int parameter n (from 1) to trackBar; hides it without one.</summary>
 		public void InitIntParameter(int n, int language, MyTrackbar trackBar)
 		{
 			InitIntParameter(n, language, trackBar, true);
 		}
 
-		/// <summary>
-		/// As InitIntParameter(n, language, trackBar); showName false leaves the slider without
-		/// a label, for dialogs that label it themselves.
-		/// </summary>
+		/// <summary>showName false leaves the slider without a label.</summary>
 		public void InitIntParameter(int n, int language, MyTrackbar trackBar, bool showName)
 		{
 			IntParameter par = intPar[n - 1];
@@ -352,10 +320,7 @@ namespace FotoviewLibrary
 			trackBar.Text = showName ? par.Name(language) : "";
 		}
 
-		/// <summary>
-		/// Binds bool parameter n (from 1) to checkBox, with its name as text. Without such a
-		/// parameter, or for a hidden one, the check box is hidden.
-		/// </summary>
+		/// <summary>Binds bool parameter n (from 1) to checkBox; hides it without one.</summary>
 		public void InitBoolParameter(int n, int language, System.Windows.Forms.CheckBox checkBox)
 		{
 			BoolParameter par = boolPar[n - 1];
@@ -366,11 +331,7 @@ namespace FotoviewLibrary
 			checkBox.Checked = par.Value;
 		}
 
-		/// <summary>
-		/// Binds colour parameter n (from 1) to a label with its name, a button showing the colour
-		/// and a button that picks it from the screen. Without such a parameter, or for a hidden
-		/// one, the three are hidden.
-		/// </summary>
+		/// <summary>Binds colour parameter n (from 1) to a label and two buttons; hides them without one.</summary>
 		public void InitColorParameter(int n, int language, System.Windows.Forms.Label label, System.Windows.Forms.Button colorButton, System.Windows.Forms.Button pickButton)
 		{
 			ColorParameter par = colorPar[n - 1];
@@ -381,10 +342,7 @@ namespace FotoviewLibrary
 			colorButton.BackColor = par.Value;
 		}
 
-		/// <summary>
-		/// Binds list parameter n (from 1) to a label with its name and a combo box with its items.
-		/// Without such a parameter both are hidden.
-		/// </summary>
+		/// <summary>Binds list parameter n (from 1) to a label and combo box; hides them without one.</summary>
 		public void InitListParameter(int n, int language, System.Windows.Forms.Label label, System.Windows.Forms.ComboBox comboBox)
 		{
 			ListParameter par = listPar[n - 1];
@@ -398,11 +356,7 @@ namespace FotoviewLibrary
 			comboBox.SelectedIndex = Math.Max(-1, Math.Min(par.Value, comboBox.Items.Count - 1));
 		}
 
-		/// <summary>
-		/// Writes the value of int parameter n (from 1) from a slider and refreshes preview.
-		/// tracking is true while the slider moves and false when it is let go; only then is the
-		/// step kept for undo. Nothing happens while the dialog loads its controls (updating).
-		/// </summary>
+		/// <summary>Only when tracking is false (slider let go) is the step kept for undo.</summary>
 		public void SetIntParameter(System.Windows.Forms.Form form, Preview preview, bool updating, int n, int value, bool tracking)
 		{
 			IntParameter par = intPar[n - 1];
@@ -414,9 +368,6 @@ namespace FotoviewLibrary
 			preview.RefreshFilter(!tracking);
 		}
 
-		/// <summary>
-		/// Writes bool parameter n (from 1) from a check box and refreshes preview.
-		/// </summary>
 		public void SetBoolParameter(System.Windows.Forms.Form form, Preview preview, bool updating, int n, bool value)
 		{
 			BoolParameter par = boolPar[n - 1];
@@ -426,9 +377,6 @@ namespace FotoviewLibrary
 			preview.RefreshFilter();
 		}
 
-		/// <summary>
-		/// Writes colour parameter n (from 1) from a colour button and refreshes preview.
-		/// </summary>
 		public void SetColorParameter(System.Windows.Forms.Form form, Preview preview, bool updating, int n, Color value)
 		{
 			ColorParameter par = colorPar[n - 1];
@@ -438,10 +386,6 @@ namespace FotoviewLibrary
 			preview.RefreshFilter();
 		}
 
-		/// <summary>
-		/// Writes list parameter n (from 1) from the selected index of a combo box and refreshes
-		/// preview.
-		/// </summary>
 		public void SetListParameter(System.Windows.Forms.Form form, Preview preview, bool updating, int n, int value)
 		{
 			ListParameter par = listPar[n - 1];
@@ -451,10 +395,6 @@ namespace FotoviewLibrary
 			preview.RefreshFilter();
 		}
 
-		/// <summary>
-		/// Copies the first size × size colours of a colour grid into colors and refreshes
-		/// preview.
-		/// </summary>
 		public void SetColors(System.Windows.Forms.Form form, Preview preview, bool updating, Color[,] colors, int size)
 		{
 			if (updating)
@@ -471,9 +411,6 @@ namespace FotoviewLibrary
 
 		#region Clone, save and open
 
-		/// <summary>
-		/// A copy of this info with copies of its parameters.
-		/// </summary>
 		public FilterInfo Clone()
 		{
 			FilterInfo info = (FilterInfo)MemberwiseClone();
@@ -502,18 +439,12 @@ namespace FotoviewLibrary
 			return info;
 		}
 
-		/// <summary>
-		/// Gives the filter a copy of this info and returns it.
-		/// </summary>
 		public IFilter Clone(IFilter filter)
 		{
 			((Filter)filter).info = Clone();
 			return filter;
 		}
 
-		/// <summary>
-		/// All values as text: the ints, bools, colours and lists, the string, then the points.
-		/// </summary>
 		public string Save()
 		{
 			FilterIO io = new FilterIO('#');
@@ -531,11 +462,7 @@ namespace FotoviewLibrary
 			return text;
 		}
 
-		/// <summary>
-		/// Reads the values that Save wrote and returns the index of the first element after
-		/// them; more says that the caller reads further values from there. An empty text keeps
-		/// the values.
-		/// </summary>
+		/// <summary>Returns the index after the values read; an empty text keeps the values.</summary>
 		public int Open(string text, bool more)
 		{
 			if (string.IsNullOrEmpty(text))

@@ -1,9 +1,6 @@
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// A named parameter of a filter. Its name and its description are text ids of LP: a LanguageItem
-	/// or a numbered text.
-	/// </summary>
+	/// <summary>A named parameter of a filter; name and description are text ids of LP.</summary>
 	public class FilterParameter
 	{
 		protected int nameId;
@@ -20,25 +17,17 @@ namespace FotoviewLibrary
 			this.infoId = infoId;
 		}
 
-		/// <summary>
-		/// The parameter's name in the given language.
-		/// </summary>
 		public string Name(int language)
 		{
 			return LP.Text(language, nameId);
 		}
 
-		/// <summary>
-		/// A copy of this parameter, for a copy of a filter's info.
-		/// </summary>
 		internal FilterParameter Copy()
 		{
 			return (FilterParameter)MemberwiseClone();
 		}
 
-		/// <summary>
-		/// The parameter's description (tool tip) in the given language.
-		/// </summary>
+		/// <summary>The description (tool tip).</summary>
 		public string Info(int language)
 		{
 			return LP.Text(language, infoId);

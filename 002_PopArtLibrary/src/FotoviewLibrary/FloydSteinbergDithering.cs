@@ -3,17 +3,10 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Turns the image into black and white pixels by Floyd–Steinberg error diffusion: each
-	/// pixel's gray becomes black below 128 and white from 128 up, and the error is handed on to
-	/// the neighbours ahead, 7/16 to the right and 3/16, 5/16 and 1/16 to the row below. Alpha is
-	/// kept.
-	/// </summary>
+	/// <summary>Black and white pixels by Floyd–Steinberg error diffusion; alpha is kept.</summary>
 	public class FloydSteinbergDithering : Filter
 	{
-		/// <summary>
-		/// The neighbours that take a share of the error: right, down, weight.
-		/// </summary>
+		/// <summary>Right, down, weight.</summary>
 		private static readonly int[,] kernel = { { 1, 0, 7 }, { -1, 1, 3 }, { 0, 1, 5 }, { 1, 1, 1 } };
 		private const int divisor = 16;
 
@@ -37,8 +30,7 @@ namespace FotoviewLibrary
 			int w = srcImg.Width;
 			int h = srcImg.Height;
 			Bitmap dstImg = MyImage.Clone(srcImg);
-			// The errors handed on to this row and the next two, times divisor, with two spare
-			// places at either end.
+			// The errors of this row and the next two, times divisor, with two spare places at either end.
 			int[][] errors = { new int[w + 4], new int[w + 4], new int[w + 4] };
 			BitmapData data = dstImg.LockBits(new Rectangle(0, 0, w, h), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
 			try
@@ -58,7 +50,6 @@ namespace FotoviewLibrary
 								errors[kernel[k, 1]][x + 2 + kernel[k, 0]] += error * kernel[k, 2];
 							p[0] = p[1] = p[2] = (byte)value;
 						}
-						// The next row moves up and the emptied one takes the place of the last.
 						System.Array.Clear(row, 0, row.Length);
 						errors[0] = errors[1];
 						errors[1] = errors[2];

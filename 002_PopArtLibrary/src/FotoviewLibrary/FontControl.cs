@@ -5,10 +5,7 @@ using System.Windows.Forms;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// A list of font family names, each drawn in its own font. Without items of its own the list
-	/// holds the installed families. SelectedFontChanged comes when another font is chosen.
-	/// </summary>
+	/// <summary>A list of font family names, each drawn in its own font; the installed ones without items.</summary>
 	public class FontControl : ComboBox
 	{
 		public event EventHandler SelectedFontChanged;
@@ -45,10 +42,7 @@ namespace FotoviewLibrary
 				SetFont(selected);
 		}
 
-		/// <summary>
-		/// The chosen family; the generic sans-serif family when the chosen one is not installed
-		/// or nothing is chosen.
-		/// </summary>
+		/// <summary>Generic sans-serif when the chosen one is not installed or none is chosen.</summary>
 		public FontFamily SelectedFontFamily
 		{
 			get
@@ -68,9 +62,7 @@ namespace FotoviewLibrary
 			}
 		}
 
-		/// <summary>
-		/// Chooses the family name; a name the list lacks is added to it.
-		/// </summary>
+		/// <summary>A name the list lacks is added to it.</summary>
 		public void SetFont(string familyName)
 		{
 			if (string.IsNullOrEmpty(familyName))
@@ -88,10 +80,7 @@ namespace FotoviewLibrary
 			SelectedIndex = Items.Add(familyName);
 		}
 
-		/// <summary>
-		/// A family of the list chosen at random; symbolFonts false leaves out families of
-		/// symbols (Symbol, Wingdings, Webdings and the like).
-		/// </summary>
+		/// <summary>symbolFonts false leaves out symbol fonts.</summary>
 		public FontFamily RandomFontFamily(Random rand, bool symbolFonts)
 		{
 			if (Items.Count == 0)
@@ -131,9 +120,6 @@ namespace FotoviewLibrary
 			e.ItemHeight = ItemHeight;
 		}
 
-		/// <summary>
-		/// Draws each name in its own font, or in the list's font when it cannot be made.
-		/// </summary>
 		protected override void OnDrawItem(DrawItemEventArgs e)
 		{
 			e.DrawBackground();

@@ -4,16 +4,11 @@ using System.Drawing.Text;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Creates fonts, fits them to boxes and measures text.
-	/// </summary>
 	public static class Fonts
 	{
 		static string arialFontFamilyName;
 
-		/// <summary>
-		/// "Arial" when it is installed, otherwise the name of the generic sans-serif family.
-		/// </summary>
+		/// <summary>"Arial" when installed, otherwise the generic sans-serif family.</summary>
 		public static string ArialFontFamilyName
 		{
 			get
@@ -37,18 +32,12 @@ namespace FotoviewLibrary
 			}
 		}
 
-		/// <summary>
-		/// Arial, or the sans-serif stand-in, of size points.
-		/// </summary>
 		public static Font GetArialFont(int size)
 		{
 			return new Font(ArialFontFamilyName, size);
 		}
 
-		/// <summary>
-		/// A font of the family, size, style and unit, or null when it cannot be made, such as
-		/// for a size of 0.
-		/// </summary>
+		/// <summary>Null when the font cannot be made, such as for a size of 0.</summary>
 		public static Font GetFont(string familyName, float size, FontStyle fontStyle, GraphicsUnit unit)
 		{
 			try
@@ -61,18 +50,13 @@ namespace FotoviewLibrary
 			}
 		}
 
-		/// <summary>
-		/// The largest pixel-sized font of the family and style in which text fits in width
-		/// less margin on both sides, and in height; null when even a 1-pixel font does not fit
-		/// or the font cannot be made.
-		/// </summary>
+		/// <summary>The largest pixel-sized font in which text fits; null when none does.</summary>
 		public static Font GetFont(string familyName, FontStyle fontStyle, int width, int margin, float height, string text)
 		{
 			float maxWidth = width - 2 * margin;
 			if (maxWidth < 1 || height < 1)
 				return null;
 
-			// Binary search on whole pixel sizes from 1 to the box height.
 			int low = 0;
 			int high = (int)height;
 			while (low < high)
@@ -97,9 +81,7 @@ namespace FotoviewLibrary
 			}
 		}
 
-		/// <summary>
-		/// Width and height in pixels, rounded up, of text drawn in font without wrapping.
-		/// </summary>
+		/// <summary>In pixels, rounded up, without wrapping.</summary>
 		public static Size MeasureString(Font font, string text)
 		{
 			using (Bitmap bitmap = new Bitmap(1, 1))
@@ -111,9 +93,6 @@ namespace FotoviewLibrary
 			}
 		}
 
-		/// <summary>
-		/// A string format with the horizontal and vertical alignment.
-		/// </summary>
 		public static StringFormat GetStringFormat(StringAlignment alignment, StringAlignment lineAlignment)
 		{
 			StringFormat format = new StringFormat();

@@ -4,10 +4,7 @@ using System.Windows.Forms;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// The about box: the program name and version. While the program starts it serves as the
-	/// splash screen, with its buttons hidden and the Loading text shown.
-	/// </summary>
+	/// <summary>The about box; while the program starts, the splash screen.</summary>
 	public class FormAbout : Form
 	{
 		StaticVariables staticVariables;
@@ -115,9 +112,6 @@ namespace FotoviewLibrary
 		}
 		#endregion
 
-		/// <summary>
-		/// The line under the program name; the about box sets it to "".
-		/// </summary>
 		public string Loading
 		{
 			set { lblLoading.Text = value; }

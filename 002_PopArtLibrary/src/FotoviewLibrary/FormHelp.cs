@@ -7,24 +7,15 @@ using PopArtLibrary;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// A small help window for an effect: its name and the names and descriptions of its
-	/// parameters. No help files exist, so the texts come from LP. The program's own page
-	/// (EffectType.et_Booth) lists the booth's options.
-	/// </summary>
+	/// <summary>A small help window for an effect; no help files exist, so the texts come from LP.</summary>
 	public class FormHelp : Form
 	{
 		StaticVariables staticVariables;
 		FilterCollection filterCollection;
 
-		/// <summary>
-		/// The pages of the help index, in order; the program's own page is the only one.
-		/// </summary>
+		/// <summary>The program's own page is the only one.</summary>
 		static readonly EffectType[] indexPages = { EffectType.et_Booth };
 
-		/// <summary>
-		/// The booth's options listed on its own page.
-		/// </summary>
 		static readonly LanguageItem[] boothItems =
 		{
 			LanguageItem.li_Effects,
@@ -149,18 +140,13 @@ namespace FotoviewLibrary
 		}
 		#endregion
 
-		/// <summary>
-		/// Shows the help of an effect; EffectType.et_Booth shows the program's own page.
-		/// </summary>
+		/// <summary>EffectType.et_Booth shows the program's own page.</summary>
 		public EffectType Effect
 		{
 			set { ShowPage(value); }
 		}
 
-		/// <summary>
-		/// Shows page index of the help index, whose only page (0) is the program's own; any
-		/// index shows it. refresh redraws the window at once.
-		/// </summary>
+		/// <summary>Any index shows the only page, the program's own.</summary>
 		public void SelectedIndexChanged(int index, bool refresh)
 		{
 			ShowPage(indexPages[Utility.Clamp(index, 0, indexPages.Length - 1)]);
@@ -209,10 +195,6 @@ namespace FotoviewLibrary
 			txtHelp.Select(0, 0);
 		}
 
-		/// <summary>
-		/// Adds "name: description" for each named parameter, or the name alone when it has no
-		/// description.
-		/// </summary>
 		static void AddParameters(List<string> lines, FilterParameter[] parameters, int language)
 		{
 			foreach (FilterParameter parameter in parameters)

@@ -4,18 +4,11 @@ using System.Windows.Forms;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// The registration dialog: the trial notice, the language of the program, and a name and key
-	/// to register with. The licence check refuses every key (see Registration), so registering
-	/// only says that the key is not valid and the copy stays a trial copy.
-	/// </summary>
+	/// <summary>The registration dialog; the stand-in licence check refuses every key, so the copy stays a trial.</summary>
 	public class FormSignUp : Form
 	{
 		StaticVariables staticVariables;
-		/// <summary>
-		/// The language chosen in the dialog, as a value of global::Language; it starts as the
-		/// program's language.
-		/// </summary>
+		/// <summary>A value of global::Language.</summary>
 		public int language;
 		bool updating;
 
@@ -179,10 +172,6 @@ namespace FotoviewLibrary
 		}
 		#endregion
 
-		/// <summary>
-		/// Texts in the chosen language, for those LP holds; the language list shows the names
-		/// in that language too.
-		/// </summary>
 		void SetLanguage()
 		{
 			updating = true;
@@ -217,10 +206,7 @@ namespace FotoviewLibrary
 			}
 		}
 
-		/// <summary>
-		/// Asks the licence check about the name and key. It refuses every key, so this says
-		/// that the key is not valid; nothing is stored and the copy stays a trial copy.
-		/// </summary>
+		/// <summary>The licence check refuses every key; nothing is stored.</summary>
 		private void btnRegister_Click(object sender, System.EventArgs e)
 		{
 			try

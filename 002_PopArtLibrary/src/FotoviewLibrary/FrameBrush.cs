@@ -3,17 +3,9 @@ using System.Drawing.Drawing2D;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Frames the image with a shape: the picture stays inside the shape Index (one of 37),
-	/// which keeps a margin of Int2 percent of the width and Int3 percent of the height, and the
-	/// frame around it is filled by the mode in info.Int1 (BrushMode): with the colour, with an
-	/// image stretched over the picture, or with the picture changed by an effect filter.
-	/// </summary>
+	/// <summary>Keeps the picture inside a shape and fills the frame by the mode in Int1 (BrushMode).</summary>
 	public class FrameBrush : Filter
 	{
-		/// <summary>
-		/// The shapes of the opening, by index.
-		/// </summary>
 		private static readonly ShapeType[] SHAPES = new ShapeType[]
 		{
 			ShapeType.Rectangle, ShapeType.Ellipse, ShapeType.SwatchesMS, ShapeType.SwatchesMS5, ShapeType.LMHex,
@@ -34,9 +26,7 @@ namespace FotoviewLibrary
 			Init();
 		}
 
-		/// <summary>
-		/// A white rectangular frame of 10 percent.
-		/// </summary>
+		/// <summary>A white rectangular frame of 10 percent.</summary>
 		public override void Init()
 		{
 			effectType = EffectType.BRUSH;
@@ -58,58 +48,41 @@ namespace FotoviewLibrary
 
 		#region Settings
 
-		/// <summary>
-		/// The shape of the opening, 0 to 36.
-		/// </summary>
 		public int Index
 		{
 			get { return info.Int4; }
 			set { info.Int4 = Utility.Clamp(value, 0, SHAPES.Length - 1); }
 		}
 
-		/// <summary>
-		/// The image that fills the frame in BrushMode.IMAGE.
-		/// </summary>
+		/// <summary>Fills the frame in BrushMode.IMAGE.</summary>
 		public Bitmap Image
 		{
 			set { image = value; }
 		}
 
-		/// <summary>
-		/// The effect whose result fills the frame in BrushMode.EFFECT.
-		/// </summary>
+		/// <summary>Fills the frame in BrushMode.EFFECT.</summary>
 		public IFilter Filter
 		{
 			set { filter = value; }
 		}
 
-		/// <summary>
-		/// The margin left and right, in percent of the width.
-		/// </summary>
+		/// <summary>In percent of the width.</summary>
 		public void SetWidth(int width)
 		{
 			info.Int2 = Utility.Clamp(width, 0, 49);
 		}
 
-		/// <summary>
-		/// The margin at the top and bottom, in percent of the height.
-		/// </summary>
+		/// <summary>In percent of the height.</summary>
 		public void SetHeight(int height)
 		{
 			info.Int3 = Utility.Clamp(height, 0, 49);
 		}
 
-		/// <summary>
-		/// Colour index (BrushColor) of the brush.
-		/// </summary>
 		public Color ColorX(int index)
 		{
 			return info.Color1;
 		}
 
-		/// <summary>
-		/// Sets colour index (BrushColor) of the brush.
-		/// </summary>
 		public void ColorX(int index, Color color)
 		{
 			info.Color1 = color;
@@ -122,7 +95,7 @@ namespace FotoviewLibrary
 			int w = srcImg.Width;
 			int h = srcImg.Height;
 
-			// The frame: colour, image or effect; the colour when the image or effect is missing.
+			// The colour when the image or effect is missing.
 			Bitmap dstImg = null;
 			if (info.Int1 == BrushMode.EFFECT && filter != null)
 				dstImg = filter.Apply(srcImg);
@@ -140,7 +113,6 @@ namespace FotoviewLibrary
 				}
 			}
 
-			// The picture inside the opening.
 			float mx = w * info.Int2 / 100f;
 			float my = h * info.Int3 / 100f;
 			PointF[] opening = ShapeProvider.GetShape(SHAPES[Index], mx, my, w - 2 * mx, h - 2 * my, 0, false);

@@ -4,11 +4,7 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Gamma correction with gamma Int1 / 100: each colour channel v becomes
-	/// 255 * (v / 255) ^ (100 / Int1). 100 leaves the image as it is, more brightens the mid
-	/// tones, less darkens them.
-	/// </summary>
+	/// <summary>v becomes 255 * (v / 255) ^ (100 / Int1).</summary>
 	public class GammaCorrection : Filter
 	{
 		public GammaCorrection()

@@ -4,11 +4,7 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Gaussian blur of radius Int1 pixels: a kernel of 2 * radius + 1 taps (sigma a third of the
-	/// radius), run along the rows and then along the columns. All four channels are blurred, so
-	/// the edges of transparent parts soften too.
-	/// </summary>
+	/// <summary>Gaussian blur of radius Int1 pixels, rows then columns, alpha included.</summary>
 	public class GaussianBlur : Filter
 	{
 		public GaussianBlur()
@@ -39,7 +35,7 @@ namespace FotoviewLibrary
 			int w = srcImg.Width;
 			int h = srcImg.Height;
 
-			// Integer weights; the taps at the ends weigh about 1 % of the centre tap.
+			// The taps at the ends weigh about 1 % of the centre tap.
 			int[] kernel = new int[2 * radius + 1];
 			double sigma = Math.Max(0.5, radius / 3.0);
 			int total = 0;
@@ -52,7 +48,6 @@ namespace FotoviewLibrary
 			Bitmap dstImg = MyImage.NewImage(srcImg);
 			BitmapData srcData = srcImg.LockBits(new Rectangle(0, 0, w, h), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
 			BitmapData dstData = dstImg.LockBits(new Rectangle(0, 0, w, h), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
-			// The rows blurred along x, read again for the columns.
 			byte[] tmp = new byte[w * h * 4];
 			int b0, b1, b2, b3;
 

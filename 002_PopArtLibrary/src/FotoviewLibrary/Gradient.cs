@@ -4,11 +4,7 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// A two-colour gradient over the image: from Color1 to Color2 in the direction Int1
-	/// (degrees, 0 from left to right, 90 from top to bottom), starting at List2 and ending at
-	/// List3 percent of the way, mixed with each pixel by List1 (normal, add, screen, multiply).
-	/// </summary>
+	/// <summary>A two-colour gradient over the image, mixed with each pixel by List1.</summary>
 	public class Gradient : Filter
 	{
 		public Gradient(EffectType effectType)
@@ -59,7 +55,6 @@ namespace FotoviewLibrary
 				byte* p = (byte*)data.Scan0 + y * data.Stride;
 				for (int x = 0; x < w; x++, p += 4)
 				{
-					// The place along the gradient, 0 at its start and 1 at its end.
 					double t = ((x + 0.5 - w / 2.0) * dx + (y + 0.5 - h / 2.0) * dy) / length + 0.5;
 					t = end != start ? (t - start) / (end - start) : (t < start ? 0 : 1);
 					t = Math.Max(0, Math.Min(1, t));
@@ -72,10 +67,7 @@ namespace FotoviewLibrary
 			return ApplyBrush(srcImg, dstImg);
 		}
 
-		/// <summary>
-		/// A channel of the image mixed with the gradient's: 0 the gradient, 1 the sum, 2 screen,
-		/// 3 the product.
-		/// </summary>
+		/// <summary>0 the gradient, 1 the sum, 2 screen, 3 the product.</summary>
 		private static byte Mix(int image, int gradient, int mode)
 		{
 			switch (mode)

@@ -1,10 +1,6 @@
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// The geometry of an MCGradient: along a line at the gradient's angle, or in rings around the
-	/// centre, starting with the first colour at the centre (inside) or at the edge (outside).
-	/// The numbers are the ones saved settings hold.
-	/// </summary>
+	/// <summary>Linear, or rings starting at the centre or the edge; the numbers are those saved.</summary>
 	public enum GradientType
 	{
 		Linear = 0,

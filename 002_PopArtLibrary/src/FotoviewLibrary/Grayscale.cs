@@ -3,19 +3,13 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Grey image of the brightness (0.299 R + 0.587 G + 0.114 B), mixed over the original by
-	/// info.Opacity percent; alpha is kept.
-	/// </summary>
+	/// <summary>Grey of 0.299 R + 0.587 G + 0.114 B over the original by info.Opacity; alpha is kept.</summary>
 	public class Grayscale : Filter
 	{
 		public Grayscale()
 		{
 		}
 
-		/// <summary>
-		/// A grey image that shows by opacity percent over the original.
-		/// </summary>
 		public Grayscale(int opacity)
 		{
 			info.Opacity = opacity;

@@ -1,13 +1,8 @@
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Brightness by the weights of ITU-R BT.709.
-	/// </summary>
+	/// <summary>Brightness by the weights of ITU-R BT.709.</summary>
 	public static class GrayscaleBT709
 	{
-		/// <summary>
-		/// 0.2125 R + 0.7154 G + 0.0721 B, rounded: white gives 255, pure green 182.
-		/// </summary>
 		public static int GetGrayscaleBT709(byte red, byte green, byte blue)
 		{
 			return (red * 2125 + green * 7154 + blue * 721 + 5000) / 10000;

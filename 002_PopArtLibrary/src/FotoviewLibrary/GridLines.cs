@@ -3,12 +3,7 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Draws a grid of lines over the image: every Int1 pixels a line Int2 pixels wide,
-	/// horizontal (Bool2) in Color1 and vertical (Bool3) in Color3; with Contour (Bool1) each
-	/// line is edged in Color2 (horizontal) or Color4 (vertical). Bool4 gives all four the first
-	/// colour. The lines show at List1 percent opacity.
-	/// </summary>
+	/// <summary>A grid of lines over the image, optionally edged.</summary>
 	public class GridLines : Filter
 	{
 		public GridLines()
@@ -16,9 +11,6 @@ namespace FotoviewLibrary
 			Init();
 		}
 
-		/// <summary>
-		/// Lines one pixel wide in color every size pixels, both ways.
-		/// </summary>
 		public GridLines(int size, Color color)
 		{
 			Init();
@@ -64,11 +56,9 @@ namespace FotoviewLibrary
 			Color edge1 = oneColor ? line1 : info.Color2;
 			Color line2 = oneColor ? line1 : info.Color3;
 			Color edge2 = oneColor ? line1 : info.Color4;
-			// The edge is a quarter of the line wide on each side, at least one pixel.
 			int edge = info.Bool1 ? System.Math.Max(1, width / 4) : 0;
 
-			// The lines go on a layer of their own, so crossings are not darker when the layer
-			// is laid over the image at List1 percent.
+			// A layer of its own, so crossings are not darker at List1 percent.
 			using (Bitmap lines = MyImage.NewImage(srcImg))
 			{
 				using (Graphics g = Graphics.FromImage(lines))

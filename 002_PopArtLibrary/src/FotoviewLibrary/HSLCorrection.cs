@@ -4,10 +4,7 @@ using ColorSpace;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Turns the hue of every pixel by Int1 degrees in HSL, keeping its saturation and lightness.
-	/// 0 (or 360) leaves the image as it is.
-	/// </summary>
+	/// <summary>Turns the hue by Int1 degrees in HSL.</summary>
 	public class HSLCorrection : Filter
 	{
 		public HSLCorrection()

@@ -5,12 +5,7 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Dot screen: the image is cut into cells of Int1 pixels, and each cell gets a dot in Color1
-	/// whose area grows with the darkness of the cell, so a black cell is covered completely.
-	/// List1 chooses squares (0) or round dots (1), Bool1 smooths the dot edges. Between the dots
-	/// lies Color2, or with Bool2 the original image.
-	/// </summary>
+	/// <summary>Dot screen: each cell of Int1 pixels gets a dot whose area grows with its darkness.</summary>
 	public class Halftone : Filter
 	{
 		public Halftone()
@@ -43,9 +38,7 @@ namespace FotoviewLibrary
 			return Apply(srcImg, srcImg);
 		}
 
-		/// <summary>
-		/// The dots of img over orgImg (with Bool2) or over Color2; both have the same size.
-		/// </summary>
+		/// <summary>The dots of img over orgImg (Bool2) or over Color2.</summary>
 		public new unsafe Bitmap Apply(Bitmap img, Bitmap orgImg)
 		{
 			int w = img.Width;

@@ -4,10 +4,7 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Rotates the colours by Int1 degrees (-180 to 180) around the grey axis with a colour
-	/// matrix that keeps the brightness of each pixel.
-	/// </summary>
+	/// <summary>Rotates the colours by Int1 degrees around the grey axis, keeping brightness.</summary>
 	public class Hue : Filter
 	{
 		public Hue()

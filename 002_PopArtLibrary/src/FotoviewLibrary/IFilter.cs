@@ -2,9 +2,6 @@ using System.Drawing;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// An effect that turns a bitmap into a new one, with its parameters in a FilterInfo.
-	/// </summary>
 	public interface IFilter
 	{
 		void Init();

@@ -3,14 +3,10 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// The histograms of the red, green and blue channels of an image, and whether it is grey.
-	/// </summary>
+	/// <summary>The histograms of the red, green and blue channels, and whether the image is grey.</summary>
 	public class ImageStatistics
 	{
-		/// <summary>
-		/// The histogram of one channel: Values[v] pixels have the value v.
-		/// </summary>
+		/// <summary>Values[v] pixels have the value v.</summary>
 		public class Channel
 		{
 			public int[] Values = new int[256];
@@ -20,9 +16,6 @@ namespace FotoviewLibrary
 		public Channel Green { get; private set; }
 		public Channel Blue { get; private set; }
 
-		/// <summary>
-		/// Every pixel has equal red, green and blue.
-		/// </summary>
 		public bool IsGrayscale { get; private set; }
 
 		public unsafe ImageStatistics(Bitmap img)

@@ -1,8 +1,5 @@
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// An integer parameter with its range and unit, shown as a slider.
-	/// </summary>
 	public class IntParameter : FilterParameter
 	{
 		public int Value;
@@ -39,9 +36,7 @@ namespace FotoviewLibrary
 		{
 		}
 
-		/// <summary>
-		/// A level from 0 to 255, 128 at the start (thresholds and the like).
-		/// </summary>
+		/// <summary>A level from 0 to 255, 128 at the start.</summary>
 		public IntParameter(LanguageItem name, LanguageItem info)
 			: this((int)name, 128, 0, 255, (int)info, "")
 		{

@@ -3,9 +3,7 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// The negative: every colour channel becomes 255 minus its value; alpha is kept.
-	/// </summary>
+	/// <summary>The negative; alpha is kept.</summary>
 	public class Invert : Filter
 	{
 		public override IFilter Clone()

@@ -4,14 +4,7 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// A kaleidoscope of twice six mirrors: a 30 degree wedge of the image is mirrored twelve
-	/// times round into a hexagon lying on a flat side, with about as many pixels as the image.
-	/// The wedge's point lies Int1 percent of the way across the free room in the image and Int2
-	/// percent of the way down. Bool1 mirrors the image first (top to bottom, or left to right
-	/// when it is upright), Bool2 samples bilinearly instead of taking the nearest pixel, and
-	/// Bool3 leaves the corners beside the hexagon transparent instead of Color1.
-	/// </summary>
+	/// <summary>A kaleidoscope of twice six mirrors: a 30 degree wedge mirrored twelve times into a hexagon.</summary>
 	public class KaleidoscopeDouble : Filter
 	{
 		public KaleidoscopeDouble()
@@ -38,8 +31,7 @@ namespace FotoviewLibrary
 		{
 			int w = srcImg.Width;
 			int h = srcImg.Height;
-			// The hexagon holds about as many pixels as the image, and the wedge, reaching radius
-			// across and radius / 2 down, fits the image.
+			// The hexagon holds about as many pixels as the image.
 			int radius = Math.Max(1, (int)Math.Min(Math.Sqrt(w * (double)h / (2 * Math.Sqrt(3))), Math.Min(w, 2 * h)));
 			double apexX = Utility.Clamp(info.Int1, 0, 100) * (w - radius) / 100.0;
 			double apexY = Utility.Clamp(info.Int2, 0, 100) * (h - radius / 2.0) / 100.0;
@@ -76,8 +68,7 @@ namespace FotoviewLibrary
 							double cover = Math.Max(0, Math.Min(1, inside + 0.5));
 							if (cover > 0)
 							{
-								// The angle is folded into the first 30 degrees, mirroring every
-								// other wedge.
+								// Folded into the first 30 degrees, mirroring every other wedge.
 								double r = Math.Sqrt(dx * dx + dy * dy);
 								double t = Math.Atan2(dy, dx);
 								if (t < 0)
@@ -109,9 +100,7 @@ namespace FotoviewLibrary
 			return dstImg;
 		}
 
-		/// <summary>
-		/// Writes to dst the sample covering cover of the pixel, over the colour back.
-		/// </summary>
+		/// <summary>The sample covering cover of the pixel, over back.</summary>
 		private static unsafe void Mix(byte* dst, byte* sample, double cover, Color back)
 		{
 			int sa = cover > 0 ? (int)(sample[3] * cover + 0.5) : 0;

@@ -4,14 +4,7 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// A kaleidoscope of three mirrors at 60 degrees made into a tile that repeats without seams:
-	/// an equilateral triangle of the image is mirrored across its sides over and over, and the
-	/// result is one repeat of that pattern, three sides wide and two triangles high, with about
-	/// as many pixels as the image. The triangle lies Int1 percent of the way along the free
-	/// room in the image. Bool1 mirrors the image first (top to bottom, or left to right when it
-	/// is upright) and Bool2 samples bilinearly instead of taking the nearest pixel.
-	/// </summary>
+	/// <summary>A kaleidoscope of three mirrors at 60 degrees, made into a tile that repeats without seams.</summary>
 	public class KaleidoscopeSeamlessTile : Filter
 	{
 		public KaleidoscopeSeamlessTile()
@@ -36,8 +29,7 @@ namespace FotoviewLibrary
 			int w = srcImg.Width;
 			int h = srcImg.Height;
 			double sqrt3 = Math.Sqrt(3);
-			// The triangle (0, 0), (side, 0), (side / 2, height) in the image; the tile holds
-			// about as many pixels as the image.
+			// The tile holds about as many pixels as the image.
 			double side = Math.Max(1, Math.Min(Math.Sqrt(w * (double)h / (3 * sqrt3)), Math.Min(w, 2 * h / sqrt3)));
 			double height = side * sqrt3 / 2;
 			int position = Utility.Clamp(info.Int1, 0, 100);
@@ -46,8 +38,7 @@ namespace FotoviewLibrary
 			bool flipX = info.Bool1 && h > w;
 			bool flipY = info.Bool1 && h <= w;
 
-			// One repeat of the pattern; the pixel grid is stretched a little so that the tile
-			// repeats exactly.
+			// The pixel grid is stretched a little so the tile repeats exactly.
 			int dw = Math.Max(1, (int)Math.Round(3 * side));
 			int dh = Math.Max(1, (int)Math.Round(2 * height));
 			double scaleX = 3 * side / dw;
@@ -69,8 +60,6 @@ namespace FotoviewLibrary
 						{
 							double px = (x + 0.5) * scaleX;
 							double py = (y + 0.5) * scaleY;
-							// Mirrors the point across the side it lies beyond until it lies in
-							// the triangle.
 							for (int i = 0; i < 32; i++)
 							{
 								double d;

@@ -5,12 +5,7 @@ using System.Reflection;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Texts of the user interface (LanguageItem) and names of the effects (EffectType) in the
-	/// seven languages, read from the embedded files Resources/Languages/&lt;Language&gt;.txt with one
-	/// "Name&lt;TAB&gt;Text" line each. English holds every text and stands in for a missing one;
-	/// numbered texts (RM and bare numbers) have no text here.
-	/// </summary>
+	/// <summary>Texts and effect names in seven languages from Resources/Languages; English is the fallback.</summary>
 	public class LP
 	{
 		private static Dictionary<int, Dictionary<string, string>> texts = new Dictionary<int, Dictionary<string, string>>();
@@ -31,9 +26,6 @@ namespace FotoviewLibrary
 			return Name(language, effectType);
 		}
 
-		/// <summary>
-		/// The name of a menu item.
-		/// </summary>
 		public string MenuName(EffectType effectType)
 		{
 			return Name(language, effectType);
@@ -44,9 +36,7 @@ namespace FotoviewLibrary
 			return Lookup(language, item.ToString());
 		}
 
-		/// <summary>
-		/// The text of a text id: a LanguageItem, or a numbered text, which has none.
-		/// </summary>
+		/// <summary>A numbered text (not a LanguageItem) has none.</summary>
 		public static string Text(int language, int id)
 		{
 			return Enum.IsDefined(typeof(LanguageItem), id) ? Text(language, (LanguageItem)id) : "";
@@ -57,15 +47,7 @@ namespace FotoviewLibrary
 			return Lookup(language, effectType.ToString());
 		}
 
-		/// <summary>
-		/// The dialog of an effect: -1 its own form (PreviewHandler.Preview1), -2 a form that
-		/// renders the finished picture (Preview2), N the numbered PreviewFormN whose controls
-		/// hold the filter's parameters, 0 no dialog. The digits of N count the controls:
-		/// 1, 2 one or two sliders; 3 three sliders, two check boxes, two colours and two lists;
-		/// 4, 5, 6 as 3 with four, five or six sliders; 16, 26, 36 one, two or three sliders with
-		/// four check boxes, six colours, a list (and a text in 16); 45 four sliders, three check
-		/// boxes, five colours, a list and a text.
-		/// </summary>
+		/// <summary>-1 Preview1's own form, -2 Preview2's, N the PreviewFormN that fits the filter, 0 no dialog.</summary>
 		public static int GetPreviewIndex(EffectType effectType)
 		{
 			switch (effectType)

@@ -1,6 +1,4 @@
-/// <summary>
-/// The languages of the user interface.
-/// </summary>
+/// <summary>The languages of the user interface.</summary>
 public enum Language
 {
 	English,

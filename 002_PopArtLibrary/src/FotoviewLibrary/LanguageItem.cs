@@ -1,8 +1,6 @@
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Named texts of the user interface; LP gives each a text. The values lie above the numbered texts (RM).
-	/// </summary>
+	/// <summary>Named texts; the values lie above the numbered texts (RM).</summary>
 	public enum LanguageItem
 	{
 		__ = 10000,

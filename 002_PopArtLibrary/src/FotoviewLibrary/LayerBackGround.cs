@@ -3,26 +3,17 @@ using System.Drawing.Drawing2D;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// The white and light gray checkerboard shown behind a layer, so that its transparent parts
-	/// can be seen.
-	/// </summary>
+	/// <summary>The checkerboard shown behind a layer's transparent parts.</summary>
 	public class LayerBackGround
 	{
 		private readonly int size;
 
-		/// <summary>
-		/// Squares of size pixels.
-		/// </summary>
 		public LayerBackGround(int size)
 		{
 			this.size = size;
 		}
 
-		/// <summary>
-		/// Fills rect, or only the part of it inside path when path is given, with the
-		/// checkerboard turned by rotationAngle degrees about the centre of rect.
-		/// </summary>
+		/// <summary>Only inside path when given, turned by rotationAngle degrees.</summary>
 		public void Draw(Graphics g, Rectangle rect, GraphicsPath path, int rotationAngle)
 		{
 			GraphicsState state = g.Save();

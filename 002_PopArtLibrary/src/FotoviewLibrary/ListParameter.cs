@@ -1,9 +1,6 @@
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// A choice from a list, shown as a combo box: either named items (text ids or plain strings)
-	/// or the numbers from Minimum to Maximum.
-	/// </summary>
+	/// <summary>A choice of named items or of the numbers from Minimum to Maximum.</summary>
 	public class ListParameter : FilterParameter
 	{
 		public int Value;
@@ -57,9 +54,6 @@ namespace FotoviewLibrary
 			this.items = items;
 		}
 
-		/// <summary>
-		/// The text of item index in the given language.
-		/// </summary>
 		public string Text(int language, int index)
 		{
 			if (itemIds != null)
@@ -69,17 +63,11 @@ namespace FotoviewLibrary
 			return index.ToString();
 		}
 
-		/// <summary>
-		/// The text of the chosen item.
-		/// </summary>
 		public string Text(int language)
 		{
 			return Text(language, Value);
 		}
 
-		/// <summary>
-		/// The number of items a combo box lists.
-		/// </summary>
 		public int Count
 		{
 			get { return (itemIds != null || items != null) ? Maximum : Maximum - Minimum + 1; }

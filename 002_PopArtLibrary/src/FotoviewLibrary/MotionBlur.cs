@@ -4,11 +4,7 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Motion blur: each pixel becomes the average of the pixels on a line of Int2 pixels through
-	/// it, at the angle Int1 in degrees (0 is horizontal, 90 vertical). The line reaches both ways,
-	/// so a bright point becomes a streak centred on it.
-	/// </summary>
+	/// <summary>Averages each pixel over a line of Int2 pixels through it at Int1 degrees.</summary>
 	public class MotionBlur : Filter
 	{
 		public MotionBlur()
@@ -42,7 +38,6 @@ namespace FotoviewLibrary
 			int w = srcImg.Width;
 			int h = srcImg.Height;
 
-			// The offsets of the distance + 1 samples, from -distance / 2 to +distance / 2.
 			int n = distance + 1;
 			int[] dx = new int[n];
 			int[] dy = new int[n];

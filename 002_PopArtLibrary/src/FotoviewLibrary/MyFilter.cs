@@ -1,20 +1,12 @@
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// File type filters for the open and save dialogs, in the form "Name|pattern|Name|pattern".
-	/// The formats are those MyImage opens and saves.
-	/// </summary>
+	/// <summary>File type filters for the open and save dialogs.</summary>
 	public static class MyFilter
 	{
-		/// <summary>
-		/// The formats of SaveDialogFilterSimple, in its order; each is also the file extension.
-		/// </summary>
+		/// <summary>Also the file extensions.</summary>
 		static readonly string[] saveFormats = { "BMP", "JPG", "GIF", "PNG", "TIF" };
 
-		/// <summary>
-		/// Filter of an open dialog: first all image files MyImage opens (BMP, JPG, GIF, PNG,
-		/// TIF), then each of these alone. The program passes false for every flag.
-		/// </summary>
+		/// <summary>All images MyImage opens, then each format alone; the program passes false for every flag.</summary>
 		public static string OpenDialogFilter(bool icons, bool metafiles, bool exif, bool allFiles)
 		{
 			string all = "*.bmp;*.jpg;*.jpeg;*.gif;*.png;*.tif;*.tiff";
@@ -26,9 +18,6 @@ namespace FotoviewLibrary
 				+ "|TIF (*.tif;*.tiff)|*.tif;*.tiff";
 		}
 
-		/// <summary>
-		/// Filter of a save dialog with one entry per format: BMP, JPG, GIF, PNG and TIF.
-		/// </summary>
 		public static string SaveDialogFilterSimple()
 		{
 			string filter = "";
@@ -43,10 +32,7 @@ namespace FotoviewLibrary
 			return filter;
 		}
 
-		/// <summary>
-		/// The 1-based FilterIndex of format ("JPG", "jpeg", "TIFF" …) in SaveDialogFilterSimple;
-		/// 1 (BMP) for a format it does not hold.
-		/// </summary>
+		/// <summary>1-based; 1 (BMP) for a format it does not hold.</summary>
 		public static int SaveDialogFilterIndexSimple(string format)
 		{
 			string f = format.ToUpperInvariant();

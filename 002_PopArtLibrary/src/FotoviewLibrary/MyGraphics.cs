@@ -5,23 +5,15 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Drawing helpers: opacity, hatch styles, pens, handles, masks and image statistics.
-	/// </summary>
 	public static class MyGraphics
 	{
-		/// <summary>
-		/// Alpha 0..255 of an opacity percentage: 100 gives 255, 50 gives 128.
-		/// </summary>
+		/// <summary>Alpha 0..255 of an opacity percentage.</summary>
 		public static int GetAlpha(int opacity)
 		{
 			int percent = Math.Max(0, Math.Min(100, opacity));
 			return (percent * 255 + 50) / 100;
 		}
 
-		/// <summary>
-		/// Image attributes that draw an image at opacity percent of its own alpha.
-		/// </summary>
 		public static ImageAttributes GetImageAttributes(int opacity)
 		{
 			int percent = Math.Max(0, Math.Min(100, opacity));
@@ -32,18 +24,12 @@ namespace FotoviewLibrary
 			return attributes;
 		}
 
-		/// <summary>
-		/// The hatch style of its enum name, as written by Enum.GetName: "BackwardDiagonal".
-		/// </summary>
 		public static HatchStyle GetHatchStyle(string name)
 		{
 			return (HatchStyle)Enum.Parse(typeof(HatchStyle), name.Trim(), true);
 		}
 
-		/// <summary>
-		/// Gives target the line style of source: dash style, dash cap, start and end caps and
-		/// line join. Colour and width stay.
-		/// </summary>
+		/// <summary>Copies dashes, caps and join; colour and width stay.</summary>
 		public static void CopyPenProperties(Pen target, Pen source)
 		{
 			target.DashStyle = source.DashStyle;
@@ -55,9 +41,7 @@ namespace FotoviewLibrary
 			target.LineJoin = source.LineJoin;
 		}
 
-		/// <summary>
-		/// A 7x7 handle centred on (x, y), filled with brush and outlined in black.
-		/// </summary>
+		/// <summary>A 7x7 handle centred on (x, y).</summary>
 		public static void DrawSquare(Graphics g, float x, float y, Brush brush)
 		{
 			const float size = 7f;
@@ -66,12 +50,7 @@ namespace FotoviewLibrary
 			g.DrawRectangle(Pens.Black, rect.X, rect.Y, rect.Width, rect.Height);
 		}
 
-		/// <summary>
-		/// Gives mask the colours of source where mask is dark: each mask pixel takes the RGB of
-		/// the source pixel at the same place, and as alpha 255 minus its own grey level, scaled
-		/// by the source alpha. Black in the mask shows the source, white becomes transparent.
-		/// Changes mask in place; source is only read.
-		/// </summary>
+		/// <summary>Black in mask shows the source, white becomes transparent; changes mask in place.</summary>
 		public static unsafe void MergeMaskAndSource(Bitmap source, Bitmap mask)
 		{
 			int width = Math.Min(source.Width, mask.Width);
@@ -104,12 +83,7 @@ namespace FotoviewLibrary
 			}
 		}
 
-		/// <summary>
-		/// Statistics of the opaque and half-transparent pixels, all 0..255:
-		/// [0..2] mean red, green, blue, [3] mean of the three, [4..6] standard deviation of red,
-		/// green, blue. Fully transparent pixels are left out; an image without visible pixels
-		/// gives all zeros.
-		/// </summary>
+		/// <summary>Mean red, green, blue, their mean, and the deviations of red, green, blue; transparent pixels left out.</summary>
 		public static unsafe double[] Mean(Bitmap image)
 		{
 			int width = image.Width;
@@ -130,7 +104,7 @@ namespace FotoviewLibrary
 							continue;
 						for (int c = 0; c < 3; c++)
 						{
-							// Index 0 is red, which is byte 2 of a BGRA pixel.
+							// Index 0 is red, byte 2 of a BGRA pixel.
 							double v = p[2 - c];
 							sum[c] += v;
 							sumSquares[c] += v * v;

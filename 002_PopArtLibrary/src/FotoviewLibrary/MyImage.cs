@@ -7,66 +7,42 @@ using System.Reflection;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Creates, loads, copies, clears and saves bitmaps. Every bitmap it returns is
-	/// Format32bppArgb and owns its pixels, so no file or stream stays open behind it.
-	/// </summary>
+	/// <summary>Makes, loads and saves bitmaps; each is Format32bppArgb and owns its pixels.</summary>
 	public static class MyImage
 	{
 		#region New images
 
-		/// <summary>
-		/// A transparent image of the size and resolution of srcImg.
-		/// </summary>
 		public static Bitmap NewImage(Bitmap srcImg)
 		{
 			return NewImage(srcImg, srcImg.Width, srcImg.Height);
 		}
 
-		/// <summary>
-		/// An image of the size and resolution of srcImg, filled with color.
-		/// </summary>
 		public static Bitmap NewImage(Bitmap srcImg, Color color)
 		{
 			return NewImage(srcImg, srcImg.Width, srcImg.Height, color);
 		}
 
-		/// <summary>
-		/// A transparent image of the given size with the resolution of srcImg.
-		/// </summary>
 		public static Bitmap NewImage(Bitmap srcImg, int width, int height)
 		{
 			return NewImage(width, height, srcImg.HorizontalResolution, srcImg.VerticalResolution);
 		}
 
-		/// <summary>
-		/// An image of the given size with the resolution of srcImg, filled with color.
-		/// </summary>
 		public static Bitmap NewImage(Bitmap srcImg, int width, int height, Color color)
 		{
 			return NewImage(width, height, color, srcImg.HorizontalResolution, srcImg.VerticalResolution);
 		}
 
-		/// <summary>
-		/// A transparent image of the given size with the resolution of g.
-		/// </summary>
 		public static Bitmap NewImage(Graphics g, int width, int height)
 		{
 			return NewImage(width, height, g.DpiX, g.DpiY);
 		}
 
-		/// <summary>
-		/// An image of the given size with the resolution of g, filled with color.
-		/// </summary>
 		public static Bitmap NewImage(Graphics g, int width, int height, Color color)
 		{
 			return NewImage(width, height, color, g.DpiX, g.DpiY);
 		}
 
-		/// <summary>
-		/// A transparent image of the given size and resolution in dots per inch. A resolution
-		/// of 0, which Mono reports for pictures without one, gives the screen's 96 dpi.
-		/// </summary>
+		/// <summary>A resolution of 0, which Mono reports for pictures without one, gives 96 dpi.</summary>
 		public static Bitmap NewImage(int width, int height, float dpiX, float dpiY)
 		{
 			Bitmap img = new Bitmap(width, height, PixelFormat.Format32bppArgb);
@@ -77,9 +53,6 @@ namespace FotoviewLibrary
 			return img;
 		}
 
-		/// <summary>
-		/// An image of the given size and resolution in dots per inch, filled with color.
-		/// </summary>
 		public static Bitmap NewImage(int width, int height, Color color, float dpiX, float dpiY)
 		{
 			Bitmap img = NewImage(width, height, dpiX, dpiY);
@@ -91,10 +64,7 @@ namespace FotoviewLibrary
 
 		#region Clear and copy
 
-		/// <summary>
-		/// Sets every pixel to color, alpha included, without a Graphics, so pixels written
-		/// afterwards through LockBits show when it is drawn.
-		/// </summary>
+		/// <summary>Sets every pixel, alpha included, without a Graphics.</summary>
 		public static unsafe void Clear(Bitmap img, Color color)
 		{
 			BitmapData data = img.LockBits(new Rectangle(0, 0, img.Width, img.Height), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
@@ -108,9 +78,6 @@ namespace FotoviewLibrary
 			img.UnlockBits(data);
 		}
 
-		/// <summary>
-		/// Makes the pixels inside rect fully transparent.
-		/// </summary>
 		public static void Clear(Bitmap img, Rectangle rect)
 		{
 			using (Graphics g = Graphics.FromImage(img))
@@ -123,19 +90,12 @@ namespace FotoviewLibrary
 			}
 		}
 
-		/// <summary>
-		/// A copy with its own pixels and the same resolution, also for a bitmap that wraps
-		/// memory it does not own.
-		/// </summary>
+		/// <summary>A copy with its own pixels, also for a bitmap that wraps memory it does not own.</summary>
 		public static Bitmap Clone(Bitmap img)
 		{
 			return Copy(img);
 		}
 
-		/// <summary>
-		/// Draws img pixel for pixel onto a new Format32bppArgb bitmap of the same size and
-		/// resolution.
-		/// </summary>
 		static Bitmap Copy(Image img)
 		{
 			int width = img.Width;
@@ -154,10 +114,7 @@ namespace FotoviewLibrary
 
 		#region Load
 
-		/// <summary>
-		/// The image in the file, or null when the file is missing or is not an image. The file
-		/// is not kept open.
-		/// </summary>
+		/// <summary>Null when the file is missing or not an image; the file is not kept open.</summary>
 		public static Bitmap FromFile(string path)
 		{
 			try
@@ -173,11 +130,7 @@ namespace FotoviewLibrary
 			}
 		}
 
-		/// <summary>
-		/// The image embedded in assembly under name, such as
-		/// "PopArtBooth.Resources.Images.webcam.png", or null when there is no such resource or
-		/// it is not an image.
-		/// </summary>
+		/// <summary>Null when there is no such resource or it is not an image.</summary>
 		public static Bitmap FromResource(Assembly assembly, string name)
 		{
 			try
@@ -193,10 +146,7 @@ namespace FotoviewLibrary
 			}
 		}
 
-		/// <summary>
-		/// The image read from stream, or null for a null stream. Throws when the data is not
-		/// an image. The stream is read but not closed.
-		/// </summary>
+		/// <summary>Null for a null stream; the stream is not closed.</summary>
 		public static Bitmap FromStream(Stream stream)
 		{
 			if (stream == null)
@@ -211,14 +161,7 @@ namespace FotoviewLibrary
 
 		#region Save
 
-		/// <summary>
-		/// Saves img to path as format: "JPG" or "JPEG" at quality 0..100, "GIF", "PNG",
-		/// "TIF" or "TIFF"; anything else is saved as BMP. JPG and BMP hold no transparency,
-		/// so there the image is first laid on staticVariables.bgColor. A GIF has 256 colours
-		/// and one transparent index: pixels with alpha below threshold (0..255) become
-		/// transparent, the others opaque, and the colours are reduced to a fixed palette with
-		/// error diffusion of strength dithering (0 none .. 10 full).
-		/// </summary>
+		/// <summary>Saves as JPG, GIF, PNG, TIF or else BMP; JPG and BMP are laid on bgColor.</summary>
 		public static void Save(StaticVariables staticVariables, Bitmap img, string path, string format, int quality, int threshold, int dithering)
 		{
 			// Written through a FileStream, so the path resolves as it does for reading.
@@ -274,9 +217,6 @@ namespace FotoviewLibrary
 			}
 		}
 
-		/// <summary>
-		/// An opaque copy of img laid on background.
-		/// </summary>
 		static Bitmap Flatten(Bitmap img, Color background)
 		{
 			Bitmap flat = NewImage(img, Color.FromArgb(255, background));
@@ -288,12 +228,7 @@ namespace FotoviewLibrary
 			return flat;
 		}
 
-		/// <summary>
-		/// An 8-bit copy of img. Palette: the 216 colours of the 6x6x6 cube (levels 0, 51, ...
-		/// 255) at indexes 0..215, then 39 greys from 6 to 248, and index 255
-		/// transparent. Each colour takes the nearest palette entry; with dithering above 0 the
-		/// difference, scaled by dithering / 10, is passed on Floyd-Steinberg style.
-		/// </summary>
+		/// <summary>An 8-bit copy: a 6x6x6 colour cube, 39 greys and index 255 transparent, dithered.</summary>
 		static unsafe Bitmap ToIndexed(Bitmap img, int threshold, int dithering)
 		{
 			int width = img.Width;
@@ -310,7 +245,6 @@ namespace FotoviewLibrary
 			int[] greys = new int[39];
 			for (int i = 0; i < greys.Length; i++)
 			{
-				// 6, 12, ... 248: about every 6.4 levels.
 				greys[i] = (i + 1) * 255 / 40;
 				palette[216 + i] = Color.FromArgb(greys[i], greys[i], greys[i]);
 			}
@@ -321,8 +255,7 @@ namespace FotoviewLibrary
 			indexed.Palette = colorPalette;
 
 			double strength = Math.Max(0, Math.Min(10, dithering)) / 10.0;
-			// Errors of the current and the next row, 3 channels per pixel, with one pixel of
-			// margin on each side.
+			// Errors of this and the next row, 3 channels a pixel, one pixel of margin each side.
 			double[] errThis = new double[(width + 2) * 3];
 			double[] errNext = new double[(width + 2) * 3];
 
@@ -368,10 +301,7 @@ namespace FotoviewLibrary
 			return indexed;
 		}
 
-		/// <summary>
-		/// Passes the error of one channel at index e to the right neighbour (7/16) and to the
-		/// three neighbours below (3/16, 5/16, 1/16).
-		/// </summary>
+		/// <summary>Floyd-Steinberg: 7/16 right, 3/16, 5/16, 1/16 below.</summary>
 		static void Spread(double[] errThis, double[] errNext, int e, double error)
 		{
 			errThis[e + 3] += error * 7 / 16;
@@ -380,10 +310,6 @@ namespace FotoviewLibrary
 			errNext[e + 3] += error * 1 / 16;
 		}
 
-		/// <summary>
-		/// Index of the palette entry nearest to (r, g, b): the nearest cube colour, or the
-		/// nearest grey when that is closer.
-		/// </summary>
 		static int Nearest(double r, double g, double b, int[] greys)
 		{
 			int ri = Level(r), gi = Level(g), bi = Level(b);
@@ -419,11 +345,7 @@ namespace FotoviewLibrary
 
 		#region Save dialogs
 
-		/// <summary>
-		/// Asks for the quality (0..100) of a JPEG file of img, showing img as it will be saved.
-		/// form is made on the first call and kept for the next. Returns false on cancel, when
-		/// quality keeps its value.
-		/// </summary>
+		/// <summary>Asks for the JPEG quality (0..100); false on cancel.</summary>
 		public static bool JPGQuality(System.Windows.Forms.IWin32Window owner, ref PreviewForm1 form, StaticVariables staticVariables, Bitmap img, ref int quality)
 		{
 			SavedImage filter = new SavedImage(staticVariables, "JPG");
@@ -439,11 +361,7 @@ namespace FotoviewLibrary
 			return ok;
 		}
 
-		/// <summary>
-		/// Asks for the transparency threshold (0..255) and the dithering (0..10) of a GIF file of
-		/// img, showing img as it will be saved. form is made on the first call and kept for the
-		/// next. Returns false on cancel, when the values are kept.
-		/// </summary>
+		/// <summary>Asks for the GIF transparency threshold (0..255) and dithering (0..10); false on cancel.</summary>
 		public static bool GIFQuality(System.Windows.Forms.IWin32Window owner, ref PreviewForm2 form, StaticVariables staticVariables, Bitmap img, ref int threshold, ref int dithering)
 		{
 			SavedImage filter = new SavedImage(staticVariables, "GIF");
@@ -463,10 +381,7 @@ namespace FotoviewLibrary
 			return ok;
 		}
 
-		/// <summary>
-		/// Shows an image as Save writes it in format: for "JPG" at quality Int1, for "GIF" with
-		/// threshold Int1 and dithering Int2.
-		/// </summary>
+		/// <summary>Shows an image as Save writes it.</summary>
 		class SavedImage : Filter
 		{
 			private StaticVariables staticVariables;

@@ -4,16 +4,10 @@ using System.Drawing;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Small geometry helpers.
-	/// </summary>
 	public static class MyMath
 	{
 		#region Pythagoras
 
-		/// <summary>
-		/// Length of the hypotenuse: (3, 4) gives 5.
-		/// </summary>
 		public static double Pythagoras(double a, double b)
 		{
 			return Math.Sqrt(a * a + b * b);
@@ -24,9 +18,7 @@ namespace FotoviewLibrary
 			return (float)Math.Sqrt((double)a * a + (double)b * b);
 		}
 
-		/// <summary>
-		/// Computed in double, so large sides such as 40000 do not overflow an int.
-		/// </summary>
+		/// <summary>In double, so large sides do not overflow an int.</summary>
 		public static float Pythagoras(int a, int b)
 		{
 			return (float)Math.Sqrt((double)a * a + (double)b * b);
@@ -34,10 +26,7 @@ namespace FotoviewLibrary
 
 		#endregion
 
-		/// <summary>
-		/// Turns point about the origin by angle radians; with y pointing down a positive angle
-		/// turns clockwise on screen. (1, 0) turned by PI/2 gives (0, 1).
-		/// </summary>
+		/// <summary>In radians; with y pointing down a positive angle turns clockwise.</summary>
 		public static PointF Rotate(double angle, PointF point)
 		{
 			double cos = Math.Cos(angle);
@@ -47,12 +36,7 @@ namespace FotoviewLibrary
 				(float)(point.X * sin + point.Y * cos));
 		}
 
-		/// <summary>
-		/// The two points where the endless line through p1 and p2 crosses the border of rect,
-		/// ordered along the direction from p1 to p2, or null when the line misses rect or
-		/// only touches a corner. For rect (0, 0, 100, 50) and the horizontal line through
-		/// (50, 25) and (60, 25) they are (0, 25) and (100, 25).
-		/// </summary>
+		/// <summary>Where the line through p1 and p2 crosses rect's border, in the order p1 to p2; null when it misses.</summary>
 		public static PointF[] LineIntercept(RectangleF rect, PointF p1, PointF p2)
 		{
 			double dx = p2.X - p1.X;
@@ -60,8 +44,7 @@ namespace FotoviewLibrary
 			if (dx == 0.0 && dy == 0.0)
 				return null;
 
-			// Parameters t of p1 + t * (dx, dy) on each of the four border lines, kept when
-			// the point lies on that side of the rectangle.
+			// Parameters t of p1 + t * (dx, dy) on each border line inside the rectangle's side.
 			List<double> ts = new List<double>();
 			const double eps = 1e-6;
 			if (dx != 0.0)

@@ -4,16 +4,9 @@ using ColorSpace;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Random palettes of colours that go together.
-	/// </summary>
 	public static class MyPaletteList
 	{
-		/// <summary>
-		/// Hue steps in degrees from a random base hue, one list for each kind of palette:
-		/// neighbouring hues, a hue and its opposite, three hues a third apart, and a hue with the
-		/// two beside its opposite.
-		/// </summary>
+		/// <summary>Hue steps in degrees from a random base hue, one list for each kind of harmony.</summary>
 		private static readonly int[][] harmonies =
 		{
 			new[] { 0, 30, -30, 60, -60 },
@@ -22,10 +15,7 @@ namespace FotoviewLibrary
 			new[] { 0, 150, 210 }
 		};
 
-		/// <summary>
-		/// count colours on the hues of a random harmony, going round its hues; lightness and
-		/// saturation vary from colour to colour so that they stand apart.
-		/// </summary>
+		/// <summary>Colours on the hues of a random harmony, of varying lightness and saturation.</summary>
 		public static Color[] RandomPalette(Random rand, int count)
 		{
 			int[] hues = harmonies[rand.Next(harmonies.Length)];

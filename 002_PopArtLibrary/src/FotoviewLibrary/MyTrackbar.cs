@@ -6,12 +6,7 @@ using System.Windows.Forms;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// A slider in one row: its label (Text) on the left, the groove with the thumb, and the value
-	/// on the right. The groove can show a gradient from GradientColor1 to GradientColor2.
-	/// ValueChanged comes with every change of Value; SliderMouseUp when the user lets the
-	/// thumb go or has moved it with the keyboard.
-	/// </summary>
+	/// <summary>A slider in one row: label, groove and value; SliderMouseUp when the thumb is let go.</summary>
 	public class MyTrackbar : UserControl
 	{
 		private int minimum;
@@ -60,9 +55,6 @@ namespace FotoviewLibrary
 			}
 		}
 
-		/// <summary>
-		/// The value, kept within Minimum and Maximum.
-		/// </summary>
 		public int Value
 		{
 			get { return value; }
@@ -81,18 +73,12 @@ namespace FotoviewLibrary
 			set { gradientColor2 = value; Invalidate(); }
 		}
 
-		/// <summary>
-		/// The groove shows the gradient from GradientColor1 to GradientColor2.
-		/// </summary>
 		public bool IsGradient
 		{
 			get { return isGradient; }
 			set { isGradient = value; Invalidate(); }
 		}
 
-		/// <summary>
-		/// The label left of the groove; empty for none.
-		/// </summary>
 		[Browsable(true)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
 		public override string Text
@@ -103,9 +89,6 @@ namespace FotoviewLibrary
 
 		#endregion
 
-		/// <summary>
-		/// Labels the slider with the text of item.
-		/// </summary>
 		public void Init(int language, LanguageItem item)
 		{
 			Text = LP.Text(language, item);
@@ -143,9 +126,7 @@ namespace FotoviewLibrary
 			}
 		}
 
-		/// <summary>
-		/// The part of the control the thumb's centre moves along.
-		/// </summary>
+		/// <summary>Where the thumb's centre moves.</summary>
 		private Rectangle Groove
 		{
 			get
@@ -194,7 +175,6 @@ namespace FotoviewLibrary
 				g.DrawRectangle(SystemPens.ControlDark, line);
 			}
 
-			// The thumb: a small upright bar over the groove.
 			int x = ValueToX(value);
 			Rectangle thumb = new Rectangle(x - 4, 2, 8, Height - 5);
 			g.FillRectangle(dragging ? SystemBrushes.ControlDark : SystemBrushes.Control, thumb);

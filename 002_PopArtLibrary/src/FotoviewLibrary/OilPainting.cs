@@ -4,10 +4,7 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Oil painting: the brightness is divided into Int2 levels, and each pixel takes the average
-	/// colour of the pixels of the most frequent level within Int1 pixels around it.
-	/// </summary>
+	/// <summary>Each pixel takes the average colour of the most frequent of Int2 brightness levels around it.</summary>
 	public class OilPainting : Filter
 	{
 		public OilPainting(int radius, int levels)

@@ -3,11 +3,7 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Turns the image into black and white pixels by ordered dithering: each pixel's gray is
-	/// held against a threshold from a repeating 4 × 4 Bayer matrix, so even grays become even
-	/// patterns of dots. Alpha is kept.
-	/// </summary>
+	/// <summary>Black and white pixels by a repeating 4 × 4 Bayer matrix; alpha is kept.</summary>
 	public class OrderedDithering : Filter
 	{
 		private static readonly int[,] matrix =

@@ -4,11 +4,7 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Squares of Int1 pixels, each filled with one colour: with Bool1 the average of the square,
-	/// otherwise its centre pixel. The grid starts at the top-left corner, or with Bool2 is
-	/// centred on the image, so that the cut squares at opposite borders are equal.
-	/// </summary>
+	/// <summary>Squares of Int1 pixels of one colour; Bool1 the average, Bool2 centres the grid.</summary>
 	public class Pixelate : Filter
 	{
 		public Pixelate()
@@ -35,7 +31,6 @@ namespace FotoviewLibrary
 			int h = srcImg.Height;
 			int size = Math.Max(1, info.Int1);
 			bool average = info.Bool1;
-			// The first square starts left of and above the image when the grid is centred.
 			int x0 = info.Bool2 ? -((size - w % size) % size) / 2 : 0;
 			int y0 = info.Bool2 ? -((size - h % size) % size) / 2 : 0;
 

@@ -7,19 +7,9 @@ using System.IO;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Instant photos laid over a background: Count white cards, each showing through its
-	/// window (shape ShapeIndex of pts) the part of the picture beneath it, with the lines of
-	/// Text written on its wide lower border. The picture in the windows is drawn by the effect
-	/// type: as it is (PolaroidFx), in colour pencil, crayon, brush strokes, watercolour, as a
-	/// pencil drawing or as an oil painting. The cards are turned by Angle (and a little more
-	/// each with Rotate), can cast a Shadow, curl (Bend, Direction) and carry a pin or clip
-	/// (PinType). The background is BackGround: the picture, Color2, transparent, MCGradient or
-	/// TextureBrush.
-	/// </summary>
+	/// <summary>Instant photos laid over a background, each showing the picture beneath it.</summary>
 	public class Polaroid : Filter
 	{
-		/// <summary>The picture drawn by the effect type, kept until the picture changes.</summary>
 		public Bitmap sepiaImg;
 		/// <summary>The blurred shadow of a card, kept for cards of the same size.</summary>
 		public Bitmap blurImg;
@@ -63,7 +53,6 @@ namespace FotoviewLibrary
 		private string path = "";
 		private List<string> files = new List<string>();
 
-		/// <summary>The picture sepiaImg was drawn from, and whether in grey.</summary>
 		private Bitmap sepiaSource;
 		private bool sepiaGray;
 
@@ -80,9 +69,6 @@ namespace FotoviewLibrary
 			Init();
 		}
 
-		/// <summary>
-		/// Two cards, a little turned, with shadows and a pin, over the picture.
-		/// </summary>
 		public override void Init()
 		{
 			info = new FilterInfo(effectType, false, false, true);
@@ -167,9 +153,6 @@ namespace FotoviewLibrary
 			set { mcGradient = value ?? new MCGradient(); }
 		}
 
-		/// <summary>
-		/// The brush of an image background; setting a new one disposes the old one.
-		/// </summary>
 		public TextureBrush TextureBrush
 		{
 			get { return textureBrush; }
@@ -184,58 +167,40 @@ namespace FotoviewLibrary
 		public bool Shadow { get { return shadow; } set { shadow = value; } }
 		/// <summary>Leaves out about one card in three, never all of them.</summary>
 		public bool RemovePhotos { get { return removePhotos; } set { removePhotos = value; } }
-		/// <summary>Turns every card a little further, each its own way.</summary>
 		public bool Rotate { get { return rotate; } set { rotate = value; } }
-		/// <summary>Shows the picture in grey.</summary>
 		public bool Grayscale { get { return grayscale; } set { grayscale = value; } }
-		/// <summary>Square windows instead of windows of the picture's proportions.</summary>
 		public bool Square { get { return square; } set { square = value; } }
-		/// <summary>Curls the cards towards Direction.</summary>
 		public bool Bend { get { return bend; } set { bend = value; } }
-		/// <summary>The shape of the windows, a row of pts.</summary>
 		public int ShapeIndex { get { return shapeIndex; } set { shapeIndex = Utility.Clamp(value, 0, pts.GetLength(0) - 1); } }
-		/// <summary>The side the cards curl to: both (Clear), left, right or either.</summary>
+		/// <summary>Both (Clear), left, right or either (Random).</summary>
 		public DirectionType Direction { get { return direction; } set { direction = value; } }
-		/// <summary>0 a random one, 1 and 2 pins, 3 and 4 clips, 5 chestnut, 6 orange and 7 blue pins.</summary>
+		/// <summary>0 random, 1 and 2 pins, 3 and 4 clips, 5 chestnut, 6 orange and 7 blue pins.</summary>
 		public int PinType { get { return pinType; } set { pinType = Utility.Clamp(value, 0, 7); } }
-		/// <summary>The number of cards, 1 to 100.</summary>
 		public int Count { get { return count; } set { count = Utility.Clamp(value, 1, 100); } }
-		/// <summary>The turn of the cards in degrees, -180 to 180.</summary>
+		/// <summary>In degrees.</summary>
 		public int Angle { get { return angle; } set { angle = value; } }
-		/// <summary>The size of the caption, -10 (none) to 20; 0 is the normal size.</summary>
+		/// <summary>-10 (none) to 20; 0 is the normal size.</summary>
 		public int TextSize { get { return textSize; } set { textSize = value; } }
-		/// <summary>The lower border of a card in side borders, 1 to 10.</summary>
+		/// <summary>The lower border of a card in side borders.</summary>
 		public int TimesD { get { return timesD; } set { timesD = Utility.Clamp(value, 1, 10); } }
 		public string FamilyName { get { return familyName; } set { familyName = value; } }
 		public bool Bold { get { return bold; } set { bold = value; } }
 		public bool Italic { get { return italic; } set { italic = value; } }
 		public bool Underline { get { return underline; } set { underline = value; } }
 
-		/// <summary>
-		/// The caption, one line to an element.
-		/// </summary>
 		public string[] Text
 		{
 			set { text = value ?? new string[0]; }
 		}
 
-		/// <summary>
-		/// The kind of image files ListFiles looks for: 0 all images, 1 JPEG, 2 BMP, 3 GIF, 4 TIF,
-		/// 5 PNG, 6 ICO, 7 WMF.
-		/// </summary>
+		/// <summary>0 all images, 1 JPEG, 2 BMP, 3 GIF, 4 TIF, 5 PNG, 6 ICO, 7 WMF.</summary>
 		public int FileType { get { return fileType; } set { fileType = Utility.Clamp(value, 0, FILE_TYPES.Length - 1); } }
 
-		/// <summary>
-		/// The folder ListFiles looks in.
-		/// </summary>
 		public string Path
 		{
 			set { path = value ?? ""; }
 		}
 
-		/// <summary>
-		/// Lists the image files of FileType in Path and returns how many there are.
-		/// </summary>
 		public int ListFiles()
 		{
 			files.Clear();
@@ -272,8 +237,7 @@ namespace FotoviewLibrary
 			float cellW = (float)w / columns;
 			float cellH = (float)h / rows;
 
-			// The window has the picture's proportions or is square; the card adds a border of
-			// 6 percent of the window's width, TimesD times that below.
+			// The card adds a border of 6 percent of the window's width, TimesD times that below.
 			float aspect = square ? 1f : (float)w / h;
 			float scale = count == 1 ? 0.75f : 0.8f;
 			float winW = Math.Min(cellW * scale / 1.12f, cellH * scale / (1 / aspect + 0.06f * (1 + timesD)) );
@@ -282,7 +246,7 @@ namespace FotoviewLibrary
 			float cardW = winW + 2 * border;
 			float cardH = winH + border * (1 + timesD);
 
-			// A fixed seed, so the cards stay where they are while the settings change.
+			// A fixed seed, so the cards stay put while the settings change.
 			Random random = new Random(count * 7919 + w + h);
 			bool[] removed = new bool[count];
 			if (removePhotos && count > 1)
@@ -329,9 +293,7 @@ namespace FotoviewLibrary
 			return ApplyBrush(srcImg, dstImg);
 		}
 
-		/// <summary>
-		/// The picture as the effect type draws it, in grey with Grayscale; kept in sepiaImg.
-		/// </summary>
+		/// <summary>The picture as the effect type draws it, kept in sepiaImg.</summary>
 		private Bitmap GetPhoto(Bitmap srcImg)
 		{
 			if (sepiaImg != null && sepiaSource == srcImg && sepiaGray == grayscale
@@ -349,9 +311,6 @@ namespace FotoviewLibrary
 			return sepiaImg;
 		}
 
-		/// <summary>
-		/// The picture drawn by the effect type.
-		/// </summary>
 		private Bitmap Paint(Bitmap photo)
 		{
 			switch (effectType)
@@ -373,10 +332,7 @@ namespace FotoviewLibrary
 			}
 		}
 
-		/// <summary>
-		/// One card: the part of photo under the window at (cx, cy), in the window's shape, on
-		/// white, with the caption below and the curl shading.
-		/// </summary>
+		/// <summary>One card: the part of photo under the window, on white, with the caption.</summary>
 		private Bitmap GetCard(Bitmap photo, float cx, float cy, float winW, float winH, float border, float cardW, float cardH, DirectionType side)
 		{
 			Bitmap card = new Bitmap(Math.Max(1, (int)Math.Ceiling(cardW)), Math.Max(1, (int)Math.Ceiling(cardH)), PixelFormat.Format32bppArgb);
@@ -386,7 +342,6 @@ namespace FotoviewLibrary
 				g.SmoothingMode = SmoothingMode.AntiAlias;
 				g.InterpolationMode = InterpolationMode.HighQualityBilinear;
 
-				// The window shows the picture around the card's centre, kept within the picture.
 				float sx = Math.Max(0, Math.Min(photo.Width - winW, cx - winW / 2));
 				float sy = Math.Max(0, Math.Min(photo.Height - winH, cy - winH / 2));
 				RectangleF window = new RectangleF(border, border, winW, winH);
@@ -405,7 +360,6 @@ namespace FotoviewLibrary
 
 				if (bend)
 				{
-					// Shade that darkens towards the curled side or sides.
 					using (LinearGradientBrush brush = new LinearGradientBrush(new RectangleF(0, 0, cardW, cardH), Color.Black, Color.Black, 0f))
 					{
 						ColorBlend blend = new ColorBlend(3);
@@ -422,9 +376,6 @@ namespace FotoviewLibrary
 			return card;
 		}
 
-		/// <summary>
-		/// The lines of the caption centred in rect, in Color1; TextSize -10 writes none.
-		/// </summary>
 		private void DrawCaption(Graphics g, RectangleF rect)
 		{
 			if (text.Length == 0 || rect.Height < 2)
@@ -445,9 +396,6 @@ namespace FotoviewLibrary
 			}
 		}
 
-		/// <summary>
-		/// The soft shadow of a card, moved down and to the curled side.
-		/// </summary>
 		private void DrawShadow(Graphics g, float cx, float cy, float cardW, float cardH, float turn, DirectionType side)
 		{
 			int blur = Math.Max(2, (int)(cardW / 40));
@@ -474,9 +422,7 @@ namespace FotoviewLibrary
 			g.Restore(state);
 		}
 
-		/// <summary>
-		/// A pin or clip at the middle of the card's top edge, in card coordinates (origin at the
-		/// card's centre).
+		/// <summary>A pin or clip at the card's top edge, in card coordinates.</summary>
 		/// </summary>
 		private void DrawPin(Graphics g, int pin, float cardW, float cardH)
 		{
@@ -484,7 +430,6 @@ namespace FotoviewLibrary
 			float x = 0, y = -cardH / 2;
 			if (pin == 3 || pin == 4)
 			{
-				// A clip over the edge: a grey or black band with a lighter ridge.
 				Color clipColor = pin == 3 ? Color.FromArgb(170, 170, 178) : Color.FromArgb(30, 30, 30);
 				RectangleF clip = new RectangleF(x - size, y - size * 0.6f, 2 * size, size * 1.4f);
 				using (SolidBrush brush = new SolidBrush(clipColor))
@@ -508,10 +453,7 @@ namespace FotoviewLibrary
 
 		#region Painting effects
 
-		/// <summary>
-		/// Pencil lines over pale colours: the pencil drawing times the colours mixed half with
-		/// white.
-		/// </summary>
+		/// <summary>Pencil lines over pale colours.</summary>
 		private static unsafe Bitmap ColorPencil(Bitmap photo)
 		{
 			Bitmap dstImg = new Sketch().Apply(photo);
@@ -519,16 +461,13 @@ namespace FotoviewLibrary
 			return dstImg;
 		}
 
-		/// <summary>
-		/// Few flat colours with a grain of strokes and dark edges.
-		/// </summary>
+		/// <summary>Few flat colours with a grain of strokes and dark edges.</summary>
 		private static unsafe Bitmap Crayon(Bitmap photo)
 		{
 			Bitmap dstImg = new Sketch().Apply(photo);
 			Random random = new Random(1);
 			int w = photo.Width;
 			Combine(photo, dstImg, CrayonMix);
-			// Diagonal grain: every pixel is lightened by the grain of its stroke line.
 			int[] grain = new int[64];
 			for (int i = 0; i < grain.Length; i++)
 				grain[i] = random.Next(40);
@@ -549,9 +488,7 @@ namespace FotoviewLibrary
 			return dstImg;
 		}
 
-		/// <summary>
-		/// Smoothed areas smeared in diagonal strokes.
-		/// </summary>
+		/// <summary>Smoothed areas smeared in diagonal strokes.</summary>
 		private static Bitmap BrushStrokes(Bitmap photo)
 		{
 			int size = Math.Max(4, Math.Min(photo.Width, photo.Height) / 200);
@@ -561,25 +498,19 @@ namespace FotoviewLibrary
 			return dstImg;
 		}
 
-		/// <summary>
-		/// Washes of colour: smoothed and lightened areas with soft dark rims.
-		/// </summary>
+		/// <summary>Washes of colour with soft dark rims.</summary>
 		private static unsafe Bitmap WaterColor(Bitmap photo)
 		{
 			int size = Math.Max(3, Math.Min(photo.Width, photo.Height) / 300);
 			Bitmap dstImg = new EdgePreservingBlur(size, 40).Apply(photo);
 			using (Bitmap edges = new Sketch().Apply(photo))
 			{
-				// Colours lightened towards the paper, darkened where the drawing has lines.
 				Combine(edges, dstImg, WaterColorMix);
 			}
 			return dstImg;
 		}
 
-		/// <summary>
-		/// Each pixel takes the average colour of the most common brightness among its
-		/// neighbours within radius, counted in levels of brightness.
-		/// </summary>
+		/// <summary>Each pixel takes the average colour of the most common brightness around it.</summary>
 		private static unsafe Bitmap OilPainting(Bitmap photo, int radius, int levels)
 		{
 			int w = photo.Width;
@@ -626,39 +557,24 @@ namespace FotoviewLibrary
 			return dstImg;
 		}
 
-		/// <summary>
-		/// A mix of a colour channel a of one image with the channel b of another.
-		/// </summary>
 		private delegate int Mix(int a, int b);
 
-		/// <summary>
-		/// The sketch s times the colour c mixed half with white.
-		/// </summary>
 		private static int ColorPencilMix(int c, int s)
 		{
 			return s * (c + 255) / 510;
 		}
 
-		/// <summary>
-		/// The colour c in five levels times the sketch s.
-		/// </summary>
 		private static int CrayonMix(int c, int s)
 		{
 			return Math.Min(255, (c / 51 * 51 + 25) * s / 255);
 		}
 
-		/// <summary>
-		/// The colour c in eight levels, lightened towards the paper and darkened by the lines e.
-		/// </summary>
 		private static int WaterColorMix(int e, int c)
 		{
 			return (c / 32 * 32 + 16 + 255) / 2 * (e + 255) / 510;
 		}
 
-		/// <summary>
-		/// Sets every colour channel of dstImg to mix(channel of img, channel of dstImg); both
-		/// are the same size.
-		/// </summary>
+		/// <summary>Sets every colour channel of dstImg to mix(channel of img, channel of dstImg).</summary>
 		private static unsafe void Combine(Bitmap img, Bitmap dstImg, Mix mix)
 		{
 			Rectangle r = new Rectangle(0, 0, img.Width, img.Height);
@@ -679,10 +595,7 @@ namespace FotoviewLibrary
 			dstImg.UnlockBits(b);
 		}
 
-		/// <summary>
-		/// n points spread evenly along the closed outline points, moved into the square from 0
-		/// to 1.
-		/// </summary>
+		/// <summary>n points spread evenly along the closed outline, moved into the square from 0 to 1.</summary>
 		private static PointF[] Resample(PointF[] points, int n)
 		{
 			double[] at = new double[points.Length + 1];

@@ -4,10 +4,7 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Posterizes every colour channel to Int1 evenly spaced levels (at least 2): with 3 levels a
-	/// channel becomes 0, 127 or 255.
-	/// </summary>
+	/// <summary>Int1 evenly spaced levels a channel (at least 2).</summary>
 	public class Posterize : Filter
 	{
 		public Posterize(int levels)

@@ -7,13 +7,7 @@ using System.Windows.Forms;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// The live preview of an effect dialog. It holds the filter and the image, and shows the
-	/// filtered image, scaled down to fit the control or at actual size (Zoom100). Each change
-	/// (Filter, Image, RefreshFilter) renders again once the dialog's pending events are handled.
-	/// The toolbar zooms, undoes and redoes changes of the filter's settings, asks for random
-	/// values, sets the opacity and asks for help.
-	/// </summary>
+	/// <summary>The live preview of an effect dialog, with zoom, undo, redo, random values, opacity and help.</summary>
 	public class Preview : UserControl
 	{
 		private ToolStrip toolStrip;
@@ -30,7 +24,7 @@ namespace FotoviewLibrary
 		private int language = (int)global::Language.English;
 		private IFilter filter;
 		private Bitmap srcImg;
-		/// <summary>The image as the filter gets it: srcImg scaled to the view, or srcImg itself at 100 %.</summary>
+		/// <summary>srcImg scaled to the view, or srcImg itself at 100 %.</summary>
 		private Bitmap viewImg;
 		private Bitmap dstImg;
 		private bool zoom100;
@@ -42,7 +36,7 @@ namespace FotoviewLibrary
 
 		public event EventHandler Help;
 		public event EventHandler RandomValues;
-		/// <summary>The filter's settings changed here (undo, redo, reset, random values); the dialog reloads its controls.</summary>
+		/// <summary>The settings changed here; the dialog reloads its controls.</summary>
 		public event EventHandler RefreshControls;
 		/// <summary>Comes before a new rendering, so the dialog can repaint first.</summary>
 		public event EventHandler RefreshForm;
@@ -189,10 +183,7 @@ namespace FotoviewLibrary
 
 		#region Properties
 
-		/// <summary>
-		/// The filter shown. A new filter starts a new undo history; setting the same filter again
-		/// keeps it.
-		/// </summary>
+		/// <summary>A new filter starts a new undo history.</summary>
 		public IFilter Filter
 		{
 			get { return filter; }
@@ -211,9 +202,7 @@ namespace FotoviewLibrary
 			}
 		}
 
-		/// <summary>
-		/// The original image. The preview keeps a reference and does not dispose it.
-		/// </summary>
+		/// <summary>Kept by reference, not disposed.</summary>
 		public Bitmap Image
 		{
 			get { return srcImg; }
@@ -225,10 +214,6 @@ namespace FotoviewLibrary
 			}
 		}
 
-		/// <summary>
-		/// The size of the image the filter works on: the original scaled to the view, or its
-		/// own size at 100 %.
-		/// </summary>
 		public Size ImageSize
 		{
 			get
@@ -260,9 +245,6 @@ namespace FotoviewLibrary
 
 		#region Public methods
 
-		/// <summary>
-		/// Sets the texts of the toolbar in the program's language.
-		/// </summary>
 		public void Init(StaticVariables staticVariables)
 		{
 			language = staticVariables.language;
@@ -272,17 +254,12 @@ namespace FotoviewLibrary
 			UpdateButtons();
 		}
 
-		/// <summary>
-		/// Renders again after a change of the filter's settings, keeping the change for undo.
-		/// </summary>
 		public void RefreshFilter()
 		{
 			RefreshFilter(true);
 		}
 
-		/// <summary>
-		/// Renders again; undo says whether the filter's settings are kept as an undo step.
-		/// </summary>
+		/// <summary>undo keeps the settings as an undo step.</summary>
 		public void RefreshFilter(bool undo)
 		{
 			if (undo)
@@ -290,9 +267,7 @@ namespace FotoviewLibrary
 			ScheduleRender();
 		}
 
-		/// <summary>
-		/// Puts back the settings the filter had when it was set, as a step that can be undone.
-		/// </summary>
+		/// <summary>Puts back the settings the filter had when it was set, as an undo step.</summary>
 		public void Reload()
 		{
 			if (history.Count == 0)
@@ -304,9 +279,6 @@ namespace FotoviewLibrary
 			ScheduleRender();
 		}
 
-		/// <summary>
-		/// Shows the image at actual size.
-		/// </summary>
 		public void Zoom100()
 		{
 			SetZoom(true);
@@ -374,10 +346,7 @@ namespace FotoviewLibrary
 
 		#region Rendering
 
-		/// <summary>
-		/// The size of the image the filter gets: srcImg scaled down to the view (never up), or
-		/// its own size at 100 %.
-		/// </summary>
+		/// <summary>srcImg scaled down to the view (never up), or its own size at 100 %.</summary>
 		private Size ViewSize()
 		{
 			if (zoom100)
@@ -459,10 +428,6 @@ namespace FotoviewLibrary
 			PlacePicture();
 		}
 
-		/// <summary>
-		/// Sizes the picture to the rendered image and centres it in the view; at 100 % a larger
-		/// image scrolls.
-		/// </summary>
 		private void PlacePicture()
 		{
 			Size size = dstImg != null ? dstImg.Size : new Size(1, 1);
@@ -557,10 +522,7 @@ namespace FotoviewLibrary
 			}
 		}
 
-		/// <summary>
-		/// The dialog makes the random values when it listens to RandomValues; otherwise the
-		/// filter makes its own.
-		/// </summary>
+		/// <summary>The dialog makes the random values when it listens to RandomValues.</summary>
 		private void btnRandom_Click(object sender, EventArgs e)
 		{
 			try

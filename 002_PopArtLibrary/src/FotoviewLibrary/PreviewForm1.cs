@@ -4,11 +4,7 @@ using System.Windows.Forms;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// This dialog previews one filter and edits its one integer parameter with a slider, such as
-	/// the quality of a JPEG file (MyImage.JPGQuality). PreviewForm2 derives from it and only
-	/// passes another number of sliders.
-	/// </summary>
+	/// <summary>Previews one filter and edits its integer parameter (JPEG quality); PreviewForm2 derives from it.</summary>
 	public class PreviewForm1 : System.Windows.Forms.Form
 	{
 		private StaticVariables staticVariables;
@@ -22,24 +18,17 @@ namespace FotoviewLibrary
 		private System.Windows.Forms.Button cancelButton;
 		private System.Windows.Forms.Button okButton;
 		private Preview preview;
-		/// <summary>
-		/// The slider of integer parameter n (from 1) is at index n - 1.
-		/// </summary>
+		/// <summary>Parameter n (from 1) is at index n - 1.</summary>
 		private MyTrackbar[] trackBars;
 		private System.ComponentModel.Container components = null;
 
 		#region Create, init and close
-		/// <summary>
-		/// helpDelegate shows the help of the filter's effect; without one the help button is hidden.
-		/// </summary>
+		/// <summary>Without helpDelegate the help button is hidden.</summary>
 		public PreviewForm1(StaticVariables staticVariables, HelpDelegate helpDelegate)
 			: this(staticVariables, helpDelegate, 1)
 		{
 		}
 
-		/// <summary>
-		/// Builds the dialog with the given number of sliders, for integer parameters 1 to ints.
-		/// </summary>
 		protected PreviewForm1(StaticVariables staticVariables, HelpDelegate helpDelegate, int ints)
 		{
 			this.staticVariables = staticVariables;
@@ -69,7 +58,6 @@ namespace FotoviewLibrary
 
 		private void InitializeComponent(int ints)
 		{
-			// Each slider past the first makes the bottom panel 28 pixels higher.
 			int extra = 28 * (ints - 1);
 			this.panel1 = new System.Windows.Forms.Panel();
 			this.cancelButton = new System.Windows.Forms.Button();
@@ -191,16 +179,13 @@ namespace FotoviewLibrary
 
 		public IFilter Filter
 		{
-			// This returns the preview's filter, which the setter makes the same object as the
-			// field.
 			get { return preview.Filter; }
 			set
 			{
 				filter = value;
 				info = filter.GetFilterInfo();
 
-				// While true, the Init calls below still raise the sliders' change events; the
-				// handler passes the flag on so that loading the values is not an edit.
+				// Keeps the handler from taking the loading of values for an edit.
 				updating = true;
 
 				int language = staticVariables.language;
@@ -231,7 +216,6 @@ namespace FotoviewLibrary
 
 		private void ResizeForm()
 		{
-			// This skips layout while minimized.
 			if (this.WindowState == FormWindowState.Minimized)
 				return;
 
@@ -276,8 +260,7 @@ namespace FotoviewLibrary
 
 		private void preview_RefreshControls(object sender, EventArgs e)
 		{
-			// Reassigning the same filter reruns the setter, which reloads the sliders from the
-			// filter's current values.
+			// Reassigning the filter reloads the sliders from it.
 			this.Filter = this.Filter;
 		}
 		#endregion

@@ -1,17 +1,11 @@
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// A colour as red, green and blue bytes.
-	/// </summary>
 	public class RGB
 	{
 		public byte Red { get; set; }
 		public byte Green { get; set; }
 		public byte Blue { get; set; }
 
-		/// <summary>
-		/// Black.
-		/// </summary>
 		public RGB()
 		{
 		}
@@ -23,9 +17,7 @@ namespace FotoviewLibrary
 			Blue = blue;
 		}
 
-		/// <summary>
-		/// Takes an ARGB quadruple; the alpha is not kept, since an RGB has none.
-		/// </summary>
+		/// <summary>The alpha is not kept.</summary>
 		public RGB(int alpha, byte red, byte green, byte blue)
 			: this(red, green, blue)
 		{

@@ -1,8 +1,6 @@
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Numbered texts; each member keeps its number. LP holds no text for them.
-	/// </summary>
+	/// <summary>Numbered texts; each member keeps its number. LP holds no text for them.</summary>
 	public enum RM
 	{
 		gText146 = 146,

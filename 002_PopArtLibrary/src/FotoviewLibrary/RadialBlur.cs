@@ -4,11 +4,7 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Radial (zoom) blur: each pixel becomes the average of the pixels on the line from it towards
-	/// the centre of the image, over Int1 / 2 percent of its distance from the centre. The centre
-	/// stays sharp and the blur grows towards the border.
-	/// </summary>
+	/// <summary>Zoom blur towards the centre over Int1 / 2 percent of each pixel's distance from it.</summary>
 	public class RadialBlur : Filter
 	{
 		private const int SAMPLES = 16;

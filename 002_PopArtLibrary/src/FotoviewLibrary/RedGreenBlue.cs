@@ -3,10 +3,7 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Colour balance: adds Int1, Int2 and Int3 percent of the full range (-100 to 100) to red,
-	/// green and blue; -100 removes a channel.
-	/// </summary>
+	/// <summary>Adds Int1, Int2 and Int3 percent of the full range to red, green and blue.</summary>
 	public class RedGreenBlue : Filter
 	{
 		public RedGreenBlue()

@@ -4,25 +4,15 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Replaces colours: a pixel whose red, green and blue each lie within the tolerance Int1 of
-	/// an old colour (info.colors[0, i]) gets the new colour info.colors[1, i]; the first match
-	/// wins. With Bool1 the replaced pixels become fully transparent.
-	/// </summary>
+	/// <summary>Gives a pixel within tolerance Int1 of colors[0, i] the colour colors[1, i]; the first match wins.</summary>
 	public class ReplaceColor : Filter
 	{
-		/// <summary>
-		/// Replaces oldColor by newColor; transparent makes the replaced pixels transparent.
-		/// </summary>
 		public ReplaceColor(Color oldColor, Color newColor, int tolerance, bool transparent)
 			: this(new[] { oldColor }, new[] { newColor }, 1, tolerance)
 		{
 			info.Bool1 = transparent;
 		}
 
-		/// <summary>
-		/// Replaces the first count colours of oldColors by those of newColors.
-		/// </summary>
 		public ReplaceColor(Color[] oldColors, Color[] newColors, int count, int tolerance)
 		{
 			Init();

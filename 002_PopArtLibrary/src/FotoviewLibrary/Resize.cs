@@ -5,29 +5,18 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Scales an image to width × height. NearestNeighbor takes the nearest pixel, the bicubic
-	/// modes weigh with a cubic curve and every other mode with a straight line; when shrinking,
-	/// the weights spread over all source pixels a target pixel covers, so nothing is skipped.
-	/// Edges repeat the border pixels and transparent pixels lend no colour to their neighbours.
-	/// </summary>
+	/// <summary>Scales an image; when shrinking, every source pixel a target pixel covers counts.</summary>
 	public class Resize : Filter
 	{
 		private int width;
 		private int height;
 		private InterpolationMode mode;
 
-		/// <summary>
-		/// Scales with high-quality bicubic weights.
-		/// </summary>
 		public Resize(int width, int height)
 			: this(width, height, InterpolationMode.HighQualityBicubic)
 		{
 		}
 
-		/// <summary>
-		/// highQuality scales bicubically, otherwise bilinearly.
-		/// </summary>
 		public Resize(int width, int height, bool highQuality)
 			: this(width, height, highQuality ? InterpolationMode.HighQualityBicubic : InterpolationMode.Bilinear)
 		{
@@ -58,8 +47,7 @@ namespace FotoviewLibrary
 			Weights(srcWidth, width, out xStart, out xWeights, out xTaps);
 			Weights(srcHeight, height, out yStart, out yWeights, out yTaps);
 
-			// Rows scaled horizontally, kept for the yTaps source rows the vertical pass needs at
-			// a time; the source rows needed grow with the target row.
+			// Horizontally scaled rows, kept for the yTaps source rows the vertical pass needs.
 			float[][] rows = new float[yTaps][];
 			int[] rowIndex = new int[yTaps];
 			for (int i = 0; i < yTaps; i++)
@@ -119,9 +107,7 @@ namespace FotoviewLibrary
 			return dstImg;
 		}
 
-		/// <summary>
-		/// Scales one source row into row (4 floats a pixel, colours multiplied by alpha / 255).
-		/// </summary>
+		/// <summary>4 floats a pixel, colours multiplied by alpha / 255.</summary>
 		private static unsafe void ScaleRow(byte* src, float[] row, int[] start, float[] weights, int taps, float[] sum)
 		{
 			for (int x = 0; x < start.Length; x++)
@@ -146,10 +132,7 @@ namespace FotoviewLibrary
 			}
 		}
 
-		/// <summary>
-		/// For each of dstSize target pixels, the first source pixel start[i] and the weights of
-		/// taps source pixels from there (weights[i * taps + k], adding up to 1).
-		/// </summary>
+		/// <summary>The first source pixel and taps weights (adding up to 1) of each target pixel.</summary>
 		private void Weights(int srcSize, int dstSize, out int[] start, out float[] weights, out int taps)
 		{
 			double scale = (double)srcSize / dstSize;
@@ -188,7 +171,6 @@ namespace FotoviewLibrary
 					double v = cubic ? Cubic(t) : Math.Max(0.0, 1.0 - t);
 					if (v == 0.0)
 						continue;
-					// Positions outside the image count for the border pixel.
 					int k = Math.Max(0, Math.Min(srcSize - 1, j)) - first;
 					if (k < 0 || k >= taps)
 						continue;

@@ -5,11 +5,7 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Turns the image by Angle degrees clockwise about its centre. The result is just big enough
-	/// for the turned image, or of the source size with KeepSize. The corners it leaves are
-	/// FillColor, or transparent with Transparent.
-	/// </summary>
+	/// <summary>Turns the image clockwise about its centre; the corners are FillColor or transparent.</summary>
 	public class RotateByAngle : Filter
 	{
 		private float angle;
@@ -36,18 +32,14 @@ namespace FotoviewLibrary
 
 		#region Properties
 
-		/// <summary>
-		/// Degrees, clockwise.
-		/// </summary>
+		/// <summary>Degrees, clockwise.</summary>
 		public float Angle
 		{
 			get { return angle; }
 			set { angle = value; }
 		}
 
-		/// <summary>
-		/// NearestNeighbor, Bilinear, or (any other mode) Bicubic.
-		/// </summary>
+		/// <summary>NearestNeighbor, Bilinear, or any other mode Bicubic.</summary>
 		public InterpolationMode Method
 		{
 			get { return method; }
@@ -117,8 +109,7 @@ namespace FotoviewLibrary
 			int dh = h;
 			if (!keepSize)
 			{
-				// The box around the turned image, e.g. 400 × 300 turned by 90 degrees gives
-				// 300 × 400. Rounding noise below a thousandth of a pixel is dropped.
+				// Rounding noise below a thousandth of a pixel is dropped.
 				dw = Math.Max(1, (int)Math.Ceiling(Math.Abs(w * cos) + Math.Abs(h * sin) - 0.001));
 				dh = Math.Max(1, (int)Math.Ceiling(Math.Abs(w * sin) + Math.Abs(h * cos) - 0.001));
 			}
@@ -141,13 +132,11 @@ namespace FotoviewLibrary
 						double ty = y + 0.5 - dh / 2.0;
 						for (int x = 0; x < dw; x++, dst += 4)
 						{
-							// The target pixel turned back into the source, in pixel centres.
 							double tx = x + 0.5 - dw / 2.0;
 							double sx = tx * cos + ty * sin + w / 2.0 - 0.5;
 							double sy = -tx * sin + ty * cos + h / 2.0 - 0.5;
 
-							// How far inside the source the pixel lies; pixels across the edge are
-							// covered in part, which smooths the edge.
+							// Pixels across the edge are covered in part, which smooths the edge.
 							double inside = Math.Min(Math.Min(sx + 0.5, w - 0.5 - sx), Math.Min(sy + 0.5, h - 0.5 - sy));
 							double cover;
 							if (method == InterpolationMode.NearestNeighbor)
@@ -167,7 +156,6 @@ namespace FotoviewLibrary
 								sa = (int)(sample[3] * cover + 0.5);
 							}
 
-							// The sample over the fill colour.
 							int a = sa + fillA * (255 - sa) / 255;
 							if (a == 0)
 							{
@@ -191,9 +179,7 @@ namespace FotoviewLibrary
 			return dstImg;
 		}
 
-		/// <summary>
-		/// As Filter.ClampBicubic, with the sixteen weights worked out once for all channels.
-		/// </summary>
+		/// <summary>As Filter.ClampBicubic, with the weights worked out once for all channels.</summary>
 		private static unsafe void Bicubic(int w, int h, double x, double y, byte* dst, byte* src, int stride)
 		{
 			x = Math.Max(0, Math.Min(w - 1, x));

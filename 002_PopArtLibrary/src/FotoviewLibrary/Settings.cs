@@ -4,49 +4,35 @@ using Microsoft.Win32;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Named settings of the program, kept under the current user's registry key
-	/// Software\PopArtBooth.
-	/// </summary>
+	/// <summary>Named settings under the registry key HKCU\Software\PopArtBooth.</summary>
 	public class Settings
 	{
 		public const string KEY = @"Software\PopArtBooth";
 		public static readonly Color BLUE_GRAY = Color.FromArgb(96, 112, 136);
-		/// <summary>Width and height of the sample images of an effect browser.</summary>
 		public const int EFFECT_BROWSER_IMG_SIZE = 120;
 
-		/// <summary>The cursor for picking a colour from the screen.</summary>
 		public static System.Windows.Forms.Cursor CURSOR_COLORPICKER
 		{
 			get { return System.Windows.Forms.Cursors.Cross; }
 		}
 
-		/// <summary>The cursor for filling an area.</summary>
 		public static System.Windows.Forms.Cursor CURSOR_PAINTBUCKET
 		{
 			get { return System.Windows.Forms.Cursors.Hand; }
 		}
 
-		/// <summary>The cursor for drawing.</summary>
 		public static System.Windows.Forms.Cursor CURSOR_PENCIL
 		{
 			get { return System.Windows.Forms.Cursors.Cross; }
 		}
 
-		/// <summary>
-		/// The icon of the print preview window: the blank placeholder icon.
-		/// </summary>
+		/// <summary>The blank placeholder icon.</summary>
 		public static Icon ICON_PRINT_PREVIEW
 		{
 			get { return new Icon(typeof(Settings).Assembly.GetManifestResourceStream("PopArtLibrary.Resources.Placeholders.blank.ico")); }
 		}
 
-		/// <summary>
-		/// Brush mask index as a 256 × 256 grey image, white where an effect shows fully and
-		/// black where the original stays; null after the last mask. 0 is a soft ellipse, then
-		/// an ellipse, a soft rectangle, a diamond, gradients from left, top and the top left
-		/// corner, and a soft horizontal and vertical band.
-		/// </summary>
+		/// <summary>Brush mask index, 256 × 256 grey, white where an effect shows fully; null after the last.</summary>
 		public static Bitmap GetMaskFile(int index)
 		{
 			if (index < 0 || index > 8)
@@ -87,9 +73,6 @@ namespace FotoviewLibrary
 			return mask;
 		}
 
-		/// <summary>
-		/// The program's name and version, for title bars.
-		/// </summary>
 		public string NAME_VERSION
 		{
 			get

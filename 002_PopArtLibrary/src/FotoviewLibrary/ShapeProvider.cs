@@ -5,31 +5,18 @@ using System.Drawing.Drawing2D;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// The outlines of the shapes: every ShapeType, named or used by number only, gives a plain
-	/// figure (polygons, stars, rings …) fitted into a rectangle and turned by an
-	/// angle, and clip art paths are fitted the same way. Also the numbers shape types are saved
-	/// with.
-	/// </summary>
+	/// <summary>The outlines of the shapes and clip art, fitted into a rectangle and turned.</summary>
 	public static class ShapeProvider
 	{
-		/// <summary>
-		/// The number under which saved settings keep the stripes (ShapeType.Line).
-		/// </summary>
+		/// <summary>The saved number of the stripes (ShapeType.Line).</summary>
 		private const int LINE_NUMBER = 15;
 
-		/// <summary>
-		/// The named figures that stand in for the shapes used by number only (motifs): number n
-		/// draws the figure of NUMBERED[n % NUMBERED.Length].
-		/// </summary>
+		/// <summary>The figures that stand in for the motifs known by number only: n draws NUMBERED[n % NUMBERED.Length].</summary>
 		private static readonly ShapeType[] NUMBERED = { ShapeType.Circle, ShapeType.Rectangle, ShapeType.Star, ShapeType.Diamonds,
 			ShapeType.Cross, ShapeType.Star6p, ShapeType.EightPoint, ShapeType.FourPoint, ShapeType.House, ShapeType.LMHex, ShapeType.XThick };
 
 		#region Numbers
 
-		/// <summary>
-		/// The shape type saved as number: the numbers of shape types, with 15 for the stripes.
-		/// </summary>
 		public static ShapeType IntToShapeType(int number)
 		{
 			if (number == LINE_NUMBER)
@@ -37,9 +24,6 @@ namespace FotoviewLibrary
 			return (ShapeType)number;
 		}
 
-		/// <summary>
-		/// The number that saves shapeType; IntToShapeType gives it back.
-		/// </summary>
 		public static int ShapeTypeToInt(ShapeType shapeType)
 		{
 			if (shapeType == ShapeType.Line)
@@ -47,11 +31,7 @@ namespace FotoviewLibrary
 			return (int)shapeType;
 		}
 
-		/// <summary>
-		/// False for the types that MCShape draws as one pattern over the whole area (rings,
-		/// pie, sunburst, nested circles or rectangles, bands), true for the figures it repeats
-		/// in a grid.
-		/// </summary>
+		/// <summary>False for the types MCShape draws as one pattern over the whole area.</summary>
 		public static bool IsShape(ShapeType shapeType)
 		{
 			switch (shapeType)
@@ -75,28 +55,19 @@ namespace FotoviewLibrary
 
 		#region Shapes
 
-		/// <summary>
-		/// The outline of shapeType fitted into rect and turned by angle degrees around its
-		/// centre (counter-clockwise). With curve the corners are rounded: the points then run
-		/// along a smooth closed curve, so they can be filled as a polygon or as a closed curve.
-		/// </summary>
+		/// <summary>Turned by angle degrees counter-clockwise; curve rounds the corners.</summary>
 		public static PointF[] GetShape(ShapeType shapeType, RectangleF rect, int angle, bool curve)
 		{
 			return GetShape(shapeType, rect.X, rect.Y, rect.Width, rect.Height, angle, curve);
 		}
 
-		/// <summary>
-		/// The outline of shapeType fitted into the rectangle (x, y, width, height); see
-		/// GetShape(ShapeType, RectangleF, int, bool).
-		/// </summary>
 		public static PointF[] GetShape(ShapeType shapeType, float x, float y, float width, float height, int angle, bool curve)
 		{
 			PointF[] unit = UnitShape(shapeType);
 			if (curve && !IsRing(shapeType))
 				unit = Smooth(unit);
 
-			// The figure is drawn in a square from -1 to 1, stretched to the rectangle and then
-			// turned around the rectangle's centre.
+			// Drawn in a square from -1 to 1, stretched to the rectangle, then turned.
 			double a = -angle * Math.PI / 180.0;
 			double cos = Math.Cos(a), sin = Math.Sin(a);
 			float cx = x + width / 2f, cy = y + height / 2f;
@@ -110,20 +81,13 @@ namespace FotoviewLibrary
 			return points;
 		}
 
-		/// <summary>
-		/// A copy of path fitted into the rectangle (x, y, width, height) with its proportions
-		/// kept and centred, turned by angle degrees around the centre.
-		/// </summary>
+		/// <summary>A copy of path fitted into the rectangle with its proportions kept, turned by angle.</summary>
 		public static GraphicsPath GetGraphicsPath(GraphicsPath path, float x, float y, float width, float height, double angle)
 		{
 			return GetGraphicsPath(path, x, y, width, height, angle, false, false, false);
 		}
 
-		/// <summary>
-		/// A copy of path fitted into the rectangle (x, y, width, height) and turned by angle
-		/// degrees around its centre: mirrored left to right (flipX) or top to bottom (flipY),
-		/// and stretched to fill the rectangle (stretch) or with its proportions kept and centred.
-		/// </summary>
+		/// <summary>A copy of path fitted into the rectangle, mirrored, stretched or centred, turned by angle.</summary>
 		public static GraphicsPath GetGraphicsPath(GraphicsPath path, float x, float y, float width, float height, double angle, bool flipX, bool flipY, bool stretch)
 		{
 			GraphicsPath result = (GraphicsPath)path.Clone();
@@ -142,8 +106,7 @@ namespace FotoviewLibrary
 
 			using (Matrix matrix = new Matrix())
 			{
-				// Applied to the path in reverse order: centre on the origin, scale, turn, and
-				// move to the centre of the rectangle.
+				// Applied in reverse order: centre on the origin, scale, turn, move to the centre.
 				matrix.Translate(x + width / 2f, y + height / 2f);
 				matrix.Rotate((float)-angle);
 				matrix.Scale(sx, sy);
@@ -157,9 +120,7 @@ namespace FotoviewLibrary
 
 		#region Figures
 
-		/// <summary>
-		/// The figure of a shape type in the square from -1 to 1 (y down).
-		/// </summary>
+		/// <summary>The figure in the square from -1 to 1 (y down).</summary>
 		private static PointF[] UnitShape(ShapeType shapeType)
 		{
 			switch (shapeType)
@@ -247,14 +208,12 @@ namespace FotoviewLibrary
 				case ShapeType.XThick:
 					return Rotate(Plus(0.35f), 45);
 				default:
-					// Motifs and the shapes used by number only.
+					// Motifs known by number only.
 					return UnitShape(NUMBERED[Math.Abs((int)shapeType) % NUMBERED.Length]);
 			}
 		}
 
-		/// <summary>
-		/// Rings are one outline around and one back inside; rounding would join the two.
-		/// </summary>
+		/// <summary>Rings go around and back inside; rounding would join the two.</summary>
 		private static bool IsRing(ShapeType shapeType)
 		{
 			switch (shapeType)
@@ -268,14 +227,11 @@ namespace FotoviewLibrary
 			}
 		}
 
-		/// <summary>
-		/// A regular polygon with n corners, the first at startAngle degrees (-90 is the top).
-		/// </summary>
+		/// <summary>The first corner at startAngle degrees (-90 is the top).</summary>
 		private static PointF[] Polygon(int n, double startAngle)
 		{
 			PointF[] points = new PointF[n];
-			// A square from -1 to 1 has its corners at radius √2; other polygons touch the
-			// unit circle.
+			// A square from -1 to 1 has its corners at radius √2.
 			double r = n == 4 && startAngle == -45 ? Math.Sqrt(2) : 1;
 			for (int i = 0; i < n; i++)
 			{
@@ -290,9 +246,7 @@ namespace FotoviewLibrary
 			return Polygon(64, 0);
 		}
 
-		/// <summary>
-		/// A star with n points and inner corners at inner times the outer radius.
-		/// </summary>
+		/// <summary>Inner corners at inner times the outer radius.</summary>
 		private static PointF[] Star(int n, float inner, double startAngle)
 		{
 			PointF[] points = new PointF[2 * n];
@@ -305,10 +259,7 @@ namespace FotoviewLibrary
 			return points;
 		}
 
-		/// <summary>
-		/// A circle with a round hole of inner times its radius: once around outside, then back
-		/// around the hole.
-		/// </summary>
+		/// <summary>A circle with a hole of inner times its radius.</summary>
 		private static PointF[] Ring(float inner)
 		{
 			const int n = 48;
@@ -335,9 +286,7 @@ namespace FotoviewLibrary
 			return points;
 		}
 
-		/// <summary>
-		/// A plus sign whose arms are thickness wide (in halves of the figure).
-		/// </summary>
+		/// <summary>Arms thickness wide, in halves of the figure.</summary>
 		private static PointF[] Plus(float thickness)
 		{
 			float t = thickness;
@@ -402,9 +351,6 @@ namespace FotoviewLibrary
 			return new PointF[] { new PointF(-0.4f, -1), new PointF(1, -1), new PointF(0.4f, 1), new PointF(-1, 1) };
 		}
 
-		/// <summary>
-		/// A band winding twice around the centre.
-		/// </summary>
 		private static PointF[] Spiral()
 		{
 			const int n = 60;
@@ -422,9 +368,7 @@ namespace FotoviewLibrary
 			return points;
 		}
 
-		/// <summary>
-		/// Four blades around the centre with gaps between them, straight or bent (twirl).
-		/// </summary>
+		/// <summary>Four blades, straight or bent (twirl).</summary>
 		private static PointF[] Pinwheel(bool bent)
 		{
 			List<PointF> points = new List<PointF>();
@@ -434,7 +378,6 @@ namespace FotoviewLibrary
 				points.Add(new PointF(0, 0));
 				if (bent)
 				{
-					// Out along one spiral arc and back along a wider one.
 					for (int i = 1; i <= 8; i++)
 					{
 						double s = i / 8.0;
@@ -457,9 +400,7 @@ namespace FotoviewLibrary
 			return points.ToArray();
 		}
 
-		/// <summary>
-		/// A sitting dog seen from the side, looking right.
-		/// </summary>
+		/// <summary>A sitting dog looking right.</summary>
 		private static PointF[] Dog()
 		{
 			return new PointF[] {
@@ -483,9 +424,7 @@ namespace FotoviewLibrary
 			return result;
 		}
 
-		/// <summary>
-		/// The points along a closed curve through points (Catmull-Rom), eight to a side.
-		/// </summary>
+		/// <summary>A closed Catmull-Rom curve through points, eight to a side.</summary>
 		private static PointF[] Smooth(PointF[] points)
 		{
 			const int steps = 8;

@@ -1,8 +1,5 @@
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// The shapes that shape effects, clip art and frames draw.
-	/// </summary>
 	public enum ShapeType
 	{
 		NoShape = 0,

@@ -3,9 +3,7 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Sharpens with the 3 × 3 kernel 5 at the centre and -1 at the four direct neighbours.
-	/// </summary>
+	/// <summary>The 3 × 3 kernel 5 at the centre and -1 at the four direct neighbours.</summary>
 	public class Sharpen : Filter
 	{
 		public override IFilter Clone()

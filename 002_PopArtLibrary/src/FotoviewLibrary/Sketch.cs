@@ -3,10 +3,7 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Pencil sketch: the grey image is colour-dodged with its blurred negative, so flat areas turn
-	/// to paper and edges stay as pencil lines. White paper takes the colour Color1.
-	/// </summary>
+	/// <summary>Pencil sketch: grey colour-dodged with its blurred negative; the paper takes Color1.</summary>
 	public class Sketch : Filter
 	{
 		private const int BLUR_RADIUS = 8;

@@ -4,10 +4,7 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Sobel edges of the brightness, drawn dark on white: the stronger the edge, the darker the
-	/// grey (255 minus the edge magnitude). The alpha of the source is kept.
-	/// </summary>
+	/// <summary>Sobel edges of the brightness, dark on white; alpha is kept.</summary>
 	public class Sobel : Filter
 	{
 		public override IFilter Clone()

@@ -1,9 +1,6 @@
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// A softening parameter: how strongly (Value within Minimum..Maximum) the change of a filter is
-	/// eased, and in which way (SoftType, SoftMode).
-	/// </summary>
+	/// <summary>How strongly and in which way the change of a filter is eased.</summary>
 	public class SoftParameter : FilterParameter
 	{
 		public string Unit;

@@ -4,17 +4,10 @@ using System.Windows.Forms;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Numbers the tab order of a form or control by position: top to bottom, and left to right
-	/// among controls on the same row.
-	/// </summary>
+	/// <summary>Numbers the tab order by position: top to bottom, left to right in a row.</summary>
 	public class SortTabIndex
 	{
-		/// <summary>
-		/// Gives the children of control, and their children in turn, tab indexes 0, 1, 2 ...
-		/// in reading order. A control whose top lies less than half its height below the top
-		/// of the first control of a row belongs to that row.
-		/// </summary>
+		/// <summary>A control less than half its height below the top of a row's first control belongs to that row.</summary>
 		public void Sort(Control control)
 		{
 			List<Control> children = new List<Control>();

@@ -4,11 +4,7 @@ using System.Drawing.Drawing2D;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Paints one splatter into FillSize: a ragged blob with spikes and drops flung around it.
-	/// The harder the brush (Hardness 0 to 100), the rounder the blob and the fewer the spikes
-	/// and drops. It paints with a solid colour, or with a hatch of its two colours.
-	/// </summary>
+	/// <summary>Paints one splatter; the harder the brush, the rounder the blob and the fewer the drops.</summary>
 	public class SplatterBrush
 	{
 		private static Random random = new Random();
@@ -22,11 +18,7 @@ namespace FotoviewLibrary
 		private bool antialias;
 		private int transparency;
 
-		/// <summary>
-		/// A brush of the given hardness for the rectangle fillSize, painting color1 (solid) or
-		/// a hatch of hatchStyle in color1 on color2, smoothed (antialias) and transparency
-		/// percent transparent.
-		/// </summary>
+		/// <summary>hardness 0 to 100; transparency in percent.</summary>
 		public SplatterBrush(int hardness, Rectangle fillSize, Color color1, Color color2, bool solid, HatchStyle hatchStyle, bool antialias, int transparency)
 		{
 			Hardness = hardness;
@@ -72,8 +64,7 @@ namespace FotoviewLibrary
 				? (Brush)new SolidBrush(Color.FromArgb(alpha, color1))
 				: new HatchBrush(hatchStyle, Color.FromArgb(alpha, color1), Color.FromArgb(alpha, color2)))
 			{
-				// The blob: a ring of points at a ragged distance from the centre, with a spike
-				// now and then for a soft brush.
+				// The blob: a ragged ring of points, with spikes for a soft brush.
 				float blob = radius * 0.45f;
 				int n = 32;
 				PointF[] points = new PointF[n];

@@ -3,17 +3,13 @@ using System.Collections.Generic;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// A cubic spline through points added in rising x. A natural spline runs straight out at
-	/// its ends (through two points it is a straight line); otherwise its ends are level. One
-	/// point gives a constant; beyond the first and last points the end pieces go on.
-	/// </summary>
+	/// <summary>A cubic spline through points added in rising x; natural ends run straight, others level.</summary>
 	public class SplineInterpolator
 	{
 		private readonly bool natural;
 		private readonly List<double> xs = new List<double>();
 		private readonly List<double> ys = new List<double>();
-		/// <summary>Second derivatives at the points, worked out again after an Add.</summary>
+		/// <summary>Second derivatives at the points.</summary>
 		private double[] m;
 
 		public SplineInterpolator(bool natural)
@@ -38,8 +34,6 @@ namespace FotoviewLibrary
 			if (m == null)
 				Solve();
 
-			// The piece holding x: the last point at or before it, from the first to the one
-			// before last.
 			int i = 0;
 			while (i < n - 2 && x >= xs[i + 1])
 				i++;
@@ -51,9 +45,6 @@ namespace FotoviewLibrary
 			return a * ys[i] + b * ys[i + 1] + ((a * a * a - a) * m[i] + (b * b * b - b) * m[i + 1]) * h * h / 6;
 		}
 
-		/// <summary>
-		/// The second derivatives, from the tridiagonal system of a cubic spline.
-		/// </summary>
 		private void Solve()
 		{
 			int n = xs.Count;
@@ -89,7 +80,6 @@ namespace FotoviewLibrary
 				rhs[n - 1] = -6 * Slope(n - 2);
 			}
 
-			// Forward sweep and back substitution.
 			for (int i = 1; i < n; i++)
 			{
 				if (diag[i - 1] == 0)
@@ -105,9 +95,6 @@ namespace FotoviewLibrary
 			}
 		}
 
-		/// <summary>
-		/// The slope of the straight line from point i to point i + 1.
-		/// </summary>
 		private double Slope(int i)
 		{
 			double h = xs[i + 1] - xs[i];

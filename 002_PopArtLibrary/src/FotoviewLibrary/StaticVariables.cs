@@ -2,10 +2,7 @@ using System.Drawing;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// What the program's forms share: the settings, the language, the registration and the
-	/// largest image size.
-	/// </summary>
+	/// <summary>What the program's forms share.</summary>
 	public class StaticVariables
 	{
 		public ProgramType programType;

@@ -1,8 +1,5 @@
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// A text parameter, shown as a text box.
-	/// </summary>
 	public class StringParameter : FilterParameter
 	{
 		public string Value;

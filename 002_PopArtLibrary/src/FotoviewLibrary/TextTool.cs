@@ -3,11 +3,7 @@ using System.Drawing.Drawing2D;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Writes a text into a rectangle, placed by Alignment and LineAlignment and turned by an
-	/// angle around the centre of the rectangle, in the text colour, optionally on a box in the
-	/// background colour and with a drop shadow.
-	/// </summary>
+	/// <summary>Writes a text into a rectangle, turned, optionally on a box and with a shadow.</summary>
 	public class TextTool
 	{
 		private Color textColor;
@@ -22,10 +18,7 @@ namespace FotoviewLibrary
 		private StringAlignment alignment = StringAlignment.Center;
 		private StringAlignment lineAlignment = StringAlignment.Center;
 
-		/// <summary>
-		/// A text tool writing in textColor, on backgroundColor when Background is on, turned by
-		/// angle degrees (counter-clockwise).
-		/// </summary>
+		/// <summary>angle in degrees counter-clockwise.</summary>
 		public TextTool(Color textColor, Color backgroundColor, float angle)
 		{
 			this.textColor = textColor;
@@ -50,15 +43,12 @@ namespace FotoviewLibrary
 
 		public string Text { get { return text; } set { text = value ?? ""; } }
 		public string FamilyName { get { return familyName; } set { familyName = value; } }
-		/// <summary>The size of the letters in pixels.</summary>
+		/// <summary>In pixels.</summary>
 		public int TextSize { get { return textSize; } set { textSize = value; } }
 		public bool Bold { get { return bold; } set { bold = value; } }
-		/// <summary>Puts a box in the background colour behind the text.</summary>
 		public bool Background { get { return background; } set { background = value; } }
 		public bool DropShadow { get { return dropShadow; } set { dropShadow = value; } }
-		/// <summary>The place of the text across the rectangle.</summary>
 		public StringAlignment Alignment { get { return alignment; } set { alignment = value; } }
-		/// <summary>The place of the text down the rectangle.</summary>
 		public StringAlignment LineAlignment { get { return lineAlignment; } set { lineAlignment = value; } }
 
 		public void Draw(Graphics g, RectangleF rect)
@@ -80,7 +70,6 @@ namespace FotoviewLibrary
 
 				if (background)
 				{
-					// The box fits the text with a margin of a quarter of the letter size.
 					SizeF size = g.MeasureString(text, font, r.Size, format);
 					float margin = textSize / 4f;
 					float x = alignment == StringAlignment.Near ? r.X : alignment == StringAlignment.Far ? r.Right - size.Width : r.X + (r.Width - size.Width) / 2;
@@ -90,7 +79,6 @@ namespace FotoviewLibrary
 				}
 				if (dropShadow)
 				{
-					// Half-transparent black, moved down and right by a tenth of the letter size.
 					float offset = System.Math.Max(1, textSize / 10f);
 					using (SolidBrush brush = new SolidBrush(Color.FromArgb(128, 0, 0, 0)))
 						g.DrawString(text, font, brush, new RectangleF(r.X + offset, r.Y + offset, r.Width, r.Height), format);

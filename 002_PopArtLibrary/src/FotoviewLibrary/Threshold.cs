@@ -3,11 +3,7 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Two-colour image: a pixel whose brightness lies from the level Int1 up to Int2 becomes
-	/// Color2, any other pixel Color1. With Int2 255 that is Color1 below the level (the dark
-	/// colour) and Color2 from the level on (the light colour); black and white by default.
-	/// </summary>
+	/// <summary>Brightness from Int1 up to Int2 becomes Color2, any other Color1.</summary>
 	public class Threshold : Filter
 	{
 		public Threshold()

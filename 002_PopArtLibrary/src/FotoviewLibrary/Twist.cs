@@ -4,10 +4,7 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Twists the image about its centre: the centre turns by Int1 degrees (clockwise, or
-	/// anticlockwise when negative) and the turn fades evenly to none at the corners.
-	/// </summary>
+	/// <summary>The centre turns by Int1 degrees clockwise, fading to none at the corners.</summary>
 	public class Twist : Filter
 	{
 		public Twist()

@@ -3,11 +3,7 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Unsharp mask: adds Int1 percent of the difference between the image and its Gaussian blur
-	/// of radius Int2 pixels. The types NeonGlow and UNSHARPMASK give a one-colour result: the
-	/// brightness of the sharpened image in the colour Color1.
-	/// </summary>
+	/// <summary>Adds Int1 percent of the image less its blur; NeonGlow and UNSHARPMASK give one colour, Color1.</summary>
 	public class UnsharpMask : Filter
 	{
 		public UnsharpMask(EffectType effectType)

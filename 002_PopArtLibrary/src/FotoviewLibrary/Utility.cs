@@ -5,73 +5,46 @@ using System.Windows.Forms;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Helpers shared by the filters and dialogs: numbers, random values, pixels, rectangles,
-	/// images, events and windows.
-	/// </summary>
+	/// <summary>Helpers shared by the filters and dialogs.</summary>
 	public static class Utility
 	{
-		/// <summary>
-		/// The most pixels a grid of tiles may hold in MaxImageSize, the same limit the booth
-		/// sets as StaticVariables.maxImageSize.
-		/// </summary>
+		/// <summary>The most pixels a grid of tiles may hold, as StaticVariables.maxImageSize.</summary>
 		const int maxPixels = 19200000;
 
 		#region Numbers
 
-		/// <summary>
-		/// value limited to min..max; max wins when the range is empty (an index into an empty
-		/// list becomes -1).
-		/// </summary>
+		/// <summary>max wins when the range is empty.</summary>
 		public static int Clamp(int value, int min, int max)
 		{
 			return Math.Min(max, Math.Max(min, value));
 		}
 
-		/// <summary>
-		/// value limited to 0..255: -3 gives 0, 300 gives 255.
-		/// </summary>
 		public static byte Byte(int value)
 		{
 			return (byte)(value < 0 ? 0 : (value > 255 ? 255 : value));
 		}
 
-		/// <summary>
-		/// value limited to 0..255, with the fraction cut off: 12.7 gives 12.
-		/// </summary>
 		public static byte Byte(float value)
 		{
 			return (byte)(value <= 0f ? 0f : (value >= 255f ? 255f : value));
 		}
 
-		/// <summary>
-		/// value limited to 0..255, with the fraction cut off.
-		/// </summary>
 		public static byte Byte(double value)
 		{
 			return (byte)(value <= 0.0 ? 0.0 : (value >= 255.0 ? 255.0 : value));
 		}
 
-		/// <summary>
-		/// Same as Byte(value).
-		/// </summary>
 		public static byte ClampToByte(int value)
 		{
 			return Byte(value);
 		}
 
-		/// <summary>
-		/// Same as Byte(value).
-		/// </summary>
 		public static byte ClampToByte(float value)
 		{
 			return Byte(value);
 		}
 
-		/// <summary>
-		/// A whole number from 0 to max - 1: Rand(rand, 2) is 0 or 1. A max of 0 or less
-		/// gives 0.
-		/// </summary>
+		/// <summary>0 to max - 1; 0 for a max of 0 or less.</summary>
 		public static int Rand(Random rand, int max)
 		{
 			return max <= 0 ? 0 : rand.Next(max);
@@ -81,46 +54,30 @@ namespace FotoviewLibrary
 
 		#region Pixels and rectangles
 
-		/// <summary>
-		/// The pixel at (x, y); a position outside the image takes the nearest edge pixel.
-		/// </summary>
+		/// <summary>A position outside the image takes the nearest edge pixel.</summary>
 		public static Color GetPixel(Bitmap img, int x, int y)
 		{
 			return img.GetPixel(Clamp(x, 0, img.Width - 1), Clamp(y, 0, img.Height - 1));
 		}
 
-		/// <summary>
-		/// Sets the pixel at (x, y); a position outside the image is ignored.
-		/// </summary>
+		/// <summary>A position outside the image is ignored.</summary>
 		public static void SetPixel(Bitmap img, int x, int y, Color color)
 		{
 			if (x >= 0 && y >= 0 && x < img.Width && y < img.Height)
 				img.SetPixel(x, y, color);
 		}
 
-		/// <summary>
-		/// The square of the given radius around center: radius 2 around (10, 10) gives
-		/// (8, 8, 4, 4).
-		/// </summary>
 		public static RectangleF RectangleFromCenter(PointF center, float radius)
 		{
 			return new RectangleF(center.X - radius, center.Y - radius, 2 * radius, 2 * radius);
 		}
 
-		/// <summary>
-		/// The square of side size centred on (x, y): size 4 around (10, 10) gives
-		/// (8, 8, 4, 4).
-		/// </summary>
 		public static RectangleF RectangleFromCenter(float x, float y, float size)
 		{
 			return new RectangleF(x - size / 2f, y - size / 2f, size, size);
 		}
 
-		/// <summary>
-		/// The largest rectangle of the proportions width x height that fits in rect less
-		/// margin on every side, centred in rect. A 400 x 300 image in (0, 0, 260, 196) with
-		/// margin 0 gives (0, 0.5, 260, 195).
-		/// </summary>
+		/// <summary>The largest rectangle of width x height's proportions centred in rect less margin.</summary>
 		public static RectangleF FitPicture(Rectangle rect, int width, int height, int margin)
 		{
 			float availableWidth = Math.Max(0, rect.Width - 2 * margin);
@@ -134,10 +91,7 @@ namespace FotoviewLibrary
 			return new RectangleF(rect.X + (rect.Width - w) / 2f, rect.Y + (rect.Height - h) / 2f, w, h);
 		}
 
-		/// <summary>
-		/// Shows image in picture, sized to the largest rectangle of the image's proportions that
-		/// fits in the client area of panel less margin on every side, and centred there.
-		/// </summary>
+		/// <summary>Shows image in picture, fitted into panel less margin.</summary>
 		public static void FitPicture(Panel panel, FotoviewLibrary.Controls.PreviewPicture picture, Bitmap image, int margin)
 		{
 			RectangleF rect = FitPicture(panel.ClientRectangle, image.Width, image.Height, margin);
@@ -145,10 +99,7 @@ namespace FotoviewLibrary
 			picture.Image = image;
 		}
 
-		/// <summary>
-		/// The size of one tile of a columns x rows grid of width x height tiles, shrunk in
-		/// proportion when the whole grid would hold more than 19,200,000 pixels.
-		/// </summary>
+		/// <summary>One tile of a grid, shrunk when the grid would exceed maxPixels.</summary>
 		public static Size MaxImageSize(int width, int height, int columns, int rows)
 		{
 			double pixels = (double)width * columns * height * rows;
@@ -162,9 +113,6 @@ namespace FotoviewLibrary
 
 		#region Images
 
-		/// <summary>
-		/// Disposes image, if any, and sets the reference to null.
-		/// </summary>
 		public static void DisposeImage<T>(ref T image) where T : Image
 		{
 			if (image != null)
@@ -174,9 +122,6 @@ namespace FotoviewLibrary
 			}
 		}
 
-		/// <summary>
-		/// True for a bitmap that exists, is not disposed and has pixels.
-		/// </summary>
 		public static bool ValidBitmap(Bitmap bitmap)
 		{
 			if (bitmap == null)
@@ -192,10 +137,7 @@ namespace FotoviewLibrary
 			}
 		}
 
-		/// <summary>
-		/// Asks for an image file to open, starting in the folder of file when file names one.
-		/// Returns the chosen path, or "" when the dialog is cancelled.
-		/// </summary>
+		/// <summary>Asks for an image file to open; "" when cancelled.</summary>
 		public static string OpenFile(string file)
 		{
 			using (OpenFileDialog dialog = new OpenFileDialog())
@@ -214,13 +156,7 @@ namespace FotoviewLibrary
 			}
 		}
 
-		/// <summary>
-		/// A new background of width x height: the colour (Color, Kleur2 and what has no picture
-		/// of its own), transparent, srcImg stretched over it (CurrentImage), the texture brush
-		/// (Image, TextureBrush; the colour without a brush), mcGradient over the colour
-		/// (Gradient, Pattern), a blue or white gradient, mcGradient with a grid of light dots
-		/// (DottedGradient), or a desert sky over sand (DaliStyle).
-		/// </summary>
+		/// <summary>A new background of width x height of the given type.</summary>
 		public static Bitmap GetBackGroundImage(Bitmap srcImg, int width, int height, BackgroundType backgroundType, Color color, MCGradient mcGradient, TextureBrush textureBrush)
 		{
 			Bitmap img = MyImage.NewImage(srcImg, width, height);
@@ -277,7 +213,6 @@ namespace FotoviewLibrary
 						gradient.Dispose();
 						break;
 					case BackgroundType.DaliStyle:
-						// A deep blue sky paling to the horizon at two thirds, above ochre sand.
 						float horizon = height * 2 / 3f;
 						using (System.Drawing.Drawing2D.LinearGradientBrush sky = new System.Drawing.Drawing2D.LinearGradientBrush(
 							new RectangleF(0, 0, width, horizon + 1), Color.FromArgb(20, 40, 110), Color.FromArgb(250, 225, 170), 90f))
@@ -298,10 +233,7 @@ namespace FotoviewLibrary
 
 		#region Texts
 
-		/// <summary>
-		/// The name of direction index in the order of the direction lists: 0 top, 1 bottom,
-		/// 2 left, 3 right.
-		/// </summary>
+		/// <summary>0 top, 1 bottom, 2 left, 3 right.</summary>
 		public static string GetDirection(int language, int index)
 		{
 			LanguageItem[] directions = { LanguageItem.TOP, LanguageItem.BOTTOM, LanguageItem.LEFT, LanguageItem.RIGHT };
@@ -312,10 +244,7 @@ namespace FotoviewLibrary
 
 		#region Controls and windows
 
-		/// <summary>
-		/// The main window's "order" button. The program knows no order page, so it tells, in
-		/// the language stored in the settings, that the function needs the full version.
-		/// </summary>
+		/// <summary>The program knows no order page, so it says the function needs the full version.</summary>
 		public static void Order()
 		{
 			Settings settings = new Settings();
@@ -325,11 +254,7 @@ namespace FotoviewLibrary
 				MessageBoxButtons.OK, MessageBoxIcon.Information);
 		}
 
-		/// <summary>
-		/// Lets the user choose the colour of button in colorPickerForm, starting from its
-		/// background colour. The chosen colour becomes the button's background, so its
-		/// BackColorChanged handler passes it on. Nothing happens while updating.
-		/// </summary>
+		/// <summary>Lets the user choose the button's colour; nothing happens while updating.</summary>
 		public static void SetColor(bool updating, AdobeColorPicker.ColorPickerForm colorPickerForm, Button button, StaticVariables staticVariables)
 		{
 			if (updating)
@@ -339,19 +264,12 @@ namespace FotoviewLibrary
 				button.BackColor = colorPickerForm.PrimaryColor;
 		}
 
-		/// <summary>
-		/// Calls handler, if any is attached, with sender and no event data.
-		/// </summary>
 		public static void RaiseEvent(Control sender, EventHandler handler)
 		{
 			if (handler != null)
 				handler(sender, EventArgs.Empty);
 		}
 
-		/// <summary>
-		/// Gives every page of tabControl the plain dialog background instead of the themed
-		/// one, so the controls on it look the same as on the form.
-		/// </summary>
 		public static void InitTabControl(TabControl tabControl)
 		{
 			foreach (TabPage page in tabControl.TabPages)
@@ -361,10 +279,7 @@ namespace FotoviewLibrary
 			}
 		}
 
-		/// <summary>
-		/// Sizes form to width x height, but no larger than the working area of the screen, and
-		/// centres it there when it is shown.
-		/// </summary>
+		/// <summary>Sizes form, no larger than the screen's working area, and centres it.</summary>
 		public static void SetWindowSize(Form form, int width, int height)
 		{
 			Rectangle area = Screen.PrimaryScreen.WorkingArea;
@@ -372,28 +287,17 @@ namespace FotoviewLibrary
 			form.Size = new Size(Math.Min(width, area.Width), Math.Min(height, area.Height));
 		}
 
-		/// <summary>
-		/// Keeps the designed size of form, limited to the working area of the screen, and
-		/// centres it there when it is shown.
-		/// </summary>
 		public static void SetWindowSize(Form form)
 		{
 			SetWindowSize(form, form.Width, form.Height);
 		}
 
-		/// <summary>
-		/// Gives the dialog of an effect the icon of the program's main window, when that is
-		/// open and is another form.
-		/// </summary>
+		/// <summary>Gives the dialog the main window's icon.</summary>
 		public static void GetIcon(StaticVariables staticVariables, Form form, EffectType effectType)
 		{
 			UseMainIcon(form);
 		}
 
-		/// <summary>
-		/// Gives the dialog of filter the icon of the program's main window, as GetIcon does for
-		/// an effect type.
-		/// </summary>
 		public static void GetIcon(StaticVariables staticVariables, Form form, IFilter filter)
 		{
 			UseMainIcon(form);

@@ -4,18 +4,11 @@ using System.Drawing.Drawing2D;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Stamps the photos of a trial copy: the program name and "trial" in large half-transparent
-	/// letters, slanted across the middle of the picture.
-	/// </summary>
+	/// <summary>Stamps the photos of a trial copy.</summary>
 	public static class Watermarker
 	{
-		/// <summary>The stamped text.</summary>
 		public const string TEXT = "PopArtBooth trial";
 
-		/// <summary>
-		/// Stamps img in place.
-		/// </summary>
 		public static void Draw(Bitmap img)
 		{
 			using (Graphics graphics = Graphics.FromImage(img))
@@ -24,10 +17,7 @@ namespace FotoviewLibrary
 			}
 		}
 
-		/// <summary>
-		/// Stamps a photo of width x height pixels on a print page (hundredths of an inch), where
-		/// FormMain prints it: at 96 dpi in the page's margins of an inch, scaled down to fit.
-		/// </summary>
+		/// <summary>On a print page (hundredths of an inch), where FormMain prints the photo.</summary>
 		public static void Draw(Graphics graphics, int width, int height)
 		{
 			RectangleF page = graphics.VisibleClipBounds;
@@ -43,9 +33,6 @@ namespace FotoviewLibrary
 			Draw(graphics, new RectangleF(100, 100, w * scale, h * scale));
 		}
 
-		/// <summary>
-		/// Stamps rect of graphics.
-		/// </summary>
 		static void Draw(Graphics graphics, RectangleF rect)
 		{
 			float width = rect.Width;
@@ -59,7 +46,7 @@ namespace FotoviewLibrary
 			{
 				graphics.SmoothingMode = SmoothingMode.AntiAlias;
 
-				// The text is slanted along the diagonal and sized to fill 80% of it.
+				// Slanted along the diagonal, filling 80% of it.
 				double diagonal = Math.Sqrt((double)width * width + (double)height * height);
 				float angle = (float)(-Math.Atan2(height, width) * 180 / Math.PI);
 
@@ -74,7 +61,6 @@ namespace FotoviewLibrary
 						return;
 					}
 					float scale = (float)(diagonal * 0.8 / bounds.Width);
-					// Keeps the text within the short side when the picture is very narrow.
 					scale = Math.Min(scale, Math.Min(width, height) * 0.5f / bounds.Height);
 
 					using (Matrix matrix = new Matrix())

@@ -4,11 +4,7 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Bends the image in sine waves: each row shifts sideways by amplitude1 tenths of a pixel
-	/// times sin(y / div1), each column up or down by amplitude2 tenths of a pixel times
-	/// sin(x / div2). Positions beyond the edge take the edge pixels.
-	/// </summary>
+	/// <summary>Sine waves; amplitudes in tenths of a pixel, the edges repeat.</summary>
 	public class Waves : Filter
 	{
 		public Waves(int div1, int div2, int amplitude1, int amplitude2)

@@ -4,12 +4,7 @@ using System.Drawing.Imaging;
 
 namespace FotoviewLibrary
 {
-	/// <summary>
-	/// Blows streaks out of the light parts of the image: each colour trails behind, fading to
-	/// nothing. Int1 is the length of the longest streaks in percent of half the shorter side;
-	/// List1 the way they blow: 0 up, 1 right, 2 down, 3 left. Each line of pixels gets a
-	/// random length between half and all of it.
-	/// </summary>
+	/// <summary>Streaks blown out of the light parts of the image; List1 0 up, 1 right, 2 down, 3 left.</summary>
 	public class Wind : Filter
 	{
 		public Wind()
@@ -31,7 +26,7 @@ namespace FotoviewLibrary
 
 		public override Bitmap Apply(Bitmap srcImg)
 		{
-			// The image is turned so that the wind blows to the right, and turned back after.
+			// Turned so the wind blows to the right, and turned back after.
 			RotateFlipType turn, back;
 			switch (info.List1)
 			{
@@ -57,7 +52,6 @@ namespace FotoviewLibrary
 						double[] carry = new double[3];
 						for (int y = 0; y < h; y++)
 						{
-							// A streak loses fade of its brightness every pixel.
 							double fade = 255.0 / (length * (0.5 + 0.5 * rand.NextDouble()));
 							carry[0] = carry[1] = carry[2] = 0;
 							byte* p = (byte*)data.Scan0 + y * data.Stride;

@@ -4,11 +4,7 @@ using System.Windows.Forms;
 
 namespace FotoviewLibrary.Controls
 {
-	/// <summary>
-	/// Chooses the brush that limits an effect: none (index 0) or one of the masks of
-	/// Settings.GetMaskFile, shown as a picture with buttons for the previous and next mask, and
-	/// whether the mask is inverted. ValuesChanged comes when the user changes either.
-	/// </summary>
+	/// <summary>Chooses the brush mask that limits an effect, and whether it is inverted.</summary>
 	public class BrushControl : UserControl
 	{
 		private Button btnPrevious;
@@ -103,9 +99,6 @@ namespace FotoviewLibrary.Controls
 			base.Dispose(disposing);
 		}
 
-		/// <summary>
-		/// The number of choices: none and the masks.
-		/// </summary>
 		private static int Count
 		{
 			get
@@ -124,9 +117,7 @@ namespace FotoviewLibrary.Controls
 			}
 		}
 
-		/// <summary>
-		/// 0 for no brush, or the mask index of Settings.GetMaskFile.
-		/// </summary>
+		/// <summary>0 for no brush, or the mask index of Settings.GetMaskFile.</summary>
 		public int SelectedIndex
 		{
 			get { return selectedIndex; }
@@ -148,9 +139,6 @@ namespace FotoviewLibrary.Controls
 			}
 		}
 
-		/// <summary>
-		/// The language of the texts.
-		/// </summary>
 		public int Language
 		{
 			get { return language; }
@@ -215,9 +203,6 @@ namespace FotoviewLibrary.Controls
 			}
 		}
 
-		/// <summary>
-		/// Without a brush the picture says "None".
-		/// </summary>
 		private void picMask_Paint(object sender, PaintEventArgs e)
 		{
 			if (selectedIndex == 0)

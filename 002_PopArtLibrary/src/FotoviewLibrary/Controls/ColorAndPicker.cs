@@ -6,11 +6,7 @@ using AdobeColorPicker;
 
 namespace FotoviewLibrary.Controls
 {
-	/// <summary>
-	/// A colour: a button showing it, which opens the colour dialog, and a picker button, after
-	/// which the next click anywhere on the screen takes the colour under the mouse.
-	/// ColorChanged comes with every change of Color.
-	/// </summary>
+	/// <summary>A colour button that opens the colour dialog, and a button that picks a colour from the screen.</summary>
 	public class ColorAndPicker : UserControl
 	{
 		private Button btnColor;
@@ -86,9 +82,6 @@ namespace FotoviewLibrary.Controls
 			base.Dispose(disposing);
 		}
 
-		/// <summary>
-		/// Takes the program's settings and language for the colour dialog.
-		/// </summary>
 		public void Init(StaticVariables staticVariables)
 		{
 			this.staticVariables = staticVariables;
@@ -109,9 +102,7 @@ namespace FotoviewLibrary.Controls
 			}
 		}
 
-		/// <summary>
-		/// False shows only the picker button, at the left.
-		/// </summary>
+		/// <summary>False shows only the picker button, at the left.</summary>
 		public bool ColorButtonVisible
 		{
 			get { return colorButtonVisible; }
@@ -146,9 +137,7 @@ namespace FotoviewLibrary.Controls
 
 		#region Picker
 
-		/// <summary>
-		/// Starts picking: the picker button keeps the mouse until the next click.
-		/// </summary>
+		/// <summary>The picker button keeps the mouse until the next click.</summary>
 		private void btnPicker_Click(object sender, EventArgs e)
 		{
 			try
@@ -163,10 +152,7 @@ namespace FotoviewLibrary.Controls
 			}
 		}
 
-		/// <summary>
-		/// The click that ends picking: a left click takes the colour of the screen under the
-		/// mouse, any other button cancels.
-		/// </summary>
+		/// <summary>A left click takes the screen colour under the mouse, any other button cancels.</summary>
 		private void btnPicker_MouseDown(object sender, MouseEventArgs e)
 		{
 			if (!picking)
@@ -192,9 +178,7 @@ namespace FotoviewLibrary.Controls
 			}
 		}
 
-		/// <summary>
-		/// The picker button shows a small pipette: a slanted line with a drop at its tip.
-		/// </summary>
+		/// <summary>A small pipette.</summary>
 		private void btnPicker_Paint(object sender, PaintEventArgs e)
 		{
 			int w = btnPicker.ClientSize.Width;
@@ -207,9 +191,6 @@ namespace FotoviewLibrary.Controls
 
 		#endregion
 
-		/// <summary>
-		/// Keys pressed on the buttons count as keys pressed on this control.
-		/// </summary>
 		private void button_KeyDown(object sender, KeyEventArgs e)
 		{
 			OnKeyDown(e);

@@ -3,10 +3,7 @@ using System.Windows.Forms;
 
 namespace FotoviewLibrary.Controls
 {
-	/// <summary>
-	/// The floating read-out of a colour being picked from the screen: a swatch with its red,
-	/// green and blue values and its hex code.
-	/// </summary>
+	/// <summary>The floating read-out of a colour being picked from the screen.</summary>
 	public class ColorPick : UserControl
 	{
 		private long colorRef;
@@ -18,10 +15,7 @@ namespace FotoviewLibrary.Controls
 			Size = new Size(184, 60);
 		}
 
-		/// <summary>
-		/// The colour as a screen pixel value (COLORREF): red in the low byte, then green, then
-		/// blue; 0x00336699 is R 0x99, G 0x66, B 0x33.
-		/// </summary>
+		/// <summary>A COLORREF: red in the low byte.</summary>
 		public long color
 		{
 			get { return colorRef; }

@@ -5,10 +5,7 @@ using AdobeColorPicker;
 
 namespace FotoviewLibrary.Controls
 {
-	/// <summary>
-	/// A grid of W × H colour cells (up to 20 × 20). A click on a cell opens the colour dialog
-	/// for it; after a new colour CX and CY name the cell and ValuesChanged comes.
-	/// </summary>
+	/// <summary>A grid of colour cells; a click opens the colour dialog for the cell.</summary>
 	public class ColorPicker : UserControl
 	{
 		private const int MAX = 20;
@@ -38,43 +35,30 @@ namespace FotoviewLibrary.Controls
 			base.Dispose(disposing);
 		}
 
-		/// <summary>
-		/// Takes the program's settings and language for the colour dialog.
-		/// </summary>
 		public void Init(StaticVariables staticVariables)
 		{
 			this.staticVariables = staticVariables;
 		}
 
-		/// <summary>
-		/// The number of columns, 1 to 20.
-		/// </summary>
 		public int W
 		{
 			get { return w; }
 			set { w = Math.Max(1, Math.Min(MAX, value)); Invalidate(); }
 		}
 
-		/// <summary>
-		/// The number of rows, 1 to 20.
-		/// </summary>
 		public int H
 		{
 			get { return h; }
 			set { h = Math.Max(1, Math.Min(MAX, value)); Invalidate(); }
 		}
 
-		/// <summary>
-		/// The column of the cell last changed.
-		/// </summary>
+		/// <summary>The column of the cell last changed.</summary>
 		public int CX
 		{
 			get { return cx; }
 		}
 
-		/// <summary>
-		/// The row of the cell last changed.
-		/// </summary>
+		/// <summary>The row of the cell last changed.</summary>
 		public int CY
 		{
 			get { return cy; }
@@ -85,9 +69,7 @@ namespace FotoviewLibrary.Controls
 			return colors[x, y];
 		}
 
-		/// <summary>
-		/// Sets the colour of cell (x, y); RefreshColorPicker shows it.
-		/// </summary>
+		/// <summary>RefreshColorPicker shows it.</summary>
 		public void SetColor(Color color, int x, int y)
 		{
 			colors[x, y] = color;

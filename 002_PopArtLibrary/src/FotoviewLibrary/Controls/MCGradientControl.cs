@@ -6,11 +6,7 @@ using ColorSpace;
 
 namespace FotoviewLibrary.Controls
 {
-	/// <summary>
-	/// A small button showing a gradient. A click opens its menu: the colours in use (up to five)
-	/// through the colour dialog, the angle, linear or circular, random values and help.
-	/// MCGradientChanged comes after each change made there.
-	/// </summary>
+	/// <summary>A small button showing a gradient, whose menu edits it.</summary>
 	public class MCGradientControl : UserControl
 	{
 		private static readonly LanguageItem[] colorItems = { LanguageItem.FirstColor, LanguageItem.SecondColor, LanguageItem.ThirdColor, LanguageItem.FourthColor, LanguageItem.FifthColor };
@@ -48,9 +44,6 @@ namespace FotoviewLibrary.Controls
 			base.Dispose(disposing);
 		}
 
-		/// <summary>
-		/// Takes the program's settings and language, and the help of the gradient.
-		/// </summary>
 		public void Init(StaticVariables staticVariables, HelpDelegate helpDelegate)
 		{
 			this.staticVariables = staticVariables;
@@ -59,17 +52,12 @@ namespace FotoviewLibrary.Controls
 			toolTip.SetToolTip(this, LP.Name(language, EffectType.MCGradient));
 		}
 
-		/// <summary>
-		/// A copy of the gradient.
-		/// </summary>
 		public MCGradient GetGradient()
 		{
 			return new MCGradient(gradient);
 		}
 
-		/// <summary>
-		/// Shows a copy of mcGradient; null shows the default gradient.
-		/// </summary>
+		/// <summary>Null shows the default gradient.</summary>
 		public void SetGradient(MCGradient mcGradient)
 		{
 			gradient.Dispose();
@@ -77,9 +65,6 @@ namespace FotoviewLibrary.Controls
 			Invalidate();
 		}
 
-		/// <summary>
-		/// Random colours, number of colours (2 to 5), type and angle, drawn from rand.
-		/// </summary>
 		public void RandomValues(Random rand)
 		{
 			gradient.Count = 2 + rand.Next(4);
@@ -190,9 +175,6 @@ namespace FotoviewLibrary.Controls
 			menu.Show(this, new Point(0, Height));
 		}
 
-		/// <summary>
-		/// Shows the changed gradient and tells the dialog.
-		/// </summary>
 		private void Changed()
 		{
 			Invalidate();
@@ -272,10 +254,7 @@ namespace FotoviewLibrary.Controls
 			}
 		}
 
-		/// <summary>
-		/// Colour index of the gradient, read from its saved text, which starts with the colours
-		/// as "R,G,B" separated by '$'.
-		/// </summary>
+		/// <summary>Read from the saved text, which starts with the colours "R,G,B" separated by '$'.</summary>
 		private Color GetColor(int index)
 		{
 			string[] rgb = gradient.Save().Split('$')[index].Split(',');

@@ -6,13 +6,7 @@ using System.Windows.Forms;
 
 namespace FotoviewLibrary.Controls
 {
-	/// <summary>
-	/// Shows a finished picture, fitted to the window (SizeMode StretchImage) or at actual size
-	/// with scroll bars (SizeMode Normal); a double click switches. The toolbar opens and saves
-	/// the settings of Filter, asks for default or random values, switches the size and asks for
-	/// help. With EventsOnly, or without a filter, opening and saving are left to the OpenFilter
-	/// and SaveFilter events.
-	/// </summary>
+	/// <summary>Shows a finished picture, fitted or at actual size, with a toolbar for the filter's settings.</summary>
 	public class PreviewControl : UserControl
 	{
 		private ToolStrip toolStrip;
@@ -35,7 +29,7 @@ namespace FotoviewLibrary.Controls
 		public event EventHandler Help;
 		public event EventHandler OpenFilter;
 		public event EventHandler RandomValues;
-		/// <summary>Settings of Filter were opened; the dialog reloads its controls.</summary>
+		/// <summary>Settings were opened; the dialog reloads its controls.</summary>
 		public event EventHandler RefreshControls;
 		public event EventHandler SaveFilter;
 		public event EventHandler SizeModeChanged;
@@ -161,19 +155,13 @@ namespace FotoviewLibrary.Controls
 
 		#region Properties
 
-		/// <summary>
-		/// The filter whose settings the toolbar opens and saves; null for none.
-		/// </summary>
 		public IFilter Filter
 		{
 			get { return filter; }
 			set { filter = value; }
 		}
 
-		/// <summary>
-		/// Opening and saving only raise OpenFilter and SaveFilter, for a dialog that keeps its
-		/// settings itself.
-		/// </summary>
+		/// <summary>Opening and saving only raise OpenFilter and SaveFilter.</summary>
 		public bool EventsOnly
 		{
 			get { return eventsOnly; }
@@ -186,9 +174,6 @@ namespace FotoviewLibrary.Controls
 			set { toolStrip.Visible = value; }
 		}
 
-		/// <summary>
-		/// StretchImage fits the picture to the window, Normal shows it at actual size.
-		/// </summary>
 		public PictureBoxSizeMode SizeMode
 		{
 			get { return sizeMode; }
@@ -207,9 +192,6 @@ namespace FotoviewLibrary.Controls
 
 		#region Public methods
 
-		/// <summary>
-		/// Sets the texts of the toolbar in the program's language.
-		/// </summary>
 		public void Init(StaticVariables staticVariables)
 		{
 			language = staticVariables.language;
@@ -221,10 +203,7 @@ namespace FotoviewLibrary.Controls
 			UpdateSizeModeButton();
 		}
 
-		/// <summary>
-		/// Shows image (the caller keeps it and disposes it). newImage false only fits the
-		/// picture again, as after a resize.
-		/// </summary>
+		/// <summary>The caller keeps image; newImage false only fits the picture again.</summary>
 		public void FitPicture(Bitmap image, bool newImage)
 		{
 			this.image = image;
@@ -234,9 +213,7 @@ namespace FotoviewLibrary.Controls
 				picture.Invalidate();
 		}
 
-		/// <summary>
-		/// As FitPicture(image, newImage); fitToWindow also switches to fitting the window.
-		/// </summary>
+		/// <summary>fitToWindow also switches to fitting the window.</summary>
 		public void FitPicture(Bitmap image, bool newImage, bool fitToWindow)
 		{
 			if (fitToWindow)
@@ -254,9 +231,7 @@ namespace FotoviewLibrary.Controls
 			SizeMode = PictureBoxSizeMode.StretchImage;
 		}
 
-		/// <summary>
-		/// Shows no picture until the next FitPicture; refresh repaints at once.
-		/// </summary>
+		/// <summary>Shows no picture until the next FitPicture.</summary>
 		public void Hide(bool refresh)
 		{
 			image = null;
@@ -273,9 +248,6 @@ namespace FotoviewLibrary.Controls
 			btnSizeMode.Text = sizeMode == PictureBoxSizeMode.Normal ? LP.Name(language, EffectType.et_FitToWindow) : LP.Name(language, EffectType.et_ActualSize);
 		}
 
-		/// <summary>
-		/// Sizes the picture for the size mode and centres it in the view.
-		/// </summary>
 		private void PlacePicture()
 		{
 			Size area = panelView.ClientSize;

@@ -2,10 +2,7 @@ using System.Windows.Forms;
 
 namespace FotoviewLibrary.Controls
 {
-	/// <summary>
-	/// A small picture that shows its image stretched to its own size; Utility.FitPicture sizes
-	/// it to the image's proportions.
-	/// </summary>
+	/// <summary>Shows its image stretched; Utility.FitPicture sizes it.</summary>
 	public class PreviewPicture : PictureBox
 	{
 		public PreviewPicture()
