@@ -15,7 +15,7 @@ namespace PopArtBooth
 		ColorPickerForm          colorPickerForm = new ColorPickerForm(Color.Black, FormMain.staticVariables);
 		FrameParty               filter;
 		/// <summary>FrameParty keeps its frame size where only Open and Save reach.</summary>
-		FilterIO                 filterIO = new FilterIO('#');
+		FilterIO                 filterIO = new FilterIO('|');
 		bool                     updating;
 
 		private System.Windows.Forms.Panel panel1;

@@ -34,12 +34,12 @@ namespace PopArtBooth.Tests
 			info.List3 = 2;
 			info.stringPar.Value = "Thank You";
 			info.points[1, 0] = new PointF(1.5f, -2.25f);
-			string text = info.Save() + "#more";
+			string text = info.Save() + "|more";
 
 			FilterInfo opened = NewInfo();
 			int next = opened.Open(text, true);
 
-			Assert.Equal("more", text.Split('#')[next]);
+			Assert.Equal("more", text.Split('|')[next]);
 			Assert.Equal(new object[] { 42, -3, false, true, Color.FromArgb(10, 20, 30, 40).ToArgb(), Color.Red.ToArgb(), 7, 2, "Thank You", new PointF(1.5f, -2.25f) },
 				new object[] { opened.Int1, opened.Int6, opened.Bool1, opened.Bool5, opened.Color1.ToArgb(), opened.Color6.ToArgb(), opened.List1, opened.List3, opened.String1, opened.points[1, 0] });
 		}

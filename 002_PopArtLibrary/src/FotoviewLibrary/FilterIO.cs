@@ -4,7 +4,7 @@ using System.Globalization;
 
 namespace FotoviewLibrary
 {
-	/// <summary>Filter settings as text; Split takes '#' and '|' alike, so a FilterIO reads what another wrote.</summary>
+	/// <summary>Filter settings as text, values joined by one separator character.</summary>
 	public class FilterIO
 	{
 		public readonly string SEPERATOR;
@@ -16,7 +16,7 @@ namespace FotoviewLibrary
 
 		public string[] Split(string text)
 		{
-			return text.Split('#', '|');
+			return text.Split(SEPERATOR[0]);
 		}
 
 		private string Join(params object[] values)

@@ -447,12 +447,12 @@ namespace FotoviewLibrary
 
 		public string Save()
 		{
-			FilterIO io = new FilterIO('#');
+			FilterIO io = new FilterIO('|');
 			string text = io.SaveInt6(Int1, Int2, Int3, Int4, Int5, Int6) + io.SEPERATOR
 				+ io.SaveBool5(Bool1, Bool2, Bool3, Bool4, Bool5) + io.SEPERATOR + io.SaveBool1(GetBool(5)) + io.SEPERATOR
 				+ io.SaveColor3(Color1, Color2, Color3) + io.SEPERATOR + io.SaveColor3(Color4, Color5, Color6) + io.SEPERATOR
 				+ io.SaveInt3(List1, List2, List3) + io.SEPERATOR
-				+ String1.Replace("#", "").Replace("|", "");
+				+ String1.Replace(io.SEPERATOR, "");
 			if (points != null)
 			{
 				text += io.SEPERATOR + io.SaveInt1(points.GetLength(0)) + io.SEPERATOR + io.SaveInt1(points.GetLength(1));
@@ -467,7 +467,7 @@ namespace FotoviewLibrary
 		{
 			if (string.IsNullOrEmpty(text))
 				return 0;
-			FilterIO io = new FilterIO('#');
+			FilterIO io = new FilterIO('|');
 			string[] s = io.Split(text);
 			int k = 0;
 			for (int i = 0; i < MAX_INT; i++)
