@@ -45,13 +45,8 @@ namespace PopArtBooth
         /// <summary>The screen pixel at p as a COLORREF, red in the low byte.</summary>
         private static int GetPixel(Point p)
         {
-            using (Bitmap pixel = new Bitmap(1, 1))
-            {
-                using (Graphics g = Graphics.FromImage(pixel))
-                    g.CopyFromScreen(p, Point.Empty, new Size(1, 1));
-                Color c = pixel.GetPixel(0, 0);
-                return c.R | c.G << 8 | c.B << 16;
-            }
+            Color c = FotoviewLibrary.Controls.ColorAndPicker.ScreenColor(p);
+            return c.R | c.G << 8 | c.B << 16;
         }
 
         #region Create, init and close

@@ -183,17 +183,8 @@ namespace PopArtBooth.Tests
 			Call("AddImage", Photo(), "photo.png");
 			EffectControl effect = ChooseEffect(EffectType.Solarize, false);
 			FormMain.settings.SetString("Settings_" + EffectType.Solarize, "");
-			Timer ok = new Timer { Interval = 300 };
-			ok.Tick += (sender, e) =>
-			{
-				foreach (Form dialog in new System.Collections.ArrayList(Application.OpenForms))
-					if (dialog.Modal)
-						dialog.DialogResult = DialogResult.OK;
-			};
-			ok.Start();
 
-			effect.Preview();
-			ok.Dispose();
+			WithDialogs(() => effect.Preview());
 
 			Assert.True(effect.Checked);
 			Assert.NotEqual("", FormMain.settings.GetString("Settings_" + EffectType.Solarize));

@@ -231,10 +231,7 @@ namespace FotoviewLibrary
 
 		protected Bitmap ApplyFill(Bitmap srcImg, Color color)
 		{
-			Bitmap dstImg = new Bitmap(srcImg.Width, srcImg.Height, PixelFormat.Format32bppArgb);
-			using (Graphics g = Graphics.FromImage(dstImg))
-				g.Clear(color);
-			return ApplyBrush(srcImg, dstImg);
+			return ApplyBrush(srcImg, MyImage.NewImage(srcImg, color));
 		}
 
 		/// <summary>The soft parameters are off unless a dialog turns them on, so the image is final.</summary>

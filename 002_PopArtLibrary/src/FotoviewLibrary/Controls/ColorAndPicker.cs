@@ -164,17 +164,22 @@ namespace FotoviewLibrary.Controls
 				return;
 			try
 			{
-				Point p = btnPicker.PointToScreen(e.Location);
-				using (Bitmap pixel = new Bitmap(1, 1, PixelFormat.Format32bppArgb))
-				{
-					using (Graphics g = Graphics.FromImage(pixel))
-						g.CopyFromScreen(p, Point.Empty, new Size(1, 1));
-					Color = Color.FromArgb(255, pixel.GetPixel(0, 0));
-				}
+				Color = ScreenColor(btnPicker.PointToScreen(e.Location));
 			}
 			catch (Exception ex)
 			{
 				MyMsgBox.ErrorBoxDev(FindForm(), ex);
+			}
+		}
+
+		/// <summary>The opaque colour of the screen pixel at p.</summary>
+		public static Color ScreenColor(Point p)
+		{
+			using (Bitmap pixel = new Bitmap(1, 1, PixelFormat.Format32bppArgb))
+			{
+				using (Graphics g = Graphics.FromImage(pixel))
+					g.CopyFromScreen(p, Point.Empty, new Size(1, 1));
+				return Color.FromArgb(255, pixel.GetPixel(0, 0));
 			}
 		}
 
