@@ -27,6 +27,12 @@ namespace FotoviewLibrary
 
 		public override Bitmap Apply(Bitmap srcImg)
 		{
+			return Diffuse(srcImg, kernel, divisor);
+		}
+
+		/// <summary>Black and white pixels, each error spread by kernel (right, down, weight) / divisor.</summary>
+		internal static Bitmap Diffuse(Bitmap srcImg, int[,] kernel, int divisor)
+		{
 			int w = srcImg.Width;
 			int h = srcImg.Height;
 			Bitmap dstImg = MyImage.Clone(srcImg);
