@@ -679,6 +679,7 @@ namespace PopArtBooth
                                 updating = true;
                                 chkImage.Checked = true;
                                 chkColor.Checked = chkEffect.Checked = false;
+                                frameBrush.info.Int1 = BrushMode.IMAGE;
                             }
 
                             // preview
