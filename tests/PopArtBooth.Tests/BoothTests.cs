@@ -390,6 +390,9 @@ namespace PopArtBooth.Tests
 			Call("imagesControl_IndexChanged", strip, EventArgs.Empty);
 			Assert.Equal(2, Array.FindAll(photos, p => p != null).Length);
 			Assert.NotNull(Field("dstImg"));
+
+			// Keys other than Space pass the strip by.
+			strip.GetType().GetMethod("ImagesControl_KeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(strip, new object[] { strip, new KeyEventArgs(Keys.Right) });
 		}
 
 		[Fact]

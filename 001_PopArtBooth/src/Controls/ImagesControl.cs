@@ -268,7 +268,7 @@ namespace PopArtBooth.Controls {
       if(e.KeyCode==Keys.Space) {
         Utility.RaiseEvent(this, TakePicture);
       } else
-        base.OnKeyDown(e);
+        e.Handled=false;
     }
   }
 }
