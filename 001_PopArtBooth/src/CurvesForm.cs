@@ -359,13 +359,21 @@ namespace PopArtBooth
 			}
 			set
 			{
-				// The cast throws if the value is not a Curves filter, and control points are
-				// pushed from the curve controls into the filter before the controls are refreshed
-				// from it.
+				// The cast throws if the value is not a Curves filter; control points already held
+				// by the filter are copied into the curve controls, otherwise the filter is seeded
+				// from the controls.
 				filter = (Curves)value;
 				Utility.GetIcon(FormMain.staticVariables, this, filter);
 				preview.Filter = filter;
-				filter.SetControlPoints(curveControlRgb.ControlPoints, curveControlHsb.ControlPoints);
+				if (filter.controlPointsRgb != null && filter.controlPointsHsb != null)
+				{
+					curveControlRgb.ControlPoints = filter.controlPointsRgb;
+					curveControlHsb.ControlPoints = filter.controlPointsHsb;
+				}
+				else
+				{
+					filter.SetControlPoints(curveControlRgb.ControlPoints, curveControlHsb.ControlPoints);
+				}
                 UpdateCurveControls();
             }
         }
