@@ -1562,8 +1562,6 @@ namespace PopArtBooth
                 int scan0 = (int)handle.AddrOfPinnedObject();
                 scan0 += (h - 1) * stride;
                 Bitmap b = new Bitmap(w, h, -stride, PixelFormat.Format24bppRgb, (IntPtr)scan0);
-                handle.Free();
-                savedArray = null;
 
                 if (!previewControl.Visible)
                 {
@@ -1574,6 +1572,8 @@ namespace PopArtBooth
                 // disposed right after.
                 Bitmap temp = MyImage.Clone(b);
                 Utility.DisposeImage(ref b);
+                handle.Free();
+                savedArray = null;
 
                 AddImage(temp, "");
 
@@ -2562,14 +2562,21 @@ namespace PopArtBooth
                     splitContainer.Panel1.Refresh();
                     Thread.Sleep(200);
                 }
-                // The buffer is sized from the negotiated ImageSize plus 64000 bytes of slack.
+                // The buffer is sized from the negotiated ImageSize, or from the RGB24 frame size
+                // when that is 0, plus 64000 bytes of slack.
                 // OnCaptureDone sets it back to null, so it is allocated again for every shot.
                 // Sizes outside 1000..16000000 bytes end the attempt here.
                 if (savedArray == null)
                 {
                     size = videoInfoHeader.BmiHeader.ImageSize;
+                    if (size == 0)
+                        size = videoInfoHeader.BmiHeader.Width * videoInfoHeader.BmiHeader.Height * 3;
                     if ((size < 1000) || (size > 16000000))
+                    {
+                        previewControl.Visible = true;
+                        CanTakePicture(true);
                         return;
+                    }
                     savedArray = new byte[size + 64000];
                 }
 
