@@ -1108,7 +1108,7 @@ namespace PopArtBooth
             this.Shown += new System.EventHandler(this.PolaroidForm_Shown);
             this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.PolaroidForm_MouseDown);
             this.Resize += new System.EventHandler(this.PolaroidForm_Resize);
-            this.MouseMove += new System.Windows.Forms.MouseEventHandler(this.PolaroidForm_MouseDown);
+            this.MouseMove += new System.Windows.Forms.MouseEventHandler(this.PolaroidForm_MouseMove);
             this.panel1.ResumeLayout(false);
             this.panel1.PerformLayout();
             this.tabControl.ResumeLayout(false);
@@ -1554,6 +1554,13 @@ namespace PopArtBooth
             Capture = false;
             this.Cursor = Cursors.Default;
             colorPick.Visible = false;
+        }
+
+        private void PolaroidForm_MouseMove(object sender, MouseEventArgs e)
+        {
+            // Moving the mouse keeps pick mode; only a click ends it.
+            if (pickColor1 || pickColor2)
+                this.Cursor = cursorColorPick;
         }
 
         private void btnPick1_Click(object sender, System.EventArgs e)
