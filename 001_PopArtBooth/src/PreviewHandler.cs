@@ -234,8 +234,8 @@ namespace PopArtBooth
                     result = previewForm45.ShowDialog();
                 }
  
-                // Any index not matched above leaves result as Cancel, so the filter is disposed
-                // and nothing is applied.
+                // Any index not matched above leaves result as Cancel, so a cloned filter is
+                // disposed and nothing is applied.
                 if (result == DialogResult.OK)
                 {
                     form.Refresh();
@@ -271,9 +271,10 @@ namespace PopArtBooth
                 }
                 else
                 {
-                    // On cancel the filter is disposed even if it was not cloned, in which case it
-                    // is the instance still held by the document or collection.
-                    filter.Dispose();
+                    // On cancel the filter is disposed only if it was cloned; otherwise it is the
+                    // instance still held by the document or collection.
+                    if (cloneFilter)
+                        filter.Dispose();
                     filter = null;
                 }
             }
@@ -554,8 +555,8 @@ namespace PopArtBooth
                     }
                 }
 
-                // An effect type that matches no branch leaves result as Cancel, so the filter is
-                // disposed.
+                // An effect type that matches no branch leaves result as Cancel, so a cloned filter
+                // is disposed.
                 if (result == DialogResult.OK)
                 {
                     form.Refresh();
@@ -577,7 +578,8 @@ namespace PopArtBooth
                 }
                 else
                 {
-                    filter.Dispose();
+                    if (cloneFilter)
+                        filter.Dispose();
                     filter = null;
                 }
             }
