@@ -100,7 +100,7 @@ namespace PopArtBooth
 				// While set, the change handlers neither write back to the filter nor refresh, so
 				// the preview is refreshed once at the end.
 				updating = true;
-				angleBox.Text = filter.Angle.ToString();
+				angleBox.Text = filter.Angle.ToString(NumberFormatInfo.InvariantInfo);
 				// Any mode other than NearestNeighbor or Bilinear shows as index 2; the indices
 				// must match the item order in Init.
 				methodCombo.SelectedIndex = filter.Method==System.Drawing.Drawing2D.InterpolationMode.NearestNeighbor?0:filter.Method==System.Drawing.Drawing2D.InterpolationMode.Bilinear?1:2;
