@@ -85,12 +85,14 @@ namespace PopArtLibrary
 				System.IntPtr Scan0 = srcData.Scan0;
 				byte* ptrSrc = (byte*) Scan0.ToPointer ();
 				for (i = 0; i < n; i ++) {
-					if (offsety + i < 0 || offsety + i >= srcImg.Height) {
+					bool rowOutside = offsety + i < 0 || offsety + i >= srcImg.Height;
+					if (rowOutside && ! CreateFactorsFlg) {
 						continue;
 					}
 					double y2 = (i - axis)*(i - axis);
 					for (j = 0; j < n; j ++) {
-						if (offsetx + j < 0 || offsetx + j >= srcImg.Width) {
+						bool outside = rowOutside || offsetx + j < 0 || offsetx + j >= srcImg.Width;
+						if (outside && ! CreateFactorsFlg) {
 							continue;
 						}
 						byte* ptr = ptrSrc + srcData.Stride*(offsety + i) + (offsetx + j)*4;
@@ -118,10 +120,12 @@ namespace PopArtLibrary
 								// Blends towards the brush color by k; alpha gains one more each
 								// pass so repeated dabs build up.
 								double l = 1.0 - k;
-								*(ptr + 2) = (byte) Math.Min (255, k*foreColor.R + l*(*(ptr + 2)));
-								*(ptr + 1) = (byte) Math.Min (255, k*foreColor.G + l*(*(ptr + 1)));
-								*(ptr) = (byte) Math.Min (255, k*foreColor.B + l*(*ptr));
-								*(ptr + 3) = (byte) Math.Min (255, k*255 + l*(*(ptr + 3)) + 1);
+								if (! outside) {
+									*(ptr + 2) = (byte) Math.Min (255, k*foreColor.R + l*(*(ptr + 2)));
+									*(ptr + 1) = (byte) Math.Min (255, k*foreColor.G + l*(*(ptr + 1)));
+									*(ptr) = (byte) Math.Min (255, k*foreColor.B + l*(*ptr));
+									*(ptr + 3) = (byte) Math.Min (255, k*255 + l*(*(ptr + 3)) + 1);
+								}
 							}
 						} else {
 							double k = 1.0;
@@ -138,10 +142,12 @@ namespace PopArtLibrary
 								}
 							}
 							double l = 1.0 - k;
-							*(ptr + 2) = (byte) Math.Min (255, k*foreColor.R + l*(*(ptr + 2)));
-							*(ptr + 1) = (byte) Math.Min (255, k*foreColor.G + l*(*(ptr + 1)));
-							*(ptr) = (byte) Math.Min (255, k*foreColor.B + l*(*ptr));
-							*(ptr + 3) = (byte) Math.Min (255, k*255 + l*(*(ptr + 3)) + 1);
+							if (! outside) {
+								*(ptr + 2) = (byte) Math.Min (255, k*foreColor.R + l*(*(ptr + 2)));
+								*(ptr + 1) = (byte) Math.Min (255, k*foreColor.G + l*(*(ptr + 1)));
+								*(ptr) = (byte) Math.Min (255, k*foreColor.B + l*(*ptr));
+								*(ptr + 3) = (byte) Math.Min (255, k*255 + l*(*(ptr + 3)) + 1);
+							}
 						}
 					}
 				}
