@@ -984,6 +984,8 @@ namespace PopArtLibrary
 
 					UpdateWarholControls();
 
+					this.updating = false;
+
 					Apply();
 				}
 			}
@@ -1010,6 +1012,8 @@ namespace PopArtLibrary
 					bw.InitCheckboxes(false, false);
 
 					UpdateWarholControls();
+
+					this.updating = false;
 
 					Apply();
 				}
