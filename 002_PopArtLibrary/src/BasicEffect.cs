@@ -134,12 +134,12 @@ namespace PopArtLibrary
             bool changedSrc = false;
             // MaxImageSize 0 means no limit; otherwise the source is shrunk so the whole grid
             // holds about maxImageSize pixels.
-            if (maxImageSize != 0 && w * srcImg.Width * h * srcImg.Height > maxImageSize)
+            if (maxImageSize != 0 && (long)w * srcImg.Width * h * srcImg.Height > maxImageSize)
             {
                 // Scale factor is the square root because it applies to both sides. Example: limit
                 // 1,000,000 with a 4,000,000 pixel grid gives 0.5.
                 double size = (float)Math.Sqrt((double)maxImageSize
-                    / (double)(w * srcImg.Width * h * srcImg.Height));
+                    / ((double)w * srcImg.Width * h * srcImg.Height));
                 srcImg2 = new Resize((int)(size * srcImg.Width), (int)(size * srcImg.Height),
                     InterpolationMode.Bilinear).Apply(srcImg);
                 changedSrc = true;
