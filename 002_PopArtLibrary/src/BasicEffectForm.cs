@@ -725,15 +725,19 @@ namespace PopArtLibrary
 				this.Refresh();
                 if (this.effectType == EffectType.BasicEffect && basicEffect != null)
                 {
-                    // Every preview render forces this size cap, so any value stored earlier
-                    // through MaxImageSize is replaced here.
+                    // Every preview render uses this size cap; the value stored earlier
+                    // through MaxImageSize is put back afterwards.
+                    int savedMaxImageSize = basicEffect.MaxImageSize;
                     basicEffect.MaxImageSize = 4320000;
-                    dstImg = basicEffect.Apply(orgImg);
+                    try { dstImg = basicEffect.Apply(orgImg); }
+                    finally { basicEffect.MaxImageSize = savedMaxImageSize; }
                 }
                 else if (this.effectType == EffectType.NeonGlow2 && neonGlow2 != null)
                 {
+                    int savedMaxImageSize = neonGlow2.MaxImageSize;
                     neonGlow2.MaxImageSize = 4320000;
-                    dstImg = neonGlow2.Apply(orgImg);
+                    try { dstImg = neonGlow2.Apply(orgImg); }
+                    finally { neonGlow2.MaxImageSize = savedMaxImageSize; }
                 }
                 previewControl.FitPicture(dstImg, true);
 			}
