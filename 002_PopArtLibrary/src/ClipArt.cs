@@ -400,7 +400,9 @@ namespace PopArtLibrary
 			// Resets to defaults first, so fields missing from a shorter string keep their default
 			// values. The first twelve fields are required. A parse error stops reading at that
 			// field, and earlier fields stay applied.
+			EffectType keepType = effectType;
 			Init();
+			effectType = keepType;
 			int k = 0;
 			string[] parts = file.Split(new char[] {'#'}); // filter
 
