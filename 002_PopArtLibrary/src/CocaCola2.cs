@@ -79,6 +79,7 @@ namespace PopArtLibrary
             shape.Border = false;//不得不添加这一条，否则_TARGET到内存不会转换
             Utility.DisposeImage(ref border);
             border = shape.Apply(img1);
+            Utility.DisposeImage(ref img1);
 
             //然后进行alpha blending
             ImageAttributes imgAttr = new ImageAttributes();
