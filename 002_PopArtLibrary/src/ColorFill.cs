@@ -57,9 +57,10 @@ namespace PopArtLibrary {
                 return base.ApplyFill(srcImg, info.Color2);  // copy
 
             Color color;
+            Bitmap dstImg = (Bitmap)srcImg.Clone();
             unsafe {
-                // The source bitmap is edited in place. ApplySoft then receives the changed image.
-                BitmapData srcData = srcImg.LockBits(
+                // A copy of the source bitmap is edited. ApplySoft then receives the changed image.
+                BitmapData srcData = dstImg.LockBits(
                   new Rectangle(0, 0, xSize, ySize),
                   ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
 
@@ -80,9 +81,9 @@ namespace PopArtLibrary {
                     }
                     ptr += scanline;
                 }
-                srcImg.UnlockBits (srcData);
+                dstImg.UnlockBits (srcData);
             }
-            return base.ApplySoft(srcImg);
+            return base.ApplySoft(dstImg);
         }
     }
 }
