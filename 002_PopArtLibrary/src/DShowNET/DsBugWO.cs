@@ -31,6 +31,10 @@ namespace DShowNET
             // released right after.
             object comObject = EnterpriseServicesHelper.WrapIUnknownWithComObject(instancePtr);
             Marshal.Release(instancePtr);
+            if (unknownPtr != IntPtr.Zero)
+            {
+                Marshal.Release(unknownPtr);
+            }
             return comObject;
         }
 
