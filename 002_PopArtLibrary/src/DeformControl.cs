@@ -36,6 +36,7 @@ namespace PopArtLibrary
 			{
 				filter = value;
 				index = 0;
+				Utility.DisposeImage(ref dstImg);
 				Invalidate();
 			}
 		}
