@@ -36,7 +36,7 @@ namespace PopArtLibrary
 
         public override void RandomValues()
         {
-            info.Int1 = 1 + Utility.Rand(rand, 50);
+            info.Int1 = Math.Max(10, 1 + Utility.Rand(rand, 50));
             info.Color1 = PMS.GetDarkColor(rand);
         }
 
