@@ -49,9 +49,9 @@ namespace PopArtLibrary
             {
                 Color c = Utility.GetPixel(srcImg, l, t);
 
-                // One-pixel brush. Alpha is capped at hardness percent of 255; for example,
-                // hardness 40 gives at most 102.
-                int a = Math.Min(c.A, hardness * 255 / 100);
+                // One-pixel brush. Alpha is capped at (100 - hardness) percent of 255; for example,
+                // hardness 40 gives at most 153.
+                int a = Math.Min(c.A, (100 - hardness) * 255 / 100);
 
                 Utility.SetPixel(srcImg, l, t, Color.FromArgb(a, c.R, c.G, c.B));
                 return;
