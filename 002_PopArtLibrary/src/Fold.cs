@@ -71,9 +71,11 @@ namespace PopArtLibrary
 			// The fold depth is a percentage of the height, so 10% of a 300 px image is 30 px,
 			// added below the photo.
 			double size = fHeight * (double)info.Int2 /100d;
-			// This can be 0 when Int1 is larger than the image width, and the modulo below would
-			// then fail.
+			// This can be 0 when Int1 is larger than the image width, so the strip is then kept
+			// one pixel wide.
 			int width = fWidth / info.Int1;
+			if(width == 0)
+				width = 1;
 
 			Bitmap newImg = MyImage.NewImage(srcImg, fWidth, fHeight +(int)size);
 			Graphics graph = Graphics.FromImage(newImg);
