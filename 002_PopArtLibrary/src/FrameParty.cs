@@ -48,13 +48,14 @@ namespace PopArtLibrary{
             devider = 15;
         }
         /// <summary>
-        /// The constructor only copies the shape and devider; the remaining settings travel through
-        /// Save and Open.
+        /// The constructor only copies the shape and devider; the frame shape type is copied directly
+        /// and the remaining settings travel through Save and Open.
         /// </summary>
         public override IFilter Clone() {
             FrameParty clone = new FrameParty(effectType, shapeType, devider);
             string s = Save();
             clone.Open(s);
+            clone.frameShapeType = frameShapeType;
             return clone;
         }
         /// <summary>
