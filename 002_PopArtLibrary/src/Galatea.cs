@@ -259,6 +259,7 @@ namespace PopArtLibrary
 			}
 			g.Dispose();
 			g = null;
+			Utility.DisposeImage(ref bmp);
 
 			return dstImg;
 		}
