@@ -898,7 +898,7 @@ namespace PopArtLibrary
                             {
 							    k = 0;
                             }
-                            if ((shapeType == ShapeType.Circle) || (shapeType == ShapeType.Rectangles))
+                            if (shapeType == ShapeType.Circle)
                             {
 							    g.FillEllipse(brush, x + x1, y + y1, w1, h1);
                             }
