@@ -226,7 +226,7 @@ namespace PopArtLibrary {
                             double yIndex = rr + th * Math.Sin(th2) - yMin;
 
                             // 座標csのピクセルのポインタをptrに返す
-                            Filter.ClampBilinear(wSrc, hSrc, xIndex, yIndex, ptr, ptrSrc,
+                            Filter.ClampBilinear(size, size, xIndex, yIndex, ptr, ptrSrc,
                               srcData.Stride);
 
                             if(rrd >= rrMaxIn){ // ハロー効果
@@ -430,6 +430,7 @@ namespace PopArtLibrary {
             }
             dstImg.UnlockBits(dstData);
             srcImg2.UnlockBits(srcData);
+            Utility.DisposeImage(ref srcImg2);
 
             if(type == 2) dstImg.RotateFlip(RotateFlipType.Rotate180FlipX);
 
@@ -437,14 +438,13 @@ namespace PopArtLibrary {
             if(hDst * 5 > wDst * 6){
                 try{
                     Bitmap tempImg = new Resize(wDst, wDst * 6 / 5, false).Apply(dstImg);
-                    // This return happens before srcImg2 is disposed below.
+                    // srcImg2 has already been disposed above.
                     Utility.DisposeImage(ref dstImg);
                     return tempImg;
                 } catch(Exception e){
                     MyMsgBox.ErrorBoxDev(e);
                 }
             }
-            Utility.DisposeImage(ref srcImg2);
 
             return dstImg;
         }
