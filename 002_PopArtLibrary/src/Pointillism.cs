@@ -206,6 +206,7 @@ namespace PopArtLibrary
             Bitmap img2 = filter.Apply(img);
 
             Utility.DisposeImage(ref img);
+            Utility.DisposeImage(ref grayImg);
 
             CopyAlpha(srcImg, img2);
             return ApplyBrush(srcImg, img2);
