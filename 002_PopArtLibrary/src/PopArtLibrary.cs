@@ -270,9 +270,10 @@ namespace PopArtLibrary
 				}
                 catch (Exception e)
 				{
-					// On failure tmpImg2 may still be null or only partly drawn, and the code
-					// below uses it without a check.
+					// On failure tmpImg2 may still be null or only partly drawn; if it is null,
+					// a copy of the posterised image is used instead.
 					MyMsgBox.ErrorBoxDev(e); 
+					if (tmpImg2 == null) tmpImg2 = (Bitmap) dstImg.Clone();
 				}
 			}
 			else 
@@ -603,7 +604,7 @@ namespace PopArtLibrary
 						Graphics tmpGraphicsImg = Graphics.FromImage(tmpImg);
 						tmpGraphicsImg.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
 						StringFormat sf = Fonts.GetStringFormat(StringAlignment.Center, StringAlignment.Near);
-						tmpGraphicsImg.DrawString(this.info.String1, font, Brushes.Black, rect, sf);
+						tmpGraphicsImg.DrawString(this.info.String1, font, Brushes.Black, new Rectangle(0, 0, rect.Width, rect.Height), sf);
 
 						tmpGraphicsImg.Dispose();
 						tmpGraphicsImg = null;
