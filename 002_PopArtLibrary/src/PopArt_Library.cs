@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using FotoviewLibrary;
@@ -62,7 +63,9 @@ namespace PopArtLibrary
 		{
 			// A copy made by the marking-only constructor comes back as a paint filter with the
 			// default White colour.
-			return new PaintBucket(StartPoint, PaintColor, floodMode, tolerance[0], Opacity, transparent);
+			PaintBucket copy = new PaintBucket(StartPoint, PaintColor, floodMode, tolerance[0], Opacity, transparent);
+			copy.brush = brush;
+			return copy;
 		}
 
 		public override void Open(string file)
@@ -306,12 +309,19 @@ namespace PopArtLibrary
 		}
 
 		/// <summary>
-		/// Extends from (x, y) in all four directions until a pixel fails CheckPixel, then recurses
-		/// from unvisited neighbours of the row span and of the column span. The recursion depth
-		/// grows with the size of the area, so large regions use a lot of stack.
+		/// Extends from (x, y) in all four directions until a pixel fails CheckPixel, then continues
+		/// from unvisited neighbours of the row span and of the column span. Pending neighbours are
+		/// kept on a heap-allocated stack, so large regions do not deepen the call stack.
 		/// </summary>
 		private unsafe void LinearFloodFill4(int x, int y) 
 		{
+			Stack<Point> pending = new Stack<Point>();
+			pending.Push(new Point(x, y));
+			while (pending.Count > 0)
+			{
+			Point next = pending.Pop();
+			x = next.X;
+			y = next.Y;
 			byte* rowPtr = scan0 + stride * y + 4 * x;
 
 			pixelsChecked[x, y] = 2;
@@ -389,14 +399,20 @@ namespace PopArtLibrary
 				if (y > 0 && this.pixelsChecked[i, y - 1] == 0) 
 				{
 					if (this.CheckPixel(scan0 + stride*(y - 1) + 4*i) != false)
-						this.LinearFloodFill4(i, y - 1);
+					{
+						this.pixelsChecked[i, y - 1] = 2;
+						pending.Push(new Point(i, y - 1));
+					}
 					else				
 						this.pixelsChecked[i, y - 1] = 1;
 				}
 				if (y < bmpsize.Height - 1 && this.pixelsChecked[i, y + 1] == 0) 
 				{
 					if (this.CheckPixel(scan0 + stride*(y + 1) + 4*i) != false)
-						this.LinearFloodFill4(i, y + 1);
+					{
+						this.pixelsChecked[i, y + 1] = 2;
+						pending.Push(new Point(i, y + 1));
+					}
 					else				
 						this.pixelsChecked[i, y + 1] = 1;
 				}
@@ -406,17 +422,24 @@ namespace PopArtLibrary
 				if (x > 0 && this.pixelsChecked[x - 1, i] == 0) 
 				{
 					if (this.CheckPixel(scan0 + stride*i + 4*(x - 1)) != false)
-						this.LinearFloodFill4(x - 1, i);
+					{
+						this.pixelsChecked[x - 1, i] = 2;
+						pending.Push(new Point(x - 1, i));
+					}
 					else								
 						this.pixelsChecked[x - 1, i] = 1;
 				}
 				if (x < bmpsize.Width - 1 && this.pixelsChecked[x + 1, i] == 0) 
 				{
 					if (this.CheckPixel(scan0 + stride*i + 4*(x + 1)) != false)
-						this.LinearFloodFill4(x + 1, i);
+					{
+						this.pixelsChecked[x + 1, i] = 2;
+						pending.Push(new Point(x + 1, i));
+					}
 					else								
 						this.pixelsChecked[x + 1, i] = 1;
 				}
+			}
 			}
 		}
 
