@@ -46,13 +46,13 @@ namespace PopArtLibrary
 			{
 				info.Int1 = 2;
 				info.Bool1 = true;
-				info.List1 =index % 9;
+				info.List2 =index % 9;
 			}
 			else
 			{
 				info.Int1 = 3;
 				info.Bool1 = false;
-				info.List1 =index % 9;
+				info.List2 =index % 9;
 			}
 		}
 		public override string GetParamName(int language, int index)
@@ -75,7 +75,7 @@ namespace PopArtLibrary
 			else
 				dstImg = MyImage.NewImage(srcImg, Color.White);
 
-			// The shape comes from List2, while SetParam writes List1.
+			// The shape comes from List2, which SetParam also writes.
 			mcShape.Type = mcShape.SHAPE_TYPE[info.List2];
 			mcShape.Apply(ref dstImg);
 
