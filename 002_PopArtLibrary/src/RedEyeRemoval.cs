@@ -105,12 +105,20 @@ namespace PopArtLibrary
 
         /// <summary>
         /// Grows the blob m from (x, y) over pixels marked in r. It scans the row and the column
-        /// through the seed, then recurses from unvisited red neighbours beside those runs. Every
-        /// visited pixel is marked in c, so no pixel is filled twice, but recursion depth grows
-        /// with the blob size.
+        /// through the seed, then puts unvisited red neighbours beside those runs on a stack. Every
+        /// visited pixel is marked in c, so no pixel is filled twice.
         /// </summary>
         private void LinearFloodFill4(int x, int y)
         {
+            Stack<Point> seeds = new Stack<Point>();
+            seeds.Push(new Point(x, y));
+            while (seeds.Count > 0)
+            {
+            Point p = seeds.Pop();
+            x = p.X;
+            y = p.Y;
+            if (c[x, y])
+                continue;
             m[x,y] = r[x,y];
             c[x,y]=true;
 
@@ -180,7 +188,7 @@ namespace PopArtLibrary
                 if (y > 0 && !c[i, y - 1])
                 {
                     if (r[i, y - 1])
-                        LinearFloodFill4(i, y - 1);
+                        seeds.Push(new Point(i, y - 1));
                     else
                         c[i, y - 1]=true;
                 }
@@ -188,7 +196,7 @@ namespace PopArtLibrary
                 if (y < height - 1 && !c[i, y + 1]) 
                 {
                     if (r[i, y + 1]) 
-                        LinearFloodFill4(i, y + 1);
+                        seeds.Push(new Point(i, y + 1));
                     else 
                         c[i, y + 1]=true;
                 }
@@ -199,17 +207,18 @@ namespace PopArtLibrary
                 if (x > 0 && !c[x - 1, i]) 
                 {
                     if (r[x - 1, i]) 
-                        LinearFloodFill4(x - 1, i);
+                        seeds.Push(new Point(x - 1, i));
                     else 
                         c[x - 1, i]=true;
                 }
 
                 if (x < width - 1 && !c[x + 1, i]) {
                     if (r[x + 1, i]) 
-                        LinearFloodFill4(x + 1, i);
+                        seeds.Push(new Point(x + 1, i));
                     else 
                         c[x + 1, i]=true;
                 }
+            }
             }
         }
 
@@ -469,8 +478,12 @@ namespace PopArtLibrary
 
             Bitmap maskImg;
 
-            // srcData is still locked here.
+            // srcData is unlocked for the clone and locked again afterwards.
+            srcImg.UnlockBits(srcData);
             maskImg = (Bitmap)srcImg.Clone();
+            srcData = srcImg.LockBits(
+                new Rectangle(0, 0, width, height),
+                ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
             BitmapData maskData = maskImg.LockBits(
                 new Rectangle(0, 0, width, height),
                 ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
@@ -495,9 +508,8 @@ namespace PopArtLibrary
                                 0.0721f * srcPtr[0];
                             
                             // Int2 is the blend setting, 1 to 128, default 50. At 50 the tone is
-                            // 0.8 of the gray level; values above 100 make it negative before the
-                            // byte cast.
-                            val = 0.8f * (100 - info.Int2) / 50 * gray;
+                            // 0.8 of the gray level; the tone is kept within 0 to 255.
+                            val = Math.Max(0f, Math.Min(255f, 0.8f * (100 - info.Int2) / 50 * gray));
 
                             // Bright pixels such as highlights are set to plain gray so the
                             // catch-light stays.
