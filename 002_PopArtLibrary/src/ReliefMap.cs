@@ -37,7 +37,7 @@ namespace PopArtLibrary {
 
         /// <summary>
         /// Rebuilds the kernel for the angle in Int3, e.g. 45 degrees gives theta = pi/4. The
-        /// centre tap is zero, so a flat area sums near zero and lands on mid-grey 128 after the
+        /// centre tap is zero, so a flat area sums to zero and lands on mid-grey 128 after the
         /// offset.
         /// </summary>
         public void UpdateAngle() {
@@ -50,9 +50,9 @@ namespace PopArtLibrary {
             kernel = new double[size, size];
             double theta = (((double)angle) * 2 * Math.PI) / 360;
             double a = Math.PI / 4;
-            kernel[0, 0] = Math.Cos(theta + a); kernel[0, 1] = Math.Cos(theta + (2 * a)); kernel[0, 2] = Math.Cos(theta + (3.1 * a));
+            kernel[0, 0] = Math.Cos(theta + a); kernel[0, 1] = Math.Cos(theta + (2 * a)); kernel[0, 2] = Math.Cos(theta + (3 * a));
             kernel[1, 0] = Math.Cos(theta); kernel[1, 1] = 0; kernel[1, 2] = Math.Cos(theta + (4 * a));
-            kernel[2, 0] = Math.Cos(theta - a); kernel[2, 1] = Math.Cos(theta - (2 * a)); kernel[2, 2] = Math.Cos(theta - (3.1 * a));
+            kernel[2, 0] = Math.Cos(theta - a); kernel[2, 1] = Math.Cos(theta - (2 * a)); kernel[2, 2] = Math.Cos(theta - (3 * a));
         }
 
         public override int GetParamCount() {
