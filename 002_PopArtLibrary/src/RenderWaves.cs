@@ -187,7 +187,7 @@ namespace PopArtLibrary
 					float y = i * space - variation;
 					// Int4 is the horizontal distance between alternating crest and trough points,
 					// which DrawCurve smooths into a wave.
-					PointF[] points = new PointF[(int)((float)hypotenuse / info.Int4 + 1)];
+					PointF[] points = new PointF[Math.Max(2, (int)((float)hypotenuse / info.Int4 + 1))];
 					for (int j = 0; j < points.Length; j++)
 					{
 						// Even points sit at y+variation and odd ones at y-variation, giving
