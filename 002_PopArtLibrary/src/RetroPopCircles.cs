@@ -195,7 +195,7 @@ namespace PopArtLibrary
 								cells--;
 						}
 
-						if (!occupied)
+						if (!occupied || cells == 1)
 						{
 							DrawShape(g, c, w * cellSize + pixelDia, h * cellSize + pixelDia, cells * cellSize - diaDiff);
 							for (int i=w; i<w+cells; i++)
