@@ -87,15 +87,15 @@ namespace PopArtLibrary
                             radius = stretchLevel;
 
                         double newRadius = (radius + stretchLevel * Math.Sin(radius / stretchLevel));
-                        // The ratio is capped at 1, so sampling moves only toward the top-left
-                        // origin, never beyond the current pixel.
+                        // The ratio is capped at 1, so sampling moves only toward the image
+                        // centre, never beyond the current pixel.
                         double newRatio = Math.Min(1, Math.Abs(newRadius / radius));
 
-                        sourceX = x * newRatio;
+                        sourceX = halfWidth + deltaX * newRatio;
                         if ((sourceX < 0) || (sourceX >= w))
                             sourceX = x;
 
-                        sourceY = y * newRatio;
+                        sourceY = halfHeight + deltaY * newRatio;
                         if ((sourceY < 0) || (sourceY >= h))
                             sourceY = y;
 
