@@ -209,7 +209,7 @@ namespace PopArtLibrary
 					float yBase = i*nDistance-amp;
 					// Int4 is the pixel spacing between zigzag vertices, and the vertices
 					// alternate between +amp and -amp around yBase.
-					PointF[] p = new PointF[(int)(hypo/info.Int4 + 1)];
+					PointF[] p = new PointF[Math.Max(2, (int)(hypo/info.Int4 + 1))];
 					
 					for(int j=0; j<p.Length; j++)
 					{
