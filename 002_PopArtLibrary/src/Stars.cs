@@ -75,7 +75,7 @@ namespace PopArtLibrary {
             GaussianBlur blur = new GaussianBlur(10);
 
             // Int2 is stars per 100000 pixels, e.g. 100 on a 1000x1000 image gives 1000 stars.
-            int coreStars = (info.Int2 * width * height) / 100000;
+            int coreStars = (int)(((long)info.Int2 * width * height) / 100000);
 
             for (int i = 0; i < coreStars; i++) {
                 int x = Utility.Rand(rand, width);
@@ -94,8 +94,8 @@ namespace PopArtLibrary {
                 if (diameter < 4) {
                     b.Color = Color.FromArgb(
                         (byte)Math.Min(255, 192 + Utility.Rand(rand, 128)),
-                        (byte)(info.Color2.R - Utility.Rand(rand, 8)),
-                        (byte)(info.Color2.G - Utility.Rand(rand, 8)),
+                        (byte)Math.Max(0, info.Color2.R - Utility.Rand(rand, 8)),
+                        (byte)Math.Max(0, info.Color2.G - Utility.Rand(rand, 8)),
                         info.Color2.B);
                     g.FillRectangle(b, x, y, 1, 1);
                 }
