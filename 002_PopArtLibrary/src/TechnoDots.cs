@@ -250,7 +250,7 @@ namespace PopArtLibrary
 
 		public override string GetParamName(int language, int index)
 		{
-			// The name is built from the current settings only, so the index is not used here.
+			SetParam(index);
 			return info.TextInt1Bool1(language, 1, 3);
 		}
 
