@@ -47,7 +47,14 @@ namespace PopArtLibrary
 		}
 		public override IFilter Clone()
 		{
-			return new Texture();
+			Texture t = new Texture(amount, Angle, relief);
+			if(iscustom && orgImage != null)
+				t.Image = orgImage;
+			else if(index2 > -1 && orgImage == orgImages2[index2])
+				t.Index2 = index2 + 1;
+			else
+				t.Index1 = index1 + 1;
+			return t;
 		}		
 		public override void Open(string file)
 		{
