@@ -74,7 +74,7 @@ namespace PopArtLibrary
 
         public override void SetParam(int index)
         {
-            clipIndex = index;
+            ClipArtIndex = index;
         }
 
         #endregion
