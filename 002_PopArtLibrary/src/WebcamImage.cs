@@ -269,7 +269,7 @@ namespace PopArtLibrary
 				if(isWebcamImage && path.Length == 0) //save PA3-Webcam-Score image
 				{
 					string cache = Application.StartupPath + @"\ImageCache\";
-					if(!Directory.Exists(cache)) Directory.CreateDirectory(cache);
+					if(!Directory.Exists(cache)) { try { Directory.CreateDirectory(cache); } catch(Exception) { } }
 					// Falls back to the temp folder when the cache folder beside the program still
 					// does not exist.
 					if(!Directory.Exists(cache))
