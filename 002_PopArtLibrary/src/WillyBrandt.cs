@@ -83,6 +83,7 @@ namespace PopArtLibrary
             threshold.info.Color2 = invert ? Color.Black : Color.White;
             Bitmap temp2 = threshold.Apply(info.Bool1 ? edgeImg : srcImg);
             threshold.Dispose(); threshold = null;
+            Utility.DisposeImage(ref edgeImg);
 
             Graphics grp = Graphics.FromImage(temp1);
             ImageAttributes imgAttrib = MyGraphics.GetImageAttributes(65);
