@@ -205,14 +205,13 @@ namespace PopArtLibrary
                 img1 = srcImg;
             }
 
-            // maxImageSize is a limit on output pixels, and 0 means no limit. The product is int,
-            // so large grids of large images can overflow.
-            if (this.maxImageSize != 0 && this.w * img1.Width * this.h * img1.Height > this.maxImageSize)
+            // maxImageSize is a limit on output pixels, and 0 means no limit.
+            if (this.maxImageSize != 0 && (long)this.w * img1.Width * this.h * img1.Height > this.maxImageSize)
             {
                 // The square root scales each side so the area fits the limit. For example, 2x2
                 // tiles of 1000x1000 with a 1,000,000 limit give scale 0.5, so each tile is
                 // 500x500.
-                double scale = (float)Math.Sqrt((double)this.maxImageSize / (double)(this.w * img1.Width * this.h * img1.Height));
+                double scale = (float)Math.Sqrt((double)this.maxImageSize / ((double)this.w * img1.Width * this.h * img1.Height));
 
                 Resize r = new Resize((int)(scale * img1.Width), (int)(scale * img1.Height), InterpolationMode.Bilinear);
                 img2 = r.Apply(img1);
