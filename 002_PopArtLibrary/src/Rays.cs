@@ -92,6 +92,7 @@ namespace PopArtLibrary
 		}
 		public override string GetParamName(int language, int index)
 		{
+			SetParam(index);
 			return info.TextInt123(language);
 		}
 		
