@@ -485,7 +485,7 @@ namespace PopArtLibrary
 							double lit = Math.Min(255, color[c] * light);
 							d[c] = (byte)(d[c] + (lit - d[c]) * a);
 						}
-						d[3] = (byte)Math.Max(d[3], color[3]);
+						d[3] = Math.Max(d[3], color[3]);
 					}
 				}
 			}

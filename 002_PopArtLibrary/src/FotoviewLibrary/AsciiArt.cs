@@ -184,11 +184,10 @@ namespace FotoviewLibrary
 						format.FormatFlags = StringFormatFlags.DirectionVertical;
 					g.TranslateTransform(w / 2f, h / 2f);
 					g.RotateTransform(-angle);
-					float diagonal = (float)MyMath.Pythagoras((double)w, (double)h);
+					float diagonal = MyMath.Pythagoras(w, h);
 					if (repeatText)
 					{
-						Size size = Fonts.MeasureString(font, text);
-						float lineW = Math.Max(1, size.Width), lineH = Math.Max(1, font.GetHeight() * 1.5f);
+						float lineH = Math.Max(1, font.GetHeight() * 1.5f);
 						string line = text;
 						while (line.Length < 10000 && Fonts.MeasureString(font, line).Width < 2 * diagonal)
 							line += " " + text;

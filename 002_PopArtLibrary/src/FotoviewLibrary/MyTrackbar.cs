@@ -231,7 +231,7 @@ namespace FotoviewLibrary
 		protected override void OnKeyDown(KeyEventArgs e)
 		{
 			int page = Math.Max(1, (maximum - minimum) / 10);
-			int newValue = value;
+			int newValue;
 			switch (e.KeyCode)
 			{
 				case Keys.Left:

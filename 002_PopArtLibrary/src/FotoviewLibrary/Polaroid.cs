@@ -418,7 +418,7 @@ namespace FotoviewLibrary
 			GraphicsState state = g.Save();
 			g.TranslateTransform(cx + dx, cy + dy);
 			g.RotateTransform(turn);
-			g.DrawImage(blurImg, -sw / 2f, -sh / 2f, (float)sw, (float)sh);
+			g.DrawImage(blurImg, -sw / 2f, -sh / 2f, sw, sh);
 			g.Restore(state);
 		}
 
@@ -466,7 +466,6 @@ namespace FotoviewLibrary
 		{
 			Bitmap dstImg = new Sketch().Apply(photo);
 			Random random = new Random(1);
-			int w = photo.Width;
 			Combine(photo, dstImg, CrayonMix);
 			int[] grain = new int[64];
 			for (int i = 0; i < grain.Length; i++)
