@@ -130,7 +130,7 @@ namespace PopArtBooth.Tests
 		{
 			Assert.EndsWith(LP.Text(FormMain.staticVariables.language, LanguageItem.li_NoWebCam), form.Text);
 			Assert.NotNull(((PictureBox)Field("videoPanel")).Image);
-			Assert.Equal(10, ((ComboBox)Field("cmbAndyWarhol")).Items.Count);
+			Assert.Equal(PopArtLibrary.BasicWarhol.FILTER_COUNT, ((ComboBox)Field("cmbAndyWarhol")).Items.Count);
 			Assert.Equal(RegistrationType.Trial, FormMain.staticVariables.regType);
 		}
 

@@ -54,7 +54,7 @@ namespace PopArtBooth.Tests
 		}
 
 		[Fact]
-		public void PresetsOfTheFirstCommitOpenWithTheirColoursAndSaveTheSameWay()
+		public void MCShapePresetsOpenWithTheirColoursAndSaveTheSameWay()
 		{
 			MCShape shape = new MCShape();
 			shape.Open(0);
