@@ -359,22 +359,12 @@ namespace PopArtBooth
 			}
 			set
 			{
-				// The cast throws if the value is not a Curves filter; control points already held
-				// by the filter are copied into the curve controls, otherwise the filter is seeded
-				// from the controls.
+				// The cast throws if the value is not a Curves filter; the controls and the filter's
+				// points are then matched as on a preview refresh.
 				filter = (Curves)value;
 				Utility.GetIcon(FormMain.staticVariables, this, filter);
 				preview.Filter = filter;
-				if (filter.controlPointsRgb != null && filter.controlPointsHsb != null)
-				{
-					curveControlRgb.ControlPoints = filter.controlPointsRgb;
-					curveControlHsb.ControlPoints = filter.controlPointsHsb;
-				}
-				else
-				{
-					filter.SetControlPoints(curveControlRgb.ControlPoints, curveControlHsb.ControlPoints);
-				}
-                UpdateCurveControls();
+                preview_RefreshControls(this, EventArgs.Empty);
             }
         }
 
