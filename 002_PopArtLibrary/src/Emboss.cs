@@ -91,9 +91,9 @@ namespace PopArtLibrary
             UpdateKernel();
             int width = srcImg.Width;
             int height = srcImg.Height;
-            BitmapData srcData = srcImg.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
             // Writes into a clone so that alpha, which is never written, is kept from the source.
             Bitmap dstImg = (Bitmap)srcImg.Clone();
+            BitmapData srcData = srcImg.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
             BitmapData dstData = dstImg.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
             int stride = srcData.Stride;
             // Row padding in bytes; it is skipped at the end of each row in both buffers. Both
