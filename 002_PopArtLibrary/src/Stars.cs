@@ -103,8 +103,10 @@ namespace PopArtLibrary {
                     double center = diameter / 2.0;
 
                     // The patch is cropped at the image border, so stars near the right or bottom
-                    // edge draw into a smaller bitmap and pixels beyond it are clipped.
-                    Bitmap star = (Bitmap)dstImg.Clone(new Rectangle(x, y, Math.Min(5 * diameter, width - x), Math.Min(5 * diameter, height - y)), System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+                    // edge draw into a smaller bitmap and pixels beyond it are clipped. It is
+                    // transparent in the star colour, so only the star covers the image and the glow.
+                    Bitmap star = new Bitmap(Math.Min(5 * diameter, width - x), Math.Min(5 * diameter, height - y), System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+                    MyImage.Clear(star, Color.FromArgb(0, info.Color2));
                     Graphics gg = Graphics.FromImage(star);
 
                     for (int dx = 0; dx < diameter; dx++) {
@@ -125,14 +127,14 @@ namespace PopArtLibrary {
                                 if (diameter > range) {
                                     b.Color = Color.FromArgb(            
                                         (byte)(Math.Min(255, 224 + Utility.Rand(rand, 64)) * a * a),
-                                        (byte)(info.Color2.R - Utility.Rand(rand, 4)),
-                                        (byte)(info.Color2.G - Utility.Rand(rand, 4)),
+                                        (byte)Math.Max(0, info.Color2.R - Utility.Rand(rand, 4)),
+                                        (byte)Math.Max(0, info.Color2.G - Utility.Rand(rand, 4)),
                                         info.Color2.B);
                                 } else {
                                     b.Color = Color.FromArgb(            
                                         (byte)(Math.Min(255, 224 + Utility.Rand(rand, 64)) * a),
-                                        (byte)(info.Color2.R - Utility.Rand(rand, 8)),
-                                        (byte)(info.Color2.G - Utility.Rand(rand, 8)),
+                                        (byte)Math.Max(0, info.Color2.R - Utility.Rand(rand, 8)),
+                                        (byte)Math.Max(0, info.Color2.G - Utility.Rand(rand, 8)),
                                         info.Color2.B);
                                 }
 									

@@ -549,6 +549,45 @@ namespace PopArtBooth.Tests
 		}
 
 		[Fact]
+		public void StarsOverTheBlackPhotoGlowAndKeepTheirBlue()
+		{
+			((RadioButton)Field("radioEffect")).Checked = true;
+			Filter stars = (Filter)ChooseEffect(EffectType.STARS).Filter;
+			stars.info.Bool1 = true;
+			stars.info.Color2 = Color.Blue;
+			Bitmap black = new Bitmap(640, 480);
+			using (Graphics g = Graphics.FromImage(black))
+				g.Clear(Color.Black);
+
+			Call("AddImage", black, "photo.png");
+			Call("Convert", false);
+
+			// The blurred copy leaves a faint glow round the stars: blue of one or two levels with
+			// nothing brighter next to it, which the edge of a sharp star never has.
+			Bitmap result = (Bitmap)Field("dstImg");
+			int[,] blue = new int[640, 480];
+			for (int x = 0; x < 640; x++)
+				for (int y = 0; y < 480; y++)
+				{
+					Color c = result.GetPixel(x, y);
+					Assert.Equal(0, c.R + c.G);
+					blue[x, y] = c.B;
+				}
+			int glow = 0;
+			for (int x = 1; x < 639; x++)
+				for (int y = 1; y < 479; y++)
+				{
+					int brightest = 0;
+					for (int i = -1; i <= 1; i++)
+						for (int j = -1; j <= 1; j++)
+							brightest = Math.Max(brightest, blue[x + i, y + j]);
+					if (blue[x, y] > 0 && brightest <= 2)
+						glow++;
+				}
+			Assert.True(glow > 50);
+		}
+
+		[Fact]
 		public void RaysAreDrawnFromTheCentreNotAsAGridOfDots()
 		{
 			((RadioButton)Field("radioEffect")).Checked = true;
