@@ -105,8 +105,7 @@ namespace PopArtLibrary {
                     // The patch is cropped at the image border, so stars near the right or bottom
                     // edge draw into a smaller bitmap and pixels beyond it are clipped. It is
                     // transparent in the star colour, so only the star covers the image and the glow.
-                    Bitmap star = new Bitmap(Math.Min(5 * diameter, width - x), Math.Min(5 * diameter, height - y), System.Drawing.Imaging.PixelFormat.Format32bppArgb);
-                    MyImage.Clear(star, Color.FromArgb(0, info.Color2));
+                    Bitmap star = MyImage.NewImage(dstImg, Math.Min(5 * diameter, width - x), Math.Min(5 * diameter, height - y), Color.FromArgb(0, info.Color2));
                     Graphics gg = Graphics.FromImage(star);
 
                     for (int dx = 0; dx < diameter; dx++) {
